@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class AboutUIController : NGUIController
+{
+	public UILabel versionLabel;
+    public GameObject disclaimerLabel;
+
+	public override void Awake()
+	{
+		base.Awake();
+
+		NGUIController.instance = this;
+		versionLabel.text = "v " + KConfig.Instance.versionName;
+        // The disclaimer is visible only in the androidDianxin edition and hidden in every other.
+        if (KConfig.Instance.version == KConfig.versionEnum.androidDianxin)
+        {
+            disclaimerLabel.SetActive(true);
+        }
+        else
+        {
+            disclaimerLabel.SetActive(false);
+        }
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class KItemCoinDoubler : KItemProduct
+{
+    /// <summary>
+    /// static接口
+    /// </summary>
+    public static bool Used;
+
+    public override string propID { get { return "ItemCoinDoubler"; } }
+
+    public override void Load()
+    {
+        base.Load();
+        // The static flag reflects whichever instance loaded last.
+        Used = UseItem();
+    }
+}

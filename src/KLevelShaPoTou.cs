@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class KLevelShaPoTou : KItemProduct
+{
+    public override string propID
+    {
+        // Fixed save key, so only one instance of this level product can be saved.
+        get {return "LevelShaPoTou";}
+    }
+}
