@@ -4,6 +4,7 @@ public class AboutUIController : NGUIController
 {
 	public UILabel versionLabel;
     public GameObject disclaimerLabel;
+	public static string incomeScene;
 
 	public override void Awake()
 	{
@@ -20,5 +21,11 @@ public class AboutUIController : NGUIController
         {
             disclaimerLabel.SetActive(false);
         }
+	}
+
+	// Goes back to the scene the About screen was opened from.
+	public override void Return()
+	{
+		Application.LoadLevel(incomeScene);
 	}
 }

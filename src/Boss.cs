@@ -42,7 +42,7 @@ public class Boss : MonoBehaviour
 		/// <summary>
 		/// The terrain layer.
 		/// </summary>
-	public KTerrainLayer terrainLayer = KTerrainLayer.Cave;
+	public KTerrainLayer terrainLayer = KTerrainLayer.kGame;
 		/// <summary>
 		/// The rotation filter.
 		/// </summary>
@@ -324,8 +324,9 @@ public class Boss : MonoBehaviour
 		/// Raises the enable event.
 		/// </summary>
 	void OnEnable() {
-		// Only the cave boss becomes the shared Instance that BossDestroyable checks.
-		if (terrainLayer == KTerrainLayer.Cave)
+		// Only the boss on the game layer, which chases the player, becomes the shared Instance that
+		// BossDestroyable checks.
+		if (terrainLayer == KTerrainLayer.kGame)
 		Instance = this;
 
 		// Restarts the speed ramp from the base speeds, with stage progress measured from gameDist

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using KComment;
+using static KComment;
 
 /// <summary>
 /// Pop-up that slides a character's caption in, types it out, animates a sub-caption, then shrinks

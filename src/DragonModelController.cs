@@ -41,7 +41,7 @@ public class DragonModelController : MonoBehaviour
     {
         if (transform.parent)
         {
-            KPlayerControllerFlyer parentController = transform.parent.gameObject.GetComponent<KPlayerControllerFlyer>();
+            KPlayerControllerFlyman parentController = transform.parent.gameObject.GetComponent<KPlayerControllerFlyman>();
             if (parentController)
             {
                 parentYSpeed = parentController.velocity.y;

@@ -288,7 +288,7 @@ public class EndlessSuccessWidget : NGUIWidget {
 		}
 		shareReward.SetActive(!KConfig.Instance.hasGetDayShareReward);
 		
-		if (KConfig.androidChannelSelected == KConfig.ChannelName.channel_JinLi || KConfig.androidChannelSelected == KConfig.ChannelName.channel_UC || KConfig.androidChannelSelected == KConfig.ChannelName.channel_Baidushoujizhushou || KConfig.androidChannelSelected == KConfig.ChannelName.channel_Baidutieba || KConfig.androidChannelSelected == KConfig.ChannelName.channel_duoku || KConfig.androidChannelSelected == KConfig.ChannelName.none ||KConfig.androidChannelSelected == KConfig.ChannelName.channel_meituyouxi)
+		if (KConfig.androidChannelSelected == KConfig.ChannelName.channel_JinLi || KConfig.androidChannelSelected == KConfig.ChannelName.channel_UC || KConfig.androidChannelSelected == KConfig.ChannelName.channel_Baidushoujizhushou || KConfig.androidChannelSelected == KConfig.ChannelName.channel_Baidutieba || KConfig.androidChannelSelected == KConfig.ChannelName.channel_duoku || KConfig.androidChannelSelected == KConfig.ChannelName.channel_955 ||KConfig.androidChannelSelected == KConfig.ChannelName.channel_meituyouxi)
 		{ 
 			shareBtn.SetActive(false);
 		} else if( KConfig.Instance.version ==  KConfig.versionEnum.wp8 ||  KConfig.Instance.version ==  KConfig.versionEnum.androidYidong ||  KConfig.Instance.version ==  KConfig.versionEnum.androidLiantong)

@@ -102,7 +102,7 @@ public class EnergyDisplay : MonoBehaviour
         if (changeValue > 0)
         {
             // Only gains play the absorb effect; losses are ignored.
-            TransformUtils.Instantiate(absorbFX, transform, true, true, out absorb, absorbFXOffset, true);
+            TransformUtils.Instantiate(absorbFX, transform, true, true, ref absorb, absorbFXOffset, true);
         }
     }
     #endregion
@@ -131,7 +131,7 @@ public class EnergyDisplay : MonoBehaviour
     void Start()
     {
         // Shows the level 0 effect on start, before any level event has arrived.
-        TransformUtils.Instantiate(levelArr[0].fx, transform, true, true, out currFX, levelFXOffset, true);
+        TransformUtils.Instantiate(levelArr[0].fx, transform, true, true, ref currFX, levelFXOffset, true);
     }
 
     /// <summary>
@@ -140,7 +140,7 @@ public class EnergyDisplay : MonoBehaviour
     void ChangeLevel(int l, bool flag)
     {
         // currFX is overwritten with each new effect; earlier ones are left to TransformUtils.
-        TransformUtils.Instantiate(levelArr[l].fx, transform, true, true, out currFX, levelFXOffset, true);
+        TransformUtils.Instantiate(levelArr[l].fx, transform, true, true, ref currFX, levelFXOffset, true);
 
         energyPBF.spriteName = levelArr[l].PBF;
         energyText.spriteName = levelArr[l].levelText;
@@ -155,12 +155,12 @@ public class EnergyDisplay : MonoBehaviour
         if (flag == true)
         {
             TransformUtils.Instantiate
-                (boomFX, transform, true, true, out boom, boomFXOffset, true);
+                (boomFX, transform, true, true, ref boom, boomFXOffset, true);
         }
         else
         {
             TransformUtils.Instantiate
-                (emptyFX, transform, true, true, out empty, emptyFXOffset, true);
+                (emptyFX, transform, true, true, ref empty, emptyFXOffset, true);
         }
         
     }

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.GameCenter;
+using Range = UnityEngine.SocialPlatforms.Range;
 using System.Collections;
 
 /// <summary>

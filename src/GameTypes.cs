@@ -45,4 +45,13 @@ public enum KSurfaceType
 	kEarth = 0,
 	kWood,
 	kCloud,
+	None,
+}
+
+/// <summary>
+/// Slots of the "cProps" item group; 0, 1 and 2 are the basket, clock and magnet.
+/// </summary>
+public enum ItemID
+{
+	Fly = 3
 }

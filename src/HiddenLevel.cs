@@ -41,10 +41,10 @@ public class HiddenLevel : MonoBehaviour
 		
 		if(KGameMode.Instance != null)
 		{
-			KGameMode.ModeType mode = KGameMode.Instance.modeType;
+			KGameMode.SubModeType mode = KGameMode.Instance.subModeType;
 			// The mode is a flag set, and Collect takes precedence when both Collect and Score are
 			// set.
-			if((mode & KGameMode.ModeType.Collect) != 0)
+			if((mode & KGameMode.SubModeType.Collect) != 0)
 			{
 				clock.SetActive(true);
 				flag.SetActive(false);
@@ -73,7 +73,7 @@ public class HiddenLevel : MonoBehaviour
 					}
 				}
 			}
-			else if((mode & KGameMode.ModeType.Score) != 0)
+			else if((mode & KGameMode.SubModeType.Score) != 0)
 			{
 				clock.SetActive(true);
 				flag.SetActive(false);

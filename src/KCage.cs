@@ -61,7 +61,7 @@ public class KCage : MonoBehaviour {
 
   public void OnHitByPlayer(KPlayer player) {
     if (hitEffectPrefabVertical) {
-      hitEffectPrefabVertical.Instantiate(transform, false, true);
+      TransformUtils.Instantiate(hitEffectPrefabVertical, transform, false, true);
     }
     State = 1;
   }

@@ -329,7 +329,7 @@ public class KConfig : MonoBehaviour
                 break;
             // Any enum value without a case falls back to "channel_91". This includes
             // channel_Baidushoujizhushou, channel_Baidutieba, channel_4399, channel_meituyouxi,
-            // channel_Jule, channel_Aliyun and channel_Meizu. Those channels therefore take the
+            // channel_Jule, channel_Aliyun, channel_Meizu and channel_955. Those channels therefore take the
             // channel_91 entry's settings.
             default:
                 two_letter = "channel_91";
@@ -462,6 +462,7 @@ public class KConfig : MonoBehaviour
         channel_Jule,
         channel_Aliyun,
         channel_Meizu,
+        channel_955,
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using KUtils = KFileUtils;
 using UEDebug = UnityEngine.Debug;
 
 public class KFileManager
@@ -21,18 +20,18 @@ public class KFileManager
 	{
 		try
 		{
-			string[] list = KUtils.GetFiles(sourcePath, "*" + KUtils.archiveFileEx);
+			string[] list = KFileUtils.GetFiles(sourcePath, "*" + KFileUtils.archiveFileEx);
 			for (int i = 0; i < list.Length; i++)
 			{
-				string code = KUtils.archiveUid;
-				string file = KUtils.GetFileName(list[i]);
-				string path = KUtils.Combine(destPath, file);
+				string code = KFileUtils.archiveUid;
+				string file = KFileUtils.GetFileName(list[i]);
+				string path = KFileUtils.Combine(destPath, file);
 
 				// Copy only when the destination lacks the file, or with Priority when the source
 				// was written more recently; otherwise the destination wins.
-				if (!KUtils.Exists(path) || ((flags & MigrateFlags.Priority) != 0 && KUtils.GetLastWriteTime(path) < KUtils.GetLastWriteTime(list[i])))
+				if (!KFileUtils.Exists(path) || ((flags & MigrateFlags.Priority) != 0 && KFileUtils.GetLastWriteTime(path) < KFileUtils.GetLastWriteTime(list[i])))
 				{
-					byte[] bytes = KUtils.ReadAllBytes(list[i]);
+					byte[] bytes = KFileUtils.ReadAllBytes(list[i]);
 					// Each file is decoded before copying so a corrupt source is logged and
 					// skipped rather than overwriting a good destination.
 					KArchive archive = KArchive.Load(code, bytes, false, DateTime.MinValue);
@@ -40,9 +39,9 @@ public class KFileManager
 					{
 						// With Merge, the existing destination is folded in; if it cannot be
 						// decoded this file is skipped so the destination is left untouched.
-						if ((flags & MigrateFlags.Merge) != 0 && KUtils.Exists(path))
+						if ((flags & MigrateFlags.Merge) != 0 && KFileUtils.Exists(path))
 						{
-							byte[] bytesTemp = KUtils.ReadAllBytes(path);
+							byte[] bytesTemp = KFileUtils.ReadAllBytes(path);
 							KArchive archiveTemp = KArchive.Load(code, bytesTemp, false, DateTime.MinValue);
 							if (archiveTemp != null)
 								archive.Merge(archiveTemp);
@@ -58,13 +57,13 @@ public class KFileManager
 							// Re-encrypting on write means the destination is rewritten even when
 							// bytes would match.
 							archive.WriteToStreamAndEncrypt(destination);
-							KUtils.WriteAllBytes(path, destination.ToArray());
+							KFileUtils.WriteAllBytes(path, destination.ToArray());
 
 							// With Replace, the source is renamed so the next start does not
 							// migrate it again; a second run fails on Move if the backup name
 							// already exists.
 							if ((flags & MigrateFlags.Replace) != 0)
-								KUtils.Move(list[i], list[i] + "_backup");
+								KFileUtils.Move(list[i], list[i] + "_backup");
 						}
 					}
 					else
@@ -99,9 +98,9 @@ public class KFileManager
 	public static bool Exists(string path)
 	{
 		return
-			(!string.IsNullOrEmpty(_localPath) && KUtils.Exists(KUtils.Combine(_localPath, path))) ||
-			(!string.IsNullOrEmpty(_backupPath) && KUtils.Exists(KUtils.Combine(_backupPath, path))) ||
-			(!string.IsNullOrEmpty(_serverPath) && KUtils.Exists(KUtils.Combine(_serverPath, path)));
+			(!string.IsNullOrEmpty(_localPath) && KFileUtils.Exists(KFileUtils.Combine(_localPath, path))) ||
+			(!string.IsNullOrEmpty(_backupPath) && KFileUtils.Exists(KFileUtils.Combine(_backupPath, path))) ||
+			(!string.IsNullOrEmpty(_serverPath) && KFileUtils.Exists(KFileUtils.Combine(_serverPath, path)));
 	}
 
 	/// <summary>
@@ -112,11 +111,11 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(_localPath))
 		{
-			string fullPath = KUtils.Combine(_localPath, path);
+			string fullPath = KFileUtils.Combine(_localPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
-					KUtils.Delete(fullPath);
+				if (KFileUtils.Exists(fullPath))
+					KFileUtils.Delete(fullPath);
 			}
 			catch (Exception e)
 			{
@@ -126,11 +125,11 @@ public class KFileManager
 
 		if (!string.IsNullOrEmpty(_backupPath))
 		{
-			string fullPath = KUtils.Combine(_backupPath, path);
+			string fullPath = KFileUtils.Combine(_backupPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
-					KUtils.Delete(fullPath);
+				if (KFileUtils.Exists(fullPath))
+					KFileUtils.Delete(fullPath);
 			}
 			catch (Exception e)
 			{
@@ -140,11 +139,11 @@ public class KFileManager
 
 		if (!string.IsNullOrEmpty(_serverPath))
 		{
-			string fullPath = KUtils.Combine(_serverPath, path);
+			string fullPath = KFileUtils.Combine(_serverPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
-					KUtils.Delete(fullPath);
+				if (KFileUtils.Exists(fullPath))
+					KFileUtils.Delete(fullPath);
 			}
 			catch (Exception e)
 			{
@@ -167,14 +166,14 @@ public class KFileManager
 
 		if (!string.IsNullOrEmpty(_serverPath))
 		{
-			string fullPath = KUtils.Combine(_serverPath, path);
+			string fullPath = KFileUtils.Combine(_serverPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
+				if (KFileUtils.Exists(fullPath))
 				{
 					fromServer = true;
-					serverTime = KUtils.GetLastWriteTime(fullPath);
-					return KUtils.ReadAllBytes(fullPath);
+					serverTime = KFileUtils.GetLastWriteTime(fullPath);
+					return KFileUtils.ReadAllBytes(fullPath);
 				}
 			}
 			catch (Exception e)
@@ -196,10 +195,10 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(_localPath))
 		{
-			string fullPath = KUtils.Combine(_localPath, path);
+			string fullPath = KFileUtils.Combine(_localPath, path);
 			try
 			{
-				KUtils.WriteAllBytes(fullPath, bytes);
+				KFileUtils.WriteAllBytes(fullPath, bytes);
 			}
 			catch (Exception e)
 			{
@@ -209,10 +208,10 @@ public class KFileManager
 
 		if (!string.IsNullOrEmpty(_backupPath))
 		{
-			string fullPath = KUtils.Combine(_backupPath, path);
+			string fullPath = KFileUtils.Combine(_backupPath, path);
 			try
 			{
-				KUtils.WriteAllBytes(fullPath, bytes);
+				KFileUtils.WriteAllBytes(fullPath, bytes);
 			}
 			catch (Exception e)
 			{
@@ -222,13 +221,13 @@ public class KFileManager
 
 		if (toServer && !string.IsNullOrEmpty(_serverPath))
 		{
-			string fullPath = KUtils.Combine(_serverPath, path);
+			string fullPath = KFileUtils.Combine(_serverPath, path);
 			try
 			{
-				if (!KUtils.Exists(fullPath) || KUtils.GetLastWriteTime(fullPath) < serverTime)
+				if (!KFileUtils.Exists(fullPath) || KFileUtils.GetLastWriteTime(fullPath) < serverTime)
 				{
-					KUtils.WriteAllBytes(fullPath, bytes);
-					serverTime = KUtils.GetLastWriteTime(fullPath);
+					KFileUtils.WriteAllBytes(fullPath, bytes);
+					serverTime = KFileUtils.GetLastWriteTime(fullPath);
 					toServer = true;
 				}
 				else
@@ -249,11 +248,11 @@ public class KFileManager
 	{
 		if (!string.IsNullOrEmpty(_localPath))
 		{
-			string fullPath = KUtils.Combine(_localPath, path);
+			string fullPath = KFileUtils.Combine(_localPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
-					return KUtils.ReadAllBytes(fullPath);
+				if (KFileUtils.Exists(fullPath))
+					return KFileUtils.ReadAllBytes(fullPath);
 			}
 			catch (Exception e)
 			{
@@ -263,11 +262,11 @@ public class KFileManager
 
 		if (!string.IsNullOrEmpty(_backupPath))
 		{
-			string fullPath = KUtils.Combine(_backupPath, path);
+			string fullPath = KFileUtils.Combine(_backupPath, path);
 			try
 			{
-				if (KUtils.Exists(fullPath))
-					return KUtils.ReadAllBytes(fullPath);
+				if (KFileUtils.Exists(fullPath))
+					return KFileUtils.ReadAllBytes(fullPath);
 			}
 			catch (Exception e)
 			{

@@ -150,7 +150,7 @@ public class KGoblin : MonoBehaviour {
 
   public bool TakeCritDamage(int damage) {
     if (critFxPrefab) {
-      critFxPrefab.Instantiate(transform, true, true);
+      TransformUtils.Instantiate(critFxPrefab, transform, true, true);
     }
     // Hits land only in None, Idle, Scare or Walk; a goblin already in Damage or Died ignores them
     // and returns false.
@@ -202,7 +202,7 @@ public class KGoblin : MonoBehaviour {
 
     // play fx
     if (damageFxPrefab) {
-      damageFxPrefab.Instantiate(transform, true, true);
+      TransformUtils.Instantiate(damageFxPrefab, transform, true, true);
     }
     iTween.PunchPosition(_animatorObj.gameObject, new Vector3(1.5f, 0, 0), damageDuration);
   }
@@ -232,12 +232,12 @@ public class KGoblin : MonoBehaviour {
 
     // play fx
     if (diedFxPrefab) {
-      diedFxPrefab.Instantiate(transform, false, true);
+      TransformUtils.Instantiate(diedFxPrefab, transform, false, true);
     }
     EnergyDisplay.energyDisplayInstance.CreateEnergy(transform.position);
     if (spawnPrefab)
     {
-      spawnPrefab.Instantiate(transform, false, true);
+      TransformUtils.Instantiate(spawnPrefab, transform, false, true);
     }
   }
 

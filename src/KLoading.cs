@@ -24,7 +24,7 @@ public class KLoading : MonoBehaviour
 		player = playerModel.GetComponentInChildren<Animator> ();
 		p = playerModel.transform.localPosition;
 
-		player.SetInteger(KPlayer.majorStateHash, (int)(KPlayer.MajorState.Run));
+		player.SetInteger(KPlayer.majorStateHash, (int)(KPlayer.PlayerState.Walk));
 		originX = playerModel.transform.localPosition.x;
         if (KAssetManager.Instance)
         {

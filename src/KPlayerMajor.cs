@@ -336,6 +336,9 @@ public class KPlayerMajor : KPlayer
             return;
         }
 
+        // Raised before invulnerability is checked, so a shield learns of the hit it blocks.
+        RaisePreTakeDamageEvent();
+
         // A hard landing sheds every mount and companion in one step, via TryDetachAll. Only when
         // there is none to shed does the player switch to the piledrive form. Either way, no
         // ordinary speed loss is applied.
@@ -546,6 +549,7 @@ public class KPlayerMajor : KPlayer
 
     public virtual void OnJump()
     {
+         RaiseLiftOffEvent();
          RaiseJumpEvent();
     }
 
@@ -1093,6 +1097,25 @@ public class KPlayerMajor : KPlayer
     public bool TryDetachAll()
     {
         return TryDetachAll_P();
+    }
+
+    /// <summary>
+    /// Ends a knocked-down form (tumble, piledrive). If it is in control, the normal form gets up
+    /// where it lies and takes over; a dropped companion's body just goes.
+    /// </summary>
+    protected void GetUp()
+    {
+        KPlayerMajor player = majorPlayer;
+        if (this == Instance && player)
+        {
+            ReplaceInstance(player);
+            player.transform.position = _transform.position;
+            player.transform.rotation = _transform.rotation;
+            player.active = true;
+            player.velocity = velocity;
+            RaiseGetUpEvent(player);
+        }
+        active = false;
     }
 
     protected virtual void OnMount() { }

@@ -318,7 +318,7 @@ public class KSpawner : MonoBehaviour
 	protected virtual void Awake()
 	{
 		// Only the primary spawner on the main layer becomes Instance.
-		if (terrainLayer == KTerrainLayer.KMain && isPrimary)
+		if (terrainLayer == KTerrainLayer.kGame && isPrimary)
 			Instance = this;
 	}
 	

@@ -169,7 +169,7 @@ public class KStuntSlide : KStunt
 		// A positive dot product with up means the normal has an upward part. Floors and slopes
 		// count; walls and ceilings do not.
 		if ( collision.surfaceInfo &&
-            collision.surfaceInfo.surfaceObj && player.category == KContactCategory.Player && Vector3.Dot(collision.normal, Vector3.up) > 0.0f)
+            collision.surfaceInfo.surfaceObj && player.category == KPlayer.Category.PlayerMajor && Vector3.Dot(collision.normal, Vector3.up) > 0.0f)
 		{
 			_lastSurfaceObj = collision.surfaceInfo.surfaceObj;
 			ContactSurface( player );

@@ -23,7 +23,7 @@ public class KTutorial : MonoBehaviour
 	[Serializable]
 	public class TutorialInfo
 	{
-		public NewbieGuideWidget.j widgetType;
+		public NewbieGuide.widget widgetType;
 		public string containKey;
 	}
 
@@ -103,7 +103,7 @@ public class KTutorial : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	public NewbieGuideWidget.j GetWidgetType(string itemName)
+	public NewbieGuide.widget GetWidgetType(string itemName)
 	{
 		foreach (var iter in tutorialInfos)
 		{
@@ -113,7 +113,7 @@ public class KTutorial : MonoBehaviour
 				return (iter.widgetType);
 		}
 
-		return (NewbieGuideWidget.j.nothing);
+		return (NewbieGuide.widget.nothing);
 	}
 
 	public virtual void MigrateToArchive(KArchive archive)
@@ -158,7 +158,7 @@ public class KTutorial : MonoBehaviour
 			{
 				_itemNameList.Add(go.name);
 
-				NewbieGuideWidget.instance.Show(GetWidgetType(go.name), go);
+				NewbieGuide.instance.Show(GetWidgetType(go.name), go);
 			}
 		}
 	}

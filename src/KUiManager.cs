@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class KUiManager : NGUIController
 {
+	public static KUiManager Instance;
+
 	public UILabel coinLabel;
 	public UILabel scoreLabel;
 	public UILabel comboLabel;
@@ -239,6 +241,21 @@ public class KUiManager : NGUIController
 	{
 		base.Awake();
 		instance = this;
+		Instance = this;
+	}
+
+	// Blocks (or frees) input under in-game popups with the shield, as NGUIWidget does under the
+	// first window.
+	public void Shield(bool flag)
+	{
+		if (flag)
+		{
+			ShieldWidget.instance.Open();
+		}
+		else
+		{
+			ShieldWidget.instance.Close();
+		}
 	}
 
 	public void Start()

@@ -58,7 +58,7 @@ public class MainUIController : NGUIController
             GameObject player = Instantiate(KPlayerManager.Instance.GetPlayerModel(playerNameArr[i])) as GameObject;
             player.transform.localScale = playerArrScale;
             Animator playerAnim = player.GetComponentInChildren<Animator>();
-            playerAnim.SetInteger(KPlayer.majorStateHash, (int)KPlayer.MajorState.run);
+            playerAnim.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Walk);
             player.transform.parent = playerArr[i].transform;
             player.transform.localRotation = Quaternion.Euler(new Vector3(0, -90, 0));
             player.transform.localPosition = Vector3.zero;

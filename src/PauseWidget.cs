@@ -99,7 +99,7 @@ public class PauseWidget : NGUIWidget {
     }
     
     private void OnStateChange(int state) {
-        if (state == (int) KGameManager.EState.PauseState) {
+        if (state == (int) KGameManager.State.Paused) {
             // Range(0,100) gives 0–99, so a config ratio of 30 shows the ad about 30% of the time.
             // A ratio of 0 never shows it, and 100 or more always does.
             int value = UnityEngine.Random.Range(0, 100);
@@ -117,7 +117,7 @@ public class PauseWidget : NGUIWidget {
             // The panel opens after any ad requests, on entering the pause state. Returning to
             // gameplay closes it.
             Open();
-        } else if (state == (int) KGameManager.EState.GameplayState) {
+        } else if (state == (int) KGameManager.State.Playing) {
             Close();
         }
     }

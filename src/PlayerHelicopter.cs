@@ -9,7 +9,7 @@ public class PlayerHelicopter : KPlayerMajor
     public float maxHeightAboveTerrainForInput;
     public ParticleSystem inputFxObj;
 
-    KPlayerControllerFlyer m_flyer;
+    KPlayerControllerFlyman m_flyer;
 
     public override float liftInput
     {
@@ -47,7 +47,7 @@ public class PlayerHelicopter : KPlayerMajor
     protected override void Awake()
     {
         base.Awake();
-        m_flyer = GetComponent<KPlayerControllerFlyer>();
+        m_flyer = GetComponent<KPlayerControllerFlyman>();
     }
 
     protected void Start()

@@ -88,7 +88,7 @@ public class SettleWidget : MonoBehaviour {
         }
         else
         {
-            VillageEndWidget.instance.Show();
+            VillageEndWidget.instance.Open();
         }
     }
 
@@ -175,16 +175,16 @@ public class SettleWidget : MonoBehaviour {
         failScoreLabel.text = KGameManager.Instance.gameScore.ToString();
 
         levelLabel.text = l.displayName;
-        switch (l.modeType)
+        switch ((l.modeType, l.subModeType))
         {
-            case KGameMode.ModeType.TimerScore:
+            case (KGameMode.ModeType.Timer, KGameMode.SubModeType.Score):
                 clock.SetActive(true);
                 flag.SetActive(false);
                 collectWidget.SetActive(false);
                 scoreWidget.SetActive(true);
                 scoreLabel1.text = l.gameMode.requiredScore.ToString();
                 break;
-            case KGameMode.ModeType.TimerCollect:
+            case (KGameMode.ModeType.Timer, KGameMode.SubModeType.Collect):
                 clock.SetActive(true);
                 flag.SetActive(false);
                 collectWidget.SetActive(true);
@@ -208,7 +208,7 @@ public class SettleWidget : MonoBehaviour {
                     }
                 }
                 break;
-            case KGameMode.ModeType.DistanceCollect:
+            case (KGameMode.ModeType.Distance, KGameMode.SubModeType.Collect):
                 clock.SetActive(false);
                 flag.SetActive(true);
                 collectWidget.SetActive(true);
@@ -230,7 +230,7 @@ public class SettleWidget : MonoBehaviour {
                     }
                 }
                 break;
-            case KGameMode.ModeType.DistancePlayerCount:
+            case (KGameMode.ModeType.Distance, KGameMode.SubModeType.Player):
                 clock.SetActive(false);
                 flag.SetActive(true);
                 collectWidget.SetActive(false);
@@ -398,7 +398,7 @@ public class SettleWidget : MonoBehaviour {
         KItemProduct ip = KLevelManager.Instance.loadLevel.unlockItems[0] as KItemProduct;
         unlockItem.spriteName = ip.iconName;
         unlockName.text = "赠送" + ip.displayName;
-        unlockCount.text = ip.defaultCount.ToString();
+        unlockCount.text = ip.giveCount.ToString();
         unlockItem.MakePixelPerfect();
         // Showing the gift also marks that item as used.
         ip.unUsed = false;

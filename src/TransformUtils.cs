@@ -60,6 +60,12 @@ public class TransformUtils
 		return null;
 	}
 
+	public static T Instantiate<T>(T prefab, Transform parent) where T : Component
+	{
+		// Parented and posed as the GameObject overload does.
+		return prefab ? Instantiate(prefab.gameObject, parent).GetComponent<T>() : null;
+	}
+
 	public static GameObject Instantiate(GameObject prefab, Transform parent, bool linked)
 	{
 		if (prefab)	

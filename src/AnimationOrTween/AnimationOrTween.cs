@@ -49,3 +49,9 @@ public enum Gender
 	MALE = 1, 				// 男
 	FEMALE = 2,				// 女
 }
+
+public enum AccountType
+{
+	ANONYMOUS = 0,			// 匿名
+	REGISTERED = 1,			// 注册
+}

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The run's player forms and caves, driven through the host's frame loop.
+public class GameplayTests
+{
+	private const float Dt = 0.02f;
+
+	private static GameObject PlayerPrefab<T>(string name, string playerName) where T : KPlayerMajor
+	{
+		GameObject prefab = Host.Prefab(name);
+		prefab.AddComponent<KPlayerController>();
+		prefab.AddComponent<T>().playerName = playerName;
+		Resources.Register("Prefabs/Player/" + name, prefab);
+		return prefab;
+	}
+
+	[Fact]
+	public void HazardHitTumblesTheMajorPlayerAndItGetsUp()
+	{
+		int errors = Host.errors.Count;
+		PlayerPrefab<KPlayerMajor>("tumbleTesterMajor", "tumbleTester");
+		PlayerPrefab<KPlayerTumble>("tumbleTesterTumble", "tumbleTester").GetComponent<KPlayerTumble>().tumbleDuration = 0.5f;
+		KGameMode.Instance = Host.Prefab("GameMode").AddComponent<KGameMode>();
+
+		// The scene's player manager, set up before it wakes.
+		GameObject managerObj = new GameObject("PlayerManager");
+		managerObj.SetActive(false);
+		KPlayerManager manager = managerObj.AddComponent<KPlayerManager>();
+		manager.playerCollections = new KPlayerManager.PlayerCollections[0];
+		manager.groupPlayers = new[] { "tumbleTester" };
+		manager.groupHorses = new string[0];
+		managerObj.SetActive(true);
+		manager.majorPlayerKey = "tumbleTester";
+		manager.active = true;
+
+		KPlayerMajor player = KPlayerManager.mainPlayer;
+		player.active = true;
+		KPlayerMajor.Instance = player;
+		Host.Step(Dt);
+		player.invulnerabilityTime = 0.0f;
+
+		var tumbles = new List<KPlayerMajor>();
+		var getUps = new List<KPlayerMajor>();
+		PlayerEventHandler<PlayerEventArgs> onTumble = (sender, args) => tumbles.Add(sender);
+		PlayerEventHandler<PlayerEventArgs> onGetUp = (sender, args) => getUps.Add((KPlayerMajor)args.data);
+		KPlayerMajor.PlayerTumbleEvent += onTumble;
+		KPlayerMajor.PlayerGetUpEvent += onGetUp;
+		try
+		{
+			// A rock right where the player runs.
+			GameObject rock = new GameObject("Rock");
+			rock.transform.position = player.position;
+			rock.AddComponent<BoxCollider>();
+			KHazard hazard = rock.AddComponent<KHazard>();
+			hazard.onHitBeHaviour = KHazard.HitBehaviour.Nothing;
+			hazard.speedImpact = 5.0f;
+			Host.Step(Dt);
+
+			KPlayerTumble tumble = player.tumblePlayer;
+			Assert.Same(tumble, KPlayerMajor.Instance);
+			Assert.True(tumble.active && tumble.gameObject.activeSelf);
+			Assert.False(player.active || player.gameObject.activeSelf);
+			Assert.Equal(new KPlayerMajor[] { tumble }, tumbles);
+
+			Host.Run(30, Dt);
+			Assert.Same(player, KPlayerMajor.Instance);
+			Assert.True(player.active && player.gameObject.activeSelf);
+			Assert.False(tumble.active || tumble.gameObject.activeSelf);
+			Assert.Equal(new KPlayerMajor[] { player }, getUps);
+			Assert.Single(tumbles);
+			Assert.Empty(Host.errors.Skip(errors));
+			Object.Destroy(rock);
+		}
+		finally
+		{
+			KPlayerMajor.PlayerTumbleEvent -= onTumble;
+			KPlayerMajor.PlayerGetUpEvent -= onGetUp;
+			manager.active = false;
+			Object.Destroy(player.gameObject);
+			Object.Destroy(player.tumblePlayer.gameObject);
+			Object.Destroy(managerObj);
+			KPlayerMajor.Instance = null;
+			Host.Step(Dt);
+		}
+	}
+
+	[Fact]
+	public void APointInsideACaveIsFoundInItByTheTerrain()
+	{
+		int errors = Host.errors.Count;
+		GameObject ground = new GameObject("Terrain");
+		ground.AddComponent<KSurfaceInfo>();
+		KTerrain terrain = ground.AddComponent<KTerrain>();
+		// Its Awake has registered it for its layer; its chunks (meshes, camera) are not under test.
+		terrain.enabled = false;
+
+		// A cave section: a roof from x 100 to 104, its ceiling at 6..8 and its top at 10..12.
+		GameObject cavePrefab = Host.Prefab("Cave");
+		KCave section = cavePrefab.AddComponent<KCave>();
+		section.segmentWidth = 2.0f;
+		section.topHeights = new[] { 10.0f, 12.0f, 10.0f };
+		section.bottomHeights = new[] { 6.0f, 8.0f, 6.0f };
+		GameObject cave = (GameObject)Object.Instantiate(cavePrefab, new Vector3(100.0f, 0.0f, 0.0f), Quaternion.identity);
+		Host.Step(Dt);
+
+		Assert.True(terrain.IsPointInCave(new Vector3(101.0f, 5.0f, 0.0f)));
+		Assert.False(terrain.IsPointInCave(new Vector3(101.0f, 9.0f, 0.0f)));
+		Assert.False(terrain.IsPointInCave(new Vector3(99.0f, 5.0f, 0.0f)));
+		Assert.True(terrain.IsPointAboveCave(new Vector3(103.0f, 11.0f, 0.0f)));
+
+		// Gone from the terrain once the section is.
+		Object.Destroy(cave);
+		Host.Step(Dt);
+		Assert.False(terrain.IsPointInCave(new Vector3(101.0f, 5.0f, 0.0f)));
+		Assert.Empty(Host.errors.Skip(errors));
+		Object.Destroy(ground);
+		Host.Step(Dt);
+	}
+}
