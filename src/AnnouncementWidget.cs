@@ -428,7 +428,7 @@ public class AnnouncementWidget : NGUIBuyWidget
 
         if (giveItem.giveLife > 0)
         {
-            giveLifeLabel.gameObject.SetActive(false);
+            giveLifeLabel.gameObject.SetActive(true);
         }
         else
         {

@@ -32,7 +32,7 @@ public class BuyItemWidget : NGUIBuyWidget
 			|| KConfig.Instance.version == KConfig.versionEnum.androidLiantong
 			|| KConfig.Instance.version == KConfig.versionEnum.androidYidong){
 			if(IArr.Length == 4){
-				ListUtils.RemoveLast(IArr);
+				System.Array.Resize(ref IArr, IArr.Length - 1);
 			}
 		}
 		// Remembered so Init and Buy() both act on the same entry of IPArr.

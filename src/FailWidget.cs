@@ -95,6 +95,7 @@ public class FailWidget : NGUIWidget {
 			ScoreSubMode();
 			break;
 		}
+		BuyItemInit();
 	}
 	public void openItems(){
 		BuyPropertyWidget.instance.Open();
@@ -226,6 +227,7 @@ public class FailWidget : NGUIWidget {
 		// After a successful purchase of the current item, it is marked as used.
 		if(ip != null && itemProduct.itemName == ip.itemName && flag){
 			ip.unUsed = false;
+			BuyItemInit();
 		}
 		
 	}

@@ -65,7 +65,7 @@ public class KComment : MonoBehaviour {
 	/// as used for the next four runs.
 	/// </summary>
 	public void IncrementRuns () {
-		_runsForReplay--;
+		_runsForReplay = PlayerPrefs.GetInt(category) - 1;
 		PlayerPrefs.SetInt(category, _runsForReplay);
 	}
 

@@ -1401,8 +1401,7 @@ public class KConfig : MonoBehaviour
         }
     }
     /// <summary>
-    /// Written under a "_yb" key with no Save call. Awake does not load it, so the field starts
-    /// false each launch.
+    /// Written under a "_yb" key with no Save call.
     /// </summary>
     private bool _hasGetNewYearDad2Reward;
     public bool hasGetNewYearDad2Reward
@@ -1415,7 +1414,7 @@ public class KConfig : MonoBehaviour
         }
     }
     /// <summary>
-    /// Like the flag above: "_yb" key, no immediate save, and not loaded in Awake.
+    /// Like the flag above: "_yb" key, no immediate save.
     /// </summary>
     private bool _hasGetNewYearDad3Reward;
     public bool hasGetNewYearDad3Reward
@@ -1428,8 +1427,7 @@ public class KConfig : MonoBehaviour
         }
     }
     /// <summary>
-    /// Saves immediately. Awake does not read "hasGetDadMovie_lxj", so the field starts false each
-    /// launch.
+    /// Saves immediately.
     /// </summary>
     private bool _hasGetDadMovie;
     public bool hasGetDadMovie
@@ -2060,6 +2058,10 @@ public class KConfig : MonoBehaviour
         _hasGetLaoNaiNaiReward = KGameState.GetInt("hasGetLaoNaiNaiReward_lxj") == -1;
         _hasGetBuDing = KGameState.GetInt("hasGetBuDing_lxj") == -1;
         _hasGetBaba3 = KGameState.GetInt("hasGetBaba3_yb") == -1;
+        _hasGetNewYearDad2Reward = KGameState.GetInt("hasGetNewYearDad2Reward_yb") == -1;
+        _hasGetNewYearDad3Reward = KGameState.GetInt("hasGetNewYearDad3Reward_yb") == -1;
+        _hasGetDadMovie = KGameState.GetInt("hasGetDadMovie_lxj") == -1;
+        _endlessTotalScore = KGameState.GetInt("endlessTotalScore");
         _hasChange_1 = KGameState.GetInt("hasChange_1cbb") == -1;
         _hasChange_2 = KGameState.GetInt("hasChange_2cbb") == -1;
         _hasChange_3 = KGameState.GetInt("hasChange_3cbb") == -1;

@@ -290,10 +290,10 @@ public class KEnergyFocuser : KFunction {
 			// seconds of game time.
 			_comboTimer -= Time.deltaTime;
 			if (_comboTimer <= 0) {
-				_combo = 0;
 				// Combo energy is added to the field directly, so it can pass the cap without a
 				// level up until energy is next set.
 				_energy += comboEnergy;
+				_combo = 0;
 				RaiseComboChangedEvent(0);
 			}
 		}		

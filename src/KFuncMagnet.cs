@@ -132,7 +132,7 @@ public class KFuncMagnet : KFunction {
     {
         Camera gameCamera = KGameCamera.GameCamera;
         float distance = -gameCamera.transform.position.z;
-        float speed = attractSpeed;
+        float speed = attractSpeedUi;
         int i = 0;
         while (i < _collectUiObjs.Count)
         {

@@ -266,7 +266,7 @@ public class KGoblin : MonoBehaviour {
   }
 
   private void Update() {
-    if (_goblinMajorState == State.None) {
+    if (_goblinMajorState == State.Idle) {
       idle = true;
       if (KPlayerMajor.Instance) {
         Vector3 delta = KPlayerMajor.Instance.transform.position - transform.position;

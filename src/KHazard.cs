@@ -123,6 +123,7 @@ public class KHazard : MonoBehaviour
         {
             KSpawnPool.Spawn(smashFxPrefab, _transform.position, _transform.rotation);
             KSpawnPool.Despawn(gameObject);
+            return;
         }
 
         if (hitFxPrefab)

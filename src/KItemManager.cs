@@ -318,7 +318,7 @@ public class KItemManager : MonoBehaviour
 		{
 			if(KPlatform.Instance)
 			{
-				KPlatform.Instance.MakePay(product.GetLevelInfoByLevel(nextLevelIdx + 1).idForLevelPayment );
+				KPlatform.Instance.MakePay(levelInfo.idForLevelPayment);
 			}
 		}
 		else

@@ -81,6 +81,7 @@ public class KLife : MonoBehaviour
             int reminder = second % recoverDuration;
 
             _recoverSeconds = recoverDuration - reminder;
+            _lastDateTime = _lastDateTime.AddSeconds(second - reminder);
             Life = Mathf.Clamp(g_life + count, 0, g_maxLife);
 
             if (g_life >= g_maxLife)

@@ -153,7 +153,7 @@ public class KParaglider : MonoBehaviour
 	{
 		get
 		{
-			return _suitNumber;
+			return KGameState.GetInt(category, 0);
 		}
 		// Also persists the choice under the category key in the game state.
 		set

@@ -304,7 +304,11 @@ public class KPlatform : MonoBehaviour
 
 	public void StartLocalNotification(int seconds)
 	{
-		_activity.Call("startLocalNotification", seconds);
+		// The settings' push switch decides whether the full-lives notice is scheduled.
+		if (KConfig.Instance.pushSwitch)
+		{
+			_activity.Call("startLocalNotification", seconds);
+		}
 	}
 
 	public void CancelLocalNotification()

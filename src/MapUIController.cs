@@ -513,6 +513,7 @@ public class MapUIController : NGUIController
             // least levelStartIndex + levelPosArr.Length entries.
             KLevel l = KLevelManager.Instance.levels[i + levelStartIndex];
             CreateLevelIcon(ref l, i);
+            PushIconInit(ref l, i);
         }
 
         for (int i = 0; i < levelPosArr.Length; i++)

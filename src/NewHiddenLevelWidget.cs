@@ -219,6 +219,9 @@ public class NewHiddenLevelWidget : NGUIWidget {
 			case "无尽模式白寺村":
 				k = "白寺村";
 				break;
+			case "无尽模式雪乡":
+				k = "雪乡";
+				break;
 			}
 			levelName.text = k;			
 		} else {

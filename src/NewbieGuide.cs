@@ -65,7 +65,7 @@ public class NewbieGuide : MonoBehaviour {
 
         // Widens the configured limit by half the UI height so the value is relative to the screen
         // edge; it is added once, in Start.
-        viewportLimit += KUiManager.realHW;
+        viewportLimit += KUiManager.realHH;
     }
 
     void Update()
@@ -92,7 +92,7 @@ public class NewbieGuide : MonoBehaviour {
             if (!flag)
             {
                 //判断是否显示
-                if (objPos.x < showX && objPos.y > -KUiManager.realHW)
+                if (objPos.x < showX && objPos.y > -KUiManager.realHH)
                 {
                     ShowWidget(w, ref flag);
                     w.transform.localPosition = objPos;
@@ -158,13 +158,11 @@ public class NewbieGuide : MonoBehaviour {
                             else
                             {
                                 longPressFinger.spriteName = "tap1";
-                                // Here fingerFlag flips only on the "tap1" branch, and the
-                                // pixel-perfect call below targets tapFinger, not longPressFinger.
-                                fingerFlag = !fingerFlag;
                             }
                             fingerTS = Time.realtimeSinceStartup;
+                            fingerFlag = !fingerFlag;
 
-                            tapFinger.MakePixelPerfect();
+                            longPressFinger.MakePixelPerfect();
                         }
 
                         if (Input.GetMouseButton(0) && Time.realtimeSinceStartup - newbieGuideTS > frezenDuration)

@@ -99,6 +99,7 @@ public class OTTEggsWidget : NGUIWidget {
                 GameObject item = TransformUtils.Instantiate(itemPrefab, grid);
                 // The row name is its index, which lets click handlers map a row back to eggArr.
                 item.name = i.ToString();
+                UIEventListener.Get(item.transform.Find("BuyButton").gameObject).onClick += (go) => Buy(KConfig.MyParse(go.transform.parent.name));
                 UIDragScrollView view = item.AddComponent<UIDragScrollView>();
                 view.scrollView = scrollView;
                 

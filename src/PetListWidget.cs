@@ -144,7 +144,7 @@ public class PetListWidget : NGUIBuyWidget
 		pets = KItemManager.Instance.GetPets();
 
 		if (grid.childCount > 0) {
-			for (int j=0; j<grid.childCount; j++){
+			for (int j=grid.childCount - 1; j>=0; j--){
 				NGUITools.DestroyImmediate(grid.GetChild(j).gameObject);
 			}
 		}

@@ -49,6 +49,7 @@ public class Prompt : MonoBehaviour
         {
             x = -x;
         }
+        transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
         heightH = 384f - heightMargin;
         heightL = -heightH;
 

@@ -71,7 +71,6 @@ public class SkillSplit : Skill {
 	public override void DisableSkill()
 	{
 		base.DisableSkill();
-		flag = false;
 		if (prefabArray.Length > 0)
 		{
 			for (int i=0; i<prefabArray.Length; i++)
@@ -79,6 +78,7 @@ public class SkillSplit : Skill {
 				DisablePrefab(i);
 			}
 		}
+		flag = false;
 	}
 	
 	private void DisablePrefab(int index)

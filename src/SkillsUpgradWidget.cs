@@ -844,6 +844,7 @@ public class SkillsUpgradWidget : NGUIBuyWidget
 				// The bonus outfit is looked up by the name "<player>_2"; the icon shows only when
 				// that outfit exists and is not owned.
 				string tempClothName = player + "_2";
+				tempClothesProduct = null;
 
 				for(int j = 0 ; j < _clothes.Length ; j ++)
 				{

@@ -59,8 +59,8 @@ public class newYearLifePage : NGUIBuyWidget
 
     public void ClickBuy()
     {
-        // Checks hasGotLifePack, while ButtonRefresh and playerBuyResponse use hasGotplayerPack.
-        if (KConfig.Instance.hasGotLifePack)
+        // Once the pack is granted, it cannot be bought again from here.
+        if (KConfig.Instance.hasGotplayerPack)
         {
             InfoWidget.instance.Open("你已经购买了哦！");
         }

@@ -101,9 +101,10 @@ public class starsRewardPage : NGUIWidget {
 		sprite.spriteName = _canGetReward ? "greenButton" : "UnlockerstarButton";
 
 		// Slot i shows rewards[_currentIndex].reward[i], so each reward group needs at least
-		// rewardsObj.Length entries.
+		// rewardsObj.Length entries; once all are claimed the slots are hidden.
 		for(int i = 0;i < rewardsObj.Length;i++){
-			rewardsObj[i].SetActive(true);
+			rewardsObj[i].SetActive(_currentIndex < rewardStars.Length);
+			if(_currentIndex >= rewardStars.Length) continue;
 			string name = string.Empty;
 			// "-1", "-2" and "-3" mean coins, gems and life; any other id is an item product id.
 			// GetReward uses the same codes.

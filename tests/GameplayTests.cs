@@ -103,7 +103,7 @@ public class GameplayTests
 		section.segmentWidth = 2.0f;
 		section.topHeights = new[] { 10.0f, 12.0f, 10.0f };
 		section.bottomHeights = new[] { 6.0f, 8.0f, 6.0f };
-		GameObject cave = (GameObject)Object.Instantiate(cavePrefab, new Vector3(100.0f, 0.0f, 0.0f), Quaternion.identity);
+		GameObject cave = KSpawnPool.Spawn(cavePrefab, new Vector3(100.0f, 0.0f, 0.0f), Quaternion.identity);
 		Host.Step(Dt);
 
 		Assert.True(terrain.IsPointInCave(new Vector3(101.0f, 5.0f, 0.0f)));
@@ -112,7 +112,7 @@ public class GameplayTests
 		Assert.True(terrain.IsPointAboveCave(new Vector3(103.0f, 11.0f, 0.0f)));
 
 		// Gone from the terrain once the section is.
-		Object.Destroy(cave);
+		KSpawnPool.Despawn(cave);
 		Host.Step(Dt);
 		Assert.False(terrain.IsPointInCave(new Vector3(101.0f, 5.0f, 0.0f)));
 		Assert.Empty(Host.errors.Skip(errors));

@@ -50,6 +50,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
+			return Clone(original, null, Quaternion.identity);
+		}
+
+		// The copy is placed before its Awake and OnEnable run, as in Unity.
+		private static Object Clone(Object original, Vector3? position, Quaternion rotation)
+		{
 			var go = original as GameObject;
 			if (go == null && original is Component)
 			{
@@ -65,6 +71,11 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>();
 			var clone = go.CloneHierarchy(null, map);
 			clone.name = go.name + "(Clone)";
+			if (position.HasValue)
+			{
+				clone.transform.position = position.Value;
+				clone.transform.rotation = rotation;
+			}
 			foreach (var pair in map)
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))
@@ -78,11 +89,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			var clone = Instantiate(original);
-			var t = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return clone;
+			return Clone(original, position, rotation);
 		}
 
 		// Copies serialized fields as Unity does: public ones and [SerializeField] ones, arrays, lists and

@@ -1,5 +1,6 @@
 // Stand-in for the phone behind AndroidJavaClass/AndroidJavaObject and its services, offline: nothing is paid, no ad, sign-in refused, no other app, no network, no online parameters; analytics kept in memory.
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 
 namespace UnityEngine
@@ -11,6 +12,9 @@ namespace UnityEngine
 
 		// The analytics events sent, each "event:label".
 		public static readonly List<string> events = new List<string>();
+
+		// The seconds until the scheduled local notification shows; 0 when none is scheduled.
+		public static int notification;
 
 		// The GameObject that gets the answers, as UnitySendMessage does.
 		private static string receiver;
@@ -53,7 +57,13 @@ namespace UnityEngine
 				case "getConfigParams":
 					return null;
 				case "getBackupPath":
-					return string.Empty;
+					return Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "backup")).FullName;
+				case "startLocalNotification":
+					notification = (int)args[0];
+					return null;
+				case "cancelLocalNotification":
+					notification = 0;
+					return null;
 				case "onEvent":
 					events.Add(string.Join(":", args));
 					return null;
