@@ -9,41 +9,49 @@ static class Program
 	const float Dt = 1.0f / 60.0f;
 	const string LevelName = "level 1";
 	const string PlayerName = "runner";
+	static GameObject startButton;
 
 	static int Main(string[] args)
 	{
-		// 1. Saves land in the folder given, else in a fresh temp folder.
+		// Saves land in the folder given, else in a fresh temp folder.
 		string data = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(data));
 		Console.WriteLine("data: " + Application.persistentDataPath);
 
-		// 3. What prefabs would hold: one level with its game mode, one player set.
+		// What the prefabs and the later scenes would hold.
 		RegisterPrefabs();
 		Host.scenes["loadScene"] = BuildLoadScene;
 		Host.scenes[LevelName] = BuildLevelScene;
 
-		// 2. The launch scene: KLaunch keeps its object (and the managers under it) across loads.
+		// The launch scene: KLaunch keeps its object (and the managers under it) across loads.
 		GameObject launch = new GameObject("Launch");
 		launch.SetActive(false);
 		launch.AddComponent<KLaunch>().mainScene = "mainScene";
 		Manager<KGameState>(launch);
 		Manager<KPlatform>(launch);
-		Manager<KConfig>(launch);
-		KItemManager items = Manager<KItemManager>(launch);
-		items.itemGroups = new[] { Group("cProps"), Group("characterSkill"), Group("endlessLevel") };
+		Manager<KConfig>(launch).allAndroidChannels = new KConfig.Channels[0];
+		// The item groups the start and the run read; the first hidden item frees a start once bought.
+		Manager<KItemManager>(launch).itemGroups = new[] { Group("hiddenItem", Product("hiddenItem1")), Group("characterSkill") };
 		Manager<KLife>(launch);
 		Manager<KLevelManager>(launch);
 		Manager<KAssetManager>(launch);
 		Manager<KSocialManager>(launch);
 		Manager<KPetManager>(launch);
+		Manager<KCDKey>(launch);
+		Manager<KLeaderBoard>(launch);
 		launch.SetActive(true);
 		Host.Run(2, Dt);
 
 		// The prepare screen's play button.
-		KLevelManager.Instance.StartLevel(LevelName);
 		int lives = KLife.Life;
+		KLevelManager.Instance.StartLevel(LevelName);
 		for (int frame = 0; frame < 60 * 20; frame++)
 		{
+			// The HUD's start button, once the level's scene is up.
+			if (frame == 30)
+			{
+				UICamera.Click(startButton);
+			}
 			// A tap (a press held for a few frames) every two seconds.
 			Input.SetMouseButton(0, frame % 120 < 6 && frame % 120 > 0);
 			Host.Step(Dt);
@@ -57,7 +65,7 @@ static class Program
 		{
 			Console.WriteLine("distance: " + game.gameDist + ", score: " + game.gameScore + ", coins: " + game.gameCoin);
 		}
-		Console.WriteLine("lives: " + KLife.Life + " (were " + lives + " after the start)");
+		Console.WriteLine("lives: " + KLife.Life + " (" + lives + " before the start)");
 		Console.WriteLine("level completed: " + (level && level.completed));
 		Console.WriteLine("errors: " + Host.errors.Count);
 		return Host.errors.Count == 0 ? 0 : 1;
@@ -70,9 +78,17 @@ static class Program
 		return go.AddComponent<T>();
 	}
 
-	static KItemManager.ItemGroup Group(string name)
+	static KItemManager.ItemGroup Group(string name, params KItem[] items)
 	{
-		return new KItemManager.ItemGroup { groupName = name, displayName = name, items = new KItem[0] };
+		return new KItemManager.ItemGroup { groupName = name, displayName = name, items = items };
+	}
+
+	static KItemProduct Product(string name)
+	{
+		KItemProduct item = Host.Prefab(name).AddComponent<KItemProduct>();
+		item.itemName = name;
+		item.androidProductInfo = new KItemProduct.ProductInfo();
+		return item;
 	}
 
 	static void RegisterPrefabs()
@@ -91,8 +107,19 @@ static class Program
 		mode.requiredItems = new string[0];
 		Resources.Register("Prefabs/Level/" + LevelName, levelObj);
 
+		// The level's own assets, which KLoadLevel puts in its scene: the ground with one gentle curve.
+		GameObject ground = Host.Prefab("Terrain");
+		ground.AddComponent<KSurfaceInfo>();
+		KTerrain terrain = ground.AddComponent<KTerrain>();
+		terrain.initialTerrainCurveParams = ground.AddComponent<KCurveParams>();
+		terrain.terrainCurveParamsArray = new[] { terrain.initialTerrainCurveParams };
+		Resources.Register("Level/" + LevelName + "/Terrain", ground);
+
+		// The run's functions (KFuncManager loads them): the character skill bonuses.
+		Resources.Register("Prefabs/System/Function/CharacterSkill", Host.Prefab("CharacterSkill").AddComponent<KFuncCharacterSkill>());
+
 		GameObject player = Host.Prefab(PlayerName);
-		player.AddComponent<KPlayerControllerRunner>();
+		player.AddComponent<KPlayerControllerRunner>().surfaceFxPrefabs = new KFxSurface[0];
 		player.AddComponent<KPlayerMajor>().playerName = PlayerName;
 		Resources.Register("Prefabs/Player/" + PlayerName, player);
 	}
@@ -112,7 +139,7 @@ static class Program
 		screen.SetActive(true);
 	}
 
-	// The level's scene: the run's managers, the camera, the ground and the player.
+	// The level's scene: the run's managers, the camera, the intro plane, and the HUD's start button.
 	static void BuildLevelScene()
 	{
 		GameObject camera = new GameObject("Camera");
@@ -124,11 +151,24 @@ static class Program
 		KPlayerManager players = world.AddComponent<KPlayerManager>();
 		players.initPlayer = PlayerName;
 		players.groupPlayers = new[] { PlayerName };
-		players.groupHorses = new string[0];
+		players.groupHorses = new[] { "horse1,horse2" };
 		players.playerCollections = new KPlayerManager.PlayerCollections[0];
-		world.AddComponent<KInputManager>();
 		world.AddComponent<KGameManager>();
+		world.AddComponent<KFuncManager>();
 		world.AddComponent<KLoadLevel>();
+		// The plane the team rides in on: its seats and the team's plane models.
+		PlanePlayers plane = new GameObject("Plane").AddComponent<PlanePlayers>();
+		plane.playerTransform = new[] { new GameObject("Seat0"), new GameObject("Seat1"), new GameObject("Seat2"), new GameObject("Seat3") };
+		plane.prefabs = new GameObject[11];
+		for (int i = 0; i < plane.prefabs.Length; i++)
+		{
+			plane.prefabs[i] = Host.Prefab("model" + i + "Plane");
+		}
+		KUiManager ui = new GameObject("HUD").AddComponent<KUiManager>();
+		ui.jumpButton = new GameObject("Jump");
+		startButton = new GameObject("Start");
+		// The button's message (NGUI's UIButtonMessage) calls OnStartBtn with the button.
+		UIEventListener.Get(startButton).onClick = go => ui.SendMessage("OnStartBtn", go);
 		world.SetActive(true);
 	}
 }

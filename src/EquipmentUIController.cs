@@ -1068,6 +1068,7 @@ public class EquipmentUIController : NGUIController
 				}
 				// The bonus outfit for a character is named the player key plus "_2".
 				string itemName = player + "_2";
+				this.tempClothesProduct = null;
 				for (int k = 0; k < this._clothes.Length; k++)
 				{
 					if (this._clothes[k].itemName == itemName)

@@ -9,7 +9,8 @@ public class KItemGift : KItemProduct
         get { return KGameState.GetString("ItemGT"); }
     }
 
-    public override string propID { get { return "ItemGift"; } }
+    // Each gift is saved apart: the new-player gift and the value pack are bought once each.
+    public override string propID { get { return "ItemGift" + itemName; } }
 
     public override bool Buy()
     {

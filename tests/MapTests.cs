@@ -38,23 +38,36 @@ public class MapTests : IDisposable
 		T w = root.AddComponent<T>();
 		w.widget = new GameObject("widget");
 		w.widget.transform.parent = root.transform;
-		new GameObject("bg").AddComponent<UISprite>().transform.parent = w.widget.transform;
-		w.widget.GetComponentInChildren<UISprite>().depth = 1;
+		UISprite bg = new GameObject("bg").AddComponent<UISprite>();
+		bg.transform.parent = w.widget.transform;
+		bg.depth = 1;
+		w.widget.SetActive(false);
 		Fill(w, w.widget.transform);
 		setup?.Invoke(w);
 		root.SetActive(true);
 		return w;
 	}
 
+	T Inactive<T>(string name) where T : Component
+	{
+		GameObject go = Make(name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
 	public MapTests()
 	{
 		Host.errors.Clear();
 		KGameState.Synchronise();
+		GameObject cam = Make("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
 		Make("KPlatform").AddComponent<KPlatform>();
-		Make("KConfig").AddComponent<KConfig>();
 		Make("NGUIUtils").AddComponent<NGUIUtils>().altlas = new UIAtlas[0];
-		KItemManager items = Make("KItemManager").AddComponent<KItemManager>();
-		items.itemGroups = new[] { new KItemManager.ItemGroup { groupName = NGUIBuyWidget.GemGroup, items = new KItem[0] } };
+		Inactive<KConfig>("KConfig").allAndroidChannels = new KConfig.Channels[0];
+		Inactive<KItemManager>("KItemManager").itemGroups = new[] { new KItemManager.ItemGroup { groupName = NGUIBuyWidget.GemGroup, items = new KItem[0] } };
+		foreach (GameObject go in made)
+			go.SetActive(true);
 		NGUIController.instance = Make("UI Root").AddComponent<NGUIController>();
 		Window<ShieldWidget>("ShieldWidget");
 		Window<InfoWidget>("InfoWidget");
@@ -75,13 +88,12 @@ public class MapTests : IDisposable
 		foreach (string n in new[] { "DateLabel", "CountLabel" })
 			Host.Prefab(n).AddComponent<UILabel>().transform.parent = item.transform;
 		Host.Prefab("Icon").AddComponent<UISprite>().transform.parent = item.transform;
-		DailyBonusWidget.bonusEnum[] kinds = { DailyBonusWidget.bonusEnum.coin, DailyBonusWidget.bonusEnum.gem, DailyBonusWidget.bonusEnum.life };
 		return Window<DailyBonusWidget>("DailyBonusWidget", d =>
 		{
 			d.itemPrefab = item;
 			d.itemArr = new DailyBonusWidget.DailyBonusItem[7];
 			for (int i = 0; i < 7; i++)
-				d.itemArr[i] = new DailyBonusWidget.DailyBonusItem { bonus = kinds[i % 3], number = 10 * (i + 1) };
+				d.itemArr[i] = new DailyBonusWidget.DailyBonusItem { bonus = i % 2 == 0 ? DailyBonusWidget.bonusEnum.coin : DailyBonusWidget.bonusEnum.gem, number = 10 * (i + 1) };
 		});
 	}
 
@@ -127,8 +139,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void StarMilestoneClaimedOnceAndPageRefreshesAfterTheLast()
 	{
-		MapUIController map = Make("Map").AddComponent<MapUIController>();
-		map.gameObject.SetActive(false);
+		MapUIController map = Inactive<MapUIController>("Map");
 		NGUIController ui = NGUIController.instance;
 		AnnouncementWidget notice = Window<AnnouncementWidget>("AnnouncementWidget");
 		KConfig.Instance.allStars = 12;
@@ -188,6 +199,146 @@ public class MapTests : IDisposable
 		Assert.False(LoadingWidget.instance.widget.activeSelf);
 		Assert.Equal("网络错误", InfoWidget.instance.helpDesc.text);
 		Assert.Equal(coins, KGameState.Coin);
+		Assert.Empty(Host.errors);
+	}
+
+	T Product<T>(string name, int pack = 1, float cost = 0) where T : KItemProduct
+	{
+		T p = Make(name).AddComponent<T>();
+		p.itemName = name;
+		p.itemLevels = new KItemProduct.LevelInfo[0];
+		p.androidProductInfo = new KItemProduct.ProductInfo { packCount = pack, packCost = cost, currency = KItemProduct.Currency.Gem };
+		KGameState.SetString(p.propID, string.Empty);
+		return p;
+	}
+
+	// The item manager a scene holds, with the given groups and one gem pack.
+	void Items(params KItemManager.ItemGroup[] groups)
+	{
+		KItemManager m = Inactive<KItemManager>("KItemManager (map)");
+		List<KItemManager.ItemGroup> all = new List<KItemManager.ItemGroup>(groups);
+		all.Add(new KItemManager.ItemGroup { groupName = NGUIBuyWidget.GemGroup, items = new KItem[] { Product<KItemPack>("gemPack 2", 1, 6) } });
+		m.itemGroups = all.ToArray();
+		m.gameObject.SetActive(true);
+	}
+
+	static KItemManager.ItemGroup Group(string name, params KItem[] items)
+	{
+		return new KItemManager.ItemGroup { groupName = name, items = items };
+	}
+
+	// Levels 1 to 10 as the level prefabs hold them, each needing the one before; level 1 saved with its best score.
+	static void Levels(int score1)
+	{
+		for (int i = 1; i <= 10; i++)
+		{
+			string name = "level " + i;
+			KGameState.SetString(name, i == 1 ? score1.ToString() : string.Empty);
+			if (Resources.Load<KLevel>("Prefabs/Level/" + name) != null)
+				continue;
+			KLevel l = Host.Prefab(name).AddComponent<KLevel>();
+			l.levelName = name;
+			l.displayName = i.ToString();
+			l.requiredLevelName = i == 1 ? null : "level " + (i - 1);
+			l.requiredItems = l.unlockItems = new KItem[0];
+			l.gradeInfo = new[] { 10, 20, 30, 40, 50, 60 };
+			GameObject mode = Host.Prefab("GameMode");
+			mode.transform.parent = l.transform;
+			KGameMode m = mode.AddComponent<KGameMode>();
+			m.requiredItems = new string[0];
+			Resources.Register("Prefabs/Level/" + name, l);
+		}
+	}
+
+	// A level icon prefab: Button (the LevelUI) with its label, background and stars.
+	static GameObject Icon(string name)
+	{
+		GameObject icon = Host.Prefab(name);
+		GameObject button = Host.Prefab("Button");
+		button.transform.parent = icon.transform;
+		button.AddComponent<LevelUI>();
+		Host.Prefab("Label").AddComponent<UILabel>().transform.parent = button.transform;
+		Host.Prefab("Background").AddComponent<UISprite>().transform.parent = button.transform;
+		Host.Prefab("Sprite (stars)").AddComponent<UISprite>().transform.parent = button.transform;
+		return icon;
+	}
+
+	// The first map as its scene holds it, its three icons built by its own Start.
+	MapUIController Map()
+	{
+		GameObject root = Make("Map");
+		root.SetActive(false);
+		MapUIController map = Fill(root.AddComponent<MapUIController>(), root.transform);
+		map.levelPosArr = new[] { new Vector3(0, 0, 0), new Vector3(100, 0, 0), new Vector3(200, 0, 0) };
+		map.endlessPosArr = new Vector3[0];
+		map.endlessT = new Transform[0];
+		map.jumpButtons = new GameObject[0];
+		map.gameFx = new[] { Make("fx") };
+		map.completedLevel = Icon("completed");
+		map.currLevel = Icon("current");
+		map.lockedLevel = Icon("locked");
+		map.tapSprite.AddComponent<UISprite>();
+		new GameObject("mark").transform.parent = map.freeOTTButton.transform;
+		map.freeOTTButton.AddComponent<UILabel>();
+		map.zooButton.gameObject.AddComponent<UISprite>();
+		root.SetActive(true);
+		DragController drag = Inactive<DragController>("Drag");
+		drag.map = new DragController.Level { levelObj = Make("mapObj"), XFactor = 1 };
+		drag.gameObject.SetActive(true);
+		return map;
+	}
+
+	[Fact]
+	public void AStarGatedLevelUnlocksOnlyWithEnoughStars()
+	{
+		// Level 1 done with full marks: 3 stars. Level 2's gate asks 3 stars, level 3's asks 4.
+		Levels(61);
+		KItemUnlockLevel[] gates = { Product<KItemUnlockLevel>("unlock 2", -1, 30), Product<KItemUnlockLevel>("unlock 3", -1, 50) };
+		for (int i = 0; i < 2; i++)
+		{
+			gates[i].requiredStars = 3 + i;
+			gates[i].unlockLevel = Resources.Load<KLevel>("Prefabs/Level/level " + (i + 2));
+		}
+		KItem[] props = { Product<KItemProduct>("basket"), Product<KItemProduct>("clock"), Product<KItemProduct>("speed"), Product<KItemProduct>("magnet") };
+		Items(Group("levelUnlocker", gates), Group("endlessLevel"), Group("hiddenItem", Product<KItemProduct>("infinite")), Group("nonCProps", props), Group("bottle", Product<KItemProduct>("bottle")));
+		Make("KLevelManager").AddComponent<KLevelManager>();
+		Make("KLife").AddComponent<KLife>();
+		Make("KSocialManager").AddComponent<KSocialManager>();
+		Make("KCDKey").AddComponent<KCDKey>();
+		UnlockerLevelWidget unlocker = Window<UnlockerLevelWidget>("UnlockerLevelWidget");
+		Window<AnnouncementWidget>("AnnouncementWidget");
+		KLaunch.isAreadyActivity = true;
+		KConfig.Instance.hasShowTheFree = false;
+		Host.Step(0.02f);
+
+		// Tapping level 3 on the map: too few stars, so the unlock window offers it for gems.
+		MapUIController map = Map();
+		Host.Step(0.02f);
+		foreach (var e in Host.errors) Console.WriteLine("ERR " + e);
+		Assert.Equal(3, KConfig.Instance.allStars);
+		map.levels[2].transform.Find("Button").GetComponent<LevelUI>().OnClickT();
+		Assert.True(unlocker.widget.activeSelf);
+		Assert.Equal("需要4颗星星", unlocker.requireStarString.text);
+		Assert.Equal("3", unlocker.possessStar.text);
+		Assert.Equal("50", unlocker.price.text);
+		Assert.False(gates[1].purchased);
+
+		// Coming back with "next" to level 2: enough stars, so its gate is passed and its particles play.
+		UnityEngine.Object.DestroyImmediate(map.gameObject);
+		KLaunch.bTapNextToReturnMapUI = true;
+		KLaunch.prepareLevelName = "level 2";
+		try
+		{
+			map = Map();
+			map.delayTime = 100;
+			Host.Step(0.02f);
+		}
+		finally
+		{
+			KLaunch.bTapNextToReturnMapUI = false;
+		}
+		Assert.True(gates[0].purchased);
+		Assert.True(map.shouldPlayParticle);
 		Assert.Empty(Host.errors);
 	}
 }

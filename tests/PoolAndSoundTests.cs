@@ -51,9 +51,12 @@ public class PoolAndSoundTests
 	public void SoundSwitchesSurviveARestart()
 	{
 		// KConfig as the launch scene holds it; the settings screen reads only its lowSwitch.
-		GameObject config = new GameObject("KConfig");
-		config.SetActive(false);
-		KConfig.Instance = config.AddComponent<KConfig>();
+		if (!KConfig.Instance)
+		{
+			GameObject config = new GameObject("KConfig");
+			config.SetActive(false);
+			KConfig.Instance = config.AddComponent<KConfig>();
+		}
 		KSoundManager.AudioEnable = true;
 		KSoundManager.MusicEnable = true;
 		KSoundManager.PlayMusic(new AudioClip(), false);

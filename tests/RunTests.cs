@@ -9,9 +9,9 @@ public class RunTests
 	private const float Dt = 0.02f;
 	private static KLevel[] _levels;
 
-	private static KItemProduct Product(string name, int count)
+	private static T Product<T>(string name, int count) where T : KItemProduct
 	{
-		KItemProduct item = Host.Prefab(name).AddComponent<KItemProduct>();
+		T item = Host.Prefab(name).AddComponent<T>();
 		item.itemName = name;
 		item.androidProductInfo = new KItemProduct.ProductInfo();
 		KGameState.SetString(item.propID, count + ",0");
@@ -42,38 +42,32 @@ public class RunTests
 	// prop at its index, the hidden continue item), the levels, and the managers that keep them.
 	private static GameObject Launch(out KItemProduct prop)
 	{
-		KItemProduct[] props = Enumerable.Range(0, 4).Select(i => Product("runProp" + i, 2)).ToArray();
+		GameObject launch = new GameObject("Launch");
+		UnityEngine.Object.DontDestroyOnLoad(launch);
+		launch.AddComponent<KGameState>();
+		launch.SetActive(false);
+		KItemProduct[] props = { Product<KItemMagnet>("magnet", 2), Product<KItemClock>("clock", 2), Product<KItemAccelerator>("speed", 2), Product<KItemBasket>("basket", 2) };
 		if (_levels == null)
 		{
 			_levels = new[] {
-				Level("level 901", null, KGameMode.ModeType.Timer, props[(int)ItemID.Fly]),
+				Level("level 901", null, KGameMode.ModeType.Timer, props[0]),
 				Level("level 902", "level 903", KGameMode.ModeType.Timer),
 				Level("level 903", "level 902", KGameMode.ModeType.Timer),
 			};
 		}
-		_levels[0].requiredItems = new KItem[] { props[(int)ItemID.Fly] };
-		prop = props[(int)ItemID.Fly];
-		GameObject launch = new GameObject("Launch");
-		launch.SetActive(false);
-		UnityEngine.Object.DontDestroyOnLoad(launch);
-		launch.AddComponent<KConfig>();
+		_levels[0].requiredItems = new KItem[] { props[0] };
+		prop = props[0];
+		launch.AddComponent<KPlatform>();
+		launch.AddComponent<KConfig>().allAndroidChannels = new KConfig.Channels[0];
 		launch.AddComponent<KItemManager>().itemGroups = new[] {
 			new KItemManager.ItemGroup { groupName = "cProps", items = props },
-			new KItemManager.ItemGroup { groupName = "hiddenItem", items = new KItem[] { Product("runHidden", 0) } },
+			new KItemManager.ItemGroup { groupName = "characterSkill", items = new KItem[0] },
+			new KItemManager.ItemGroup { groupName = "hiddenItem", items = new KItem[] { Product<KItemContinueKey>("hidden", 0) } },
 		};
 		launch.AddComponent<KLife>();
 		launch.AddComponent<KLevelManager>();
 		launch.SetActive(true);
 		Host.Step(Dt);
-		return launch;
-	}
-
-	[Fact]
-	public void ALockedLevelIsRefusedAndAnOpenOneTakesALifeAndTheChosenProp()
-	{
-		int errors = Host.errors.Count;
-		KItemProduct prop;
-		GameObject launch = Launch(out prop);
 		Host.scenes["loadScene"] = () =>
 		{
 			GameObject obj = new GameObject("Loading");
@@ -83,9 +77,27 @@ public class RunTests
 			loading.playerModel.AddComponent<Animator>();
 			loading.progressBar = obj.AddComponent<UISlider>();
 			loading.guide = obj.AddComponent<UITexture>();
-			loading.guideArr = new Texture[] { new Texture2D(1, 1) };
+			loading.guideArr = new Texture[] { new Texture() };
 			obj.SetActive(true);
 		};
+		Host.scenes["level 901"] = LevelScene;
+		return launch;
+	}
+
+	private static void Close(GameObject launch)
+	{
+		Host.scenes.Remove("loadScene");
+		Host.scenes.Remove("level 901");
+		Application.LoadLevel("empty");
+		UnityEngine.Object.DestroyImmediate(launch);
+	}
+
+	[Fact]
+	public void ALockedLevelIsRefusedAndAnOpenOneTakesALifeAndTheChosenProp()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
 		try
 		{
 			int lives = KLife.Life;
@@ -99,20 +111,171 @@ public class RunTests
 			KLevelManager.Instance.StartLevel("level 901");
 			Assert.Equal(lives - 1, KLife.Life);
 			Assert.Equal(1, prop.currentCount);
-			Assert.True(KConfig.Instance.isUseFly);
 			KGameMode mode = KLevelManager.Instance.gameMode;
 			Assert.Equal(new[] { 100, 200, 300 }, mode.gradesInfo);
-			Assert.Single(mode.GetComponentsInChildren<KItemProduct>());
-			Host.Step(Dt);
 			Assert.Equal("loadScene", Application.loadedLevelName);
-			Host.Run(3, Dt);
+			Host.Step(Dt);
+			Assert.Same(mode.GetComponentInChildren<KItemMagnet>(), KItemMagnet.Instance);
 			Assert.Equal("level 901", Application.loadedLevelName);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
 		{
-			Host.scenes.Remove("loadScene");
-			UnityEngine.Object.DestroyImmediate(launch);
+			Close(launch);
+		}
+	}
+
+	// The objects the level's scene holds: the game manager, the player set with its one runner, the
+	// stunt that scores pickups, the character skills, and a coin on the player's way.
+	private static void LevelScene()
+	{
+		if (Resources.Load("Prefabs/Player/runTester") == null)
+		{
+			GameObject player = Host.Prefab("runTester");
+			player.AddComponent<KPlayerControllerRunner>().surfaceFxPrefabs = new KFxSurface[0];
+			player.AddComponent<KPlayerMajor>().playerName = "runTester";
+			Resources.Register("Prefabs/Player/runTester", player);
+			KStuntCollect stunt = Host.Prefab("CollectStunt").AddComponent<KStuntCollect>();
+			stunt.singleDescriptors = new[] { new KStuntCollect.Descriptor { category = "coin", score = 100 } };
+			stunt.groupDescriptors = new KStuntCollect.Descriptor[0];
+			Resources.Register("Prefabs/System/Stunt/CollectStunt", stunt);
+		}
+		GameObject scene = new GameObject("Game");
+		scene.SetActive(false);
+		KPlayerManager manager = scene.AddComponent<KPlayerManager>();
+		manager.playerCollections = new KPlayerManager.PlayerCollections[0];
+		manager.groupPlayers = new[] { "runTester" };
+		manager.groupHorses = new string[0];
+		scene.AddComponent<KGameManager>();
+		scene.AddComponent<KStuntManager>();
+		scene.SetActive(true);
+		manager.majorPlayerKey = "runTester";
+		new GameObject("Skills").AddComponent<KFuncCharacterSkill>();
+		GameObject coin = new GameObject("Coin");
+		coin.AddComponent<KCoin>().category = "coin";
+		coin.transform.position = new Vector3(3, 0, 0);
+	}
+
+	[Fact]
+	public void ARunUnderTapsScoresAndATimerLevelEndsWithItsBestScoreSaved()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		bool timeOver = false;
+		Action onTimeOver = () => timeOver = true;
+		KGameMode.TimeOver += onTimeOver;
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 901");
+			Host.Run(3, Dt);
+			KGameManager game = KGameManager.Instance;
+			Assert.Equal("level 901", Application.loadedLevelName);
+			game.StartGame(Vector3.zero);
+			KPlayerMajor player = KPlayerMajor.Instance;
+			Assert.True(game.gamePlaying);
+			Input.SetMouseButton(0, true);
+			Host.Step(Dt);
+			Input.SetMouseButton(0, false);
+			Assert.True(player.liftInput > 0);
+			Host.Run(20, Dt);
+			Assert.True(player.position.x > 0 && game.gameDist > 0);
+			Assert.Equal(1, game.gameCoin);
+			Assert.Equal(100, game.gameScore);
+			Assert.False(timeOver);
+
+			Host.Run(200, Dt);
+			Assert.True(timeOver);
+			Assert.True(game.gameStoped);
+			KGameManager.Instance.AddScore(150, 1, null);
+			game.FinishGame();
+			Assert.True(game.gameFinished);
+			KLevel level = KLevelManager.Instance.loadLevel;
+			Assert.True(level.completed);
+			Assert.Equal(250, level.highestScore);
+			Assert.Equal(2, level.highestGrade);
+			Assert.Equal("250", KGameState.GetString("level 901"));
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KGameMode.TimeOver -= onTimeOver;
+			Close(launch);
+		}
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndResumeRestartsIt()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		var states = new System.Collections.Generic.List<int>();
+		Action<int> onState = states.Add;
+		KGameManager.StateChangedEvent += onState;
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 901");
+			Host.Run(3, Dt);
+			KGameManager.Instance.StartGame(Vector3.zero);
+			Host.Run(5, Dt);
+			KGameManager.Instance.PauseGame();
+			float time = Time.time, x = KPlayerMajor.Instance.position.x, left = KGameMode.Instance.remainTime;
+			Host.Run(10, Dt);
+			Assert.True(KGameManager.Instance.gamePaused);
+			Assert.Equal(0, Time.timeScale);
+			Assert.Equal(time, Time.time);
+			Assert.Equal(x, KPlayerMajor.Instance.position.x);
+			Assert.Equal(left, KGameMode.Instance.remainTime);
+
+			KGameManager.Instance.PauseGame();
+			Host.Run(5, Dt);
+			Assert.True(KGameManager.Instance.gamePlaying);
+			Assert.True(Time.time > time && KPlayerMajor.Instance.position.x > x && KGameMode.Instance.remainTime < left);
+			Assert.Equal(new[] { (int)KGameManager.State.Playing, (int)KGameManager.State.Paused, (int)KGameManager.State.Playing }, states.Skip(states.Count - 3));
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KGameManager.StateChangedEvent -= onState;
+			Close(launch);
+		}
+	}
+
+	[Fact]
+	public void AnIdleGoblinStaysAliveUntilScared()
+	{
+		int errors = Host.errors.Count;
+		GameObject obj = new GameObject("Goblin");
+		obj.SetActive(false);
+		obj.AddComponent<Animator>();
+		obj.AddComponent<KPlayerController>();
+		KGoblin goblin = obj.AddComponent<KGoblin>();
+		goblin.diedDuration = 0.5f;
+		goblin.scareDuration = 10.0f;
+		goblin.idleMinorStateMax = 2;
+		obj.SetActive(true);
+		GameObject runner = new GameObject("Runner");
+		try
+		{
+			Host.Run(100, Dt);
+			Assert.True(goblin.idle && obj.activeSelf && !goblin.died);
+
+			// A fast player close by scares it; it never dies of itself.
+			runner.AddComponent<KPlayerController>();
+			KPlayerMajor player = runner.AddComponent<KPlayerMajor>();
+			KPlayerMajor.Instance = player;
+			player.transform.position = new Vector3(1, 0, 0);
+			player.velocity = new Vector3(20, 0, 0);
+			Host.Step(Dt);
+			Assert.True(goblin.scare && obj.activeSelf);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPlayerMajor.Instance = null;
+			UnityEngine.Object.DestroyImmediate(runner);
+			UnityEngine.Object.DestroyImmediate(obj);
 		}
 	}
 }

@@ -87,19 +87,9 @@ namespace UnityEngine
 			return owner.GetComponentInParent<T>();
 		}
 
-		public bool CompareTag(string value)
-		{
-			return owner.CompareTag(value);
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			owner.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.BroadcastMessage(methodName, value, options);
 		}
 
 		internal virtual bool isEnabled
@@ -200,21 +190,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Host.StartCoroutine(this, routine);
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine((IEnumerator)Host.Method(GetType(), methodName, 0).Invoke(this, null));
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			Host.StopCoroutines(this, methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Host.StopCoroutines(this);
 		}
 
 		public static void print(object message)

@@ -37,14 +37,6 @@ namespace UnityEngine
 			}
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return _transform; }
@@ -122,7 +114,6 @@ namespace UnityEngine
 		private void Attach(Component c)
 		{
 			c.owner = this;
-			c.name = name;
 			components.Add(c);
 		}
 
@@ -219,16 +210,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string value)
-		{
-			return tag == value;
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -253,19 +234,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-			}
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy)
-			{
-				return;
-			}
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (var child in transform.children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(methodName, value, options);
 			}
 		}
 
@@ -295,12 +263,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			var all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -239,11 +239,11 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(Component owner, string name = null)
+		internal static void StopCoroutines(Component owner)
 		{
 			foreach (var co in coroutines.ToArray())
 			{
-				if (co.owner == owner && (name == null || co.routine.GetType().Name.StartsWith("<" + name + ">")))
+				if (co.owner == owner)
 				{
 					co.done = true;
 					coroutines.Remove(co);

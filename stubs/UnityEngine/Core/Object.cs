@@ -12,15 +12,21 @@ namespace UnityEngine
 		internal bool destroyed;
 		internal bool keepOnLoad;
 
+		// A component's name is its GameObject's, as in Unity.
 		public string name
 		{
-			get { return _name; }
-			set { _name = value; }
-		}
-
-		public int GetInstanceID()
-		{
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+			get { return this is Component && ((Component)this).owner != null ? ((Component)this).owner.name : _name; }
+			set
+			{
+				if (this is Component && ((Component)this).owner != null)
+				{
+					((Component)this).owner.name = value;
+				}
+				else
+				{
+					_name = value;
+				}
+			}
 		}
 
 		public override string ToString()

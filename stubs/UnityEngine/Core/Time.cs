@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static string pendingLevel;
 		internal static AsyncOperation pendingLoad;
 
-		public static string loadedLevelName { get; internal set; }
+		public static string loadedLevelName { get; internal set; } = string.Empty;
 		public static int targetFrameRate = -1;
 
 		// Saves go to the folder named by GAME_DATA_PATH, else to a temp folder.
@@ -39,14 +39,10 @@ namespace UnityEngine
 			}
 		}
 
+		// The app's own cache folder, beside its saves.
 		public static string temporaryCachePath
 		{
-			get { return Path.GetTempPath(); }
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
+			get { return Directory.CreateDirectory(Path.Combine(persistentDataPath, "Cache")).FullName; }
 		}
 
 		// The level loads at the end of the frame, as in Unity.

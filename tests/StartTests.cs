@@ -1,0 +1,122 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The start as the example does it: the launch objects, StartLevel, the loading scene, the level's
+// scene with its assets from KLoadLevel, the HUD's start button, the plane ride and the run.
+public class StartTests
+{
+	private const float Dt = 0.02f;
+
+	[Fact]
+	public void TheStartButtonFliesTheTeamInAndTheRunnerLandsAndRuns()
+	{
+		int errors = Host.errors.Count;
+		if (Resources.Load("Prefabs/Level/level 951") == null)
+		{
+			GameObject levelObj = Host.Prefab("level 951");
+			KLevel level = levelObj.AddComponent<KLevel>();
+			level.levelName = "level 951";
+			level.requiredItems = level.unlockItems = new KItem[0];
+			level.gradeInfo = new int[0];
+			GameObject modeObj = Host.Prefab("GameMode");
+			modeObj.transform.parent = levelObj.transform;
+			KGameMode mode = modeObj.AddComponent<KGameMode>();
+			mode.modeType = KGameMode.ModeType.Timer;
+			mode.requiredItems = new string[0];
+			Resources.Register("Prefabs/Level/level 951", level);
+			GameObject ground = Host.Prefab("Terrain");
+			ground.AddComponent<KSurfaceInfo>();
+			KTerrain terrain = ground.AddComponent<KTerrain>();
+			terrain.initialTerrainCurveParams = ground.AddComponent<KCurveParams>();
+			terrain.terrainCurveParamsArray = new[] { terrain.initialTerrainCurveParams };
+			Resources.Register("Level/level 951/Terrain", ground);
+			GameObject player = Host.Prefab("startTester");
+			player.AddComponent<KPlayerControllerRunner>().surfaceFxPrefabs = new KFxSurface[0];
+			player.AddComponent<KPlayerMajor>().playerName = "startTester";
+			Resources.Register("Prefabs/Player/startTester", player);
+		}
+		GameObject launch = new GameObject("Launch");
+		launch.SetActive(false);
+		launch.AddComponent<KLaunch>();
+		launch.AddComponent<KGameState>();
+		launch.AddComponent<KPlatform>();
+		launch.AddComponent<KConfig>().allAndroidChannels = new KConfig.Channels[0];
+		KItemProduct hidden = Host.Prefab("hidden").AddComponent<KItemProduct>();
+		hidden.itemName = "hidden";
+		hidden.androidProductInfo = new KItemProduct.ProductInfo();
+		launch.AddComponent<KItemManager>().itemGroups = new[] {
+			new KItemManager.ItemGroup { groupName = "hiddenItem", items = new KItem[] { hidden } },
+		};
+		launch.AddComponent<KLife>();
+		launch.AddComponent<KLevelManager>();
+		launch.SetActive(true);
+		Host.scenes["loadScene"] = () =>
+		{
+			KLoading loading = new GameObject("Loading").AddComponent<KLoading>();
+			loading.playerModel = new GameObject("Figure");
+			loading.playerModel.AddComponent<Animator>();
+			loading.progressBar = loading.gameObject.AddComponent<UISlider>();
+			loading.guide = loading.gameObject.AddComponent<UITexture>();
+			loading.guideArr = new Texture[] { new Texture() };
+		};
+		GameObject startButton = null;
+		Host.scenes["level 951"] = () =>
+		{
+			GameObject camera = new GameObject("Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<KGameCamera>();
+			GameObject world = new GameObject("World");
+			world.SetActive(false);
+			KPlayerManager players = world.AddComponent<KPlayerManager>();
+			players.groupPlayers = new[] { "startTester" };
+			players.groupHorses = new[] { "horse1,horse2" };
+			players.playerCollections = new KPlayerManager.PlayerCollections[0];
+			world.AddComponent<KGameManager>();
+			world.AddComponent<KLoadLevel>();
+			world.SetActive(true);
+			players.majorPlayerKey = "startTester";
+			PlanePlayers plane = new GameObject("Plane").AddComponent<PlanePlayers>();
+			plane.playerTransform = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject() };
+			plane.prefabs = Enumerable.Range(0, 11).Select(i => Host.Prefab("model" + i)).ToArray();
+			KUiManager ui = new GameObject("HUD").AddComponent<KUiManager>();
+			ui.jumpButton = new GameObject("Jump");
+			startButton = new GameObject("Start");
+			UIEventListener.Get(startButton).onClick = go => ui.SendMessage("OnStartBtn", go);
+		};
+		try
+		{
+			Host.Run(2, Dt);
+			KLevelManager.Instance.StartLevel("level 951");
+			Host.Run(5, Dt);
+			Assert.Equal("level 951", Application.loadedLevelName);
+			Assert.True(KTerrain.terrainGameObjs[0]);
+			KGameManager game = KGameManager.Instance;
+			Assert.False(game.gameStarted);
+
+			UICamera.Click(startButton);
+			Assert.True(game.gamePlaying && game.isOnPlane);
+			Assert.False(startButton.activeSelf);
+			Host.Run(100, Dt);
+			Vector3 seat = PlanePlayers.instance.transform.position + new Vector3(-4, 5, -2);
+			Assert.Equal(seat, KPlayerMajor.Instance.position);
+
+			// Three seconds in, the runner leaves the plane, lands on the ground and runs on.
+			Host.Run(300, Dt);
+			Assert.True(game.gamePlaying);
+			Assert.False(game.isOnPlane);
+			Assert.True(game.gameDist > 50, "distance " + game.gameDist);
+			Assert.True(KPlayerMajor.Instance.position.y > -10.0f);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			Host.scenes.Remove("loadScene");
+			Host.scenes.Remove("level 951");
+			Application.LoadLevel("empty");
+			Object.DestroyImmediate(launch);
+			Host.Step(Dt);
+		}
+	}
+}
