@@ -766,6 +766,8 @@ public class AnnouncementWidget : NGUIBuyWidget
         {
             TreasureBoxActivity.instance.UpdateLevelData();
         }
+        if(ScoreBoxActivity.instance)
+            ScoreBoxActivity.instance.UpdateLevelData();
         if(starsRewardPage.Instance)
         {
             starsRewardPage.Instance.RefreshRewards();

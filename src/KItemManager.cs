@@ -703,6 +703,10 @@ public class KItemManager : MonoBehaviour
 			{
 				FinishLevelBuyProduct(levelProduct, false, "Purchase Cancelled");
 			}
+			else
+			{
+				FinishPetPayment(productID, false, "Purchase Cancelled");
+			}
 		}
 	}
 
@@ -720,6 +724,30 @@ public class KItemManager : MonoBehaviour
 			{
 				FinishLevelBuyProduct(levelProduct, false, "Purchase Failed");
 			}
+			else
+			{
+				FinishPetPayment(productID, false, "Purchase Failed");
+			}
+		}
+	}
+
+	// A pet level's payment id answers for the pet being bought.
+	void FinishPetPayment(string productID, bool success, string error)
+	{
+		KItemPet pet = _buyingProduct as KItemPet;
+		if(pet == null)
+		{
+			return;
+		}
+		KItemProduct.PetLevelInfo levelInfo = pet.GetPetLevelInfoByLevel(pet.currentPetLevel + 1);
+		KItemProduct.PetLevelFullInfo fullInfo = pet.GetPetFullInfoByLevel(pet.currentItemLevel);
+		if(levelInfo != null && levelInfo.id == productID)
+		{
+			FinishPetLevelBuyProduct(pet, success, error);
+		}
+		else if(fullInfo != null && fullInfo.id == productID)
+		{
+			FinishPetFullLevelBuyProduct(pet, success, error);
 		}
 	}
 
@@ -736,6 +764,10 @@ public class KItemManager : MonoBehaviour
 			if(levelProduct)
 			{
 				FinishLevelBuyProduct(levelProduct, true, string.Empty);
+			}
+			else
+			{
+				FinishPetPayment(productID, true, string.Empty);
 			}
 		}
 	}

@@ -227,13 +227,13 @@ public class MapTests : IDisposable
 		return new KItemManager.ItemGroup { groupName = name, items = items };
 	}
 
-	// Levels 1 to 10 as the level prefabs hold them, each needing the one before; level 1 saved with its best score.
-	static void Levels(int score1)
+	// Levels 1 to 10 as the level prefabs hold them, each needing the one before; the first ones saved with full marks.
+	static void Levels(int done)
 	{
 		for (int i = 1; i <= 10; i++)
 		{
 			string name = "level " + i;
-			KGameState.SetString(name, i == 1 ? score1.ToString() : string.Empty);
+			KGameState.SetString(name, i <= done ? "61" : string.Empty);
 			if (Resources.Load<KLevel>("Prefabs/Level/" + name) != null)
 				continue;
 			KLevel l = Host.Prefab(name).AddComponent<KLevel>();
@@ -281,6 +281,8 @@ public class MapTests : IDisposable
 		new GameObject("mark").transform.parent = map.freeOTTButton.transform;
 		map.freeOTTButton.AddComponent<UILabel>();
 		map.zooButton.gameObject.AddComponent<UISprite>();
+		map.gemLabel = map.lifeLabel.gameObject.AddComponent<UIPanel>().gameObject.AddComponent<ScrollIntLabel>();
+		map.coinLabel = map.regainTimeLabel.gameObject.AddComponent<UIPanel>().gameObject.AddComponent<ScrollIntLabel>();
 		root.SetActive(true);
 		DragController drag = Inactive<DragController>("Drag");
 		drag.map = new DragController.Level { levelObj = Make("mapObj"), XFactor = 1 };
@@ -292,7 +294,7 @@ public class MapTests : IDisposable
 	public void AStarGatedLevelUnlocksOnlyWithEnoughStars()
 	{
 		// Level 1 done with full marks: 3 stars. Level 2's gate asks 3 stars, level 3's asks 4.
-		Levels(61);
+		Levels(1);
 		KItemUnlockLevel[] gates = { Product<KItemUnlockLevel>("unlock 2", -1, 30), Product<KItemUnlockLevel>("unlock 3", -1, 50) };
 		for (int i = 0; i < 2; i++)
 		{
@@ -314,7 +316,6 @@ public class MapTests : IDisposable
 		// Tapping level 3 on the map: too few stars, so the unlock window offers it for gems.
 		MapUIController map = Map();
 		Host.Step(0.02f);
-		foreach (var e in Host.errors) Console.WriteLine("ERR " + e);
 		Assert.Equal(3, KConfig.Instance.allStars);
 		map.levels[2].transform.Find("Button").GetComponent<LevelUI>().OnClickT();
 		Assert.True(unlocker.widget.activeSelf);
@@ -339,6 +340,140 @@ public class MapTests : IDisposable
 		}
 		Assert.True(gates[0].purchased);
 		Assert.True(map.shouldPlayParticle);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ABoxIsClaimedOnceItsGoalIsReached()
+	{
+		Levels(10);
+		KItemProduct[] props = { Product<KItemBasket>("basket"), Product<KItemClock>("clock"), Product<KItemMagnet>("magnet") };
+		Items(Group("cProps", props));
+		Make("KLevelManager").AddComponent<KLevelManager>();
+		AnnouncementWidget notice = Window<AnnouncementWidget>("AnnouncementWidget", a =>
+		{
+			a.getTreasureCountLabel = new[] { Make("c").AddComponent<UILabel>(), Make("g").AddComponent<UILabel>(), Make("n").AddComponent<UILabel>() };
+		});
+		MapUIController map = Inactive<MapUIController>("Map");
+		map.levelPosArr = new Vector3[10];
+		NGUIController ui = NGUIController.instance;
+		foreach (bool score in new[] { false, true })
+		{
+			// Ten levels done (the treasure box), or an endless total of 10 (the score box), reach the first goal.
+			KConfig.Instance.tempLevelNum = 10;
+			KConfig.Instance.endlessTotalScore = 10;
+			GameObject box = Make("box");
+			GameObject button = new GameObject("get");
+			button.transform.parent = box.transform;
+			new GameObject("Background").AddComponent<UISprite>().transform.parent = button.transform;
+			UILabel label = new GameObject("Label").AddComponent<UILabel>();
+			label.transform.parent = button.transform;
+			UISprite[] marks = new UISprite[10];
+			for (int i = 0; i < 10; i++)
+				marks[i] = Make("m").AddComponent<UISprite>();
+			Action claim;
+			if (score)
+			{
+				ScoreBoxActivity b = box.AddComponent<ScoreBoxActivity>();
+				b.getBoxButton = button.transform;
+				b.levelSprite = marks;
+				b.treasureInfo = new[] { new ScoreBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
+				claim = b.GetBoxTreasure;
+			}
+			else
+			{
+				TreasureBoxActivity b = box.AddComponent<TreasureBoxActivity>();
+				b.getBoxButton = button.transform;
+				b.levelSprite = marks;
+				b.treasureInfo = new[] { new TreasureBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
+				claim = b.GetBoxTreasure;
+			}
+			NGUIController.instance = map;
+			Host.Step(0.02f);
+			Assert.Equal("可领取", label.text);
+			int coins = KGameState.Coin, gems = KGameState.Stone, baskets = props[0].currentCount;
+			claim();
+			Assert.Equal(coins + 100, KGameState.Coin);
+			Assert.Equal(gems + 5, KGameState.Stone);
+			Assert.Equal(baskets + 2, props[0].currentCount);
+			Assert.Equal("+100", notice.getTreasureCountLabel[0].text);
+			Assert.Equal("basket", notice.getTreasureItemSprite.spriteName);
+			// Closing the notice shows the next goal; a second tap gives nothing.
+			UICamera.Click(notice.theButton);
+			Host.Run(40, 0.02f);
+			Assert.Equal("未达成", label.text);
+			Assert.Equal("unupgradeBg", marks[0].spriteName);
+			claim();
+			Assert.Equal(coins + 100, KGameState.Coin);
+			Assert.Equal(score ? "20关可领取!" : "解锁20个关卡可领取!", InfoWidget.instance.helpDesc.text);
+			NGUIController.instance = ui;
+			UnityEngine.Object.DestroyImmediate(box);
+		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void AnEndlessRankingRewardIsPaidOnce()
+	{
+		KConfig.Instance.rankGet1_2 = false;
+		KConfig.Instance.rankGet1_3 = false;
+		EndlessSuccessWidget result = Window<EndlessSuccessWidget>("EndlessSuccessWidget", e => e.scrollView = Make("scroll").AddComponent<UIPanel>().gameObject.AddComponent<UIScrollView>());
+		InfoWidget.instance.widget.AddComponent<UIPanel>();
+		KLevel level = Host.Prefab("level 2001").AddComponent<KLevel>();
+		level.displayName = "无尽模式灵水村";
+		// The player came second: rows 2 and 3 offer their gems, row 1 does not.
+		KLeaderItem[] rows = new KLeaderItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject row = Make("row");
+			row.SetActive(false);
+			rows[i] = Fill(row.AddComponent<KLeaderItem>(), row.transform);
+			new GameObject("background").AddComponent<UISprite>().transform.parent = rows[i].getButton.transform;
+			rows[i].getButton.name = (i + 1).ToString();
+			rows[i].rankNum = i + 1;
+			rows[i].getButton.SetActive(false);
+			row.SetActive(true);
+			rows[i].InitItem(level, 2, i == 1);
+			rows[i].SetState(level);
+		}
+		Host.Step(0.02f);
+		Assert.False(rows[0].getButton.activeSelf);
+		Assert.True(rows[1].getButton.activeSelf && rows[2].getButton.activeSelf);
+		Assert.Equal("x20", rows[1].rewardLabel.text);
+		int gems = KGameState.Stone;
+		UICamera.Click(rows[1].getButton);
+		Assert.Equal(gems + 20, KGameState.Stone);
+		Assert.Equal("你已获得20钻石", InfoWidget.instance.helpDesc.text);
+		Assert.False(rows[1].getButton.activeSelf);
+		// Shown again, the claimed row stays closed.
+		rows[1].SetState(level);
+		Assert.False(rows[1].getButton.activeSelf);
+		Assert.True(rows[2].getButton.activeSelf);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void SignInIsRefusedAndTheLeaderboardStillOffersIt()
+	{
+		KSocialManager social = Make("KSocialManager").AddComponent<KSocialManager>();
+		GameObject board = Make("LeaderboardWidget");
+		board.SetActive(false);
+		LeaderboardWidget w = Fill(board.AddComponent<LeaderboardWidget>(), board.transform);
+		w.widget.name = "Widget";
+		foreach (string n in new[] { "belnevexButton", "Label" })
+			new GameObject(n).transform.parent = w.widget.transform;
+		board.SetActive(true);
+		InfoWidget.instance.Open("排行榜");
+		Host.Run(3, 0.02f);
+		// The hidden sign-in at start and the one the button asks for are both refused.
+		Assert.False(social.GetLoginState());
+		w.Open();
+		Assert.Equal("登录", w.buttonLabel.text);
+		w.ClickButton();
+		Host.Run(3, 0.02f);
+		Assert.False(social.GetLoginState());
+		Assert.Equal("登录", w.buttonLabel.text);
+		Assert.Empty(social.m_listRankingsStars);
 		Assert.Empty(Host.errors);
 	}
 }

@@ -63,7 +63,11 @@ public class RunTests
 			new KItemManager.ItemGroup { groupName = "cProps", items = props },
 			new KItemManager.ItemGroup { groupName = "characterSkill", items = new KItem[0] },
 			new KItemManager.ItemGroup { groupName = "hiddenItem", items = new KItem[] { Product<KItemContinueKey>("hidden", 0) } },
+			new KItemManager.ItemGroup { groupName = "goldenKey", items = new KItem[] { Product<KItemProduct>("goldenKey", 0) } },
+			new KItemManager.ItemGroup { groupName = "endlessLevel", items = new KItem[0] },
+			new KItemManager.ItemGroup { groupName = "timeKey", items = new KItem[] { Product<KItemProduct>("timeContinueKey", 0) } },
 		};
+		((KItemProduct)launch.GetComponent<KItemManager>().itemGroups[2].items[0]).id = "111";
 		launch.AddComponent<KLife>();
 		launch.AddComponent<KLevelManager>();
 		launch.SetActive(true);
@@ -276,6 +280,178 @@ public class RunTests
 			KPlayerMajor.Instance = null;
 			UnityEngine.Object.DestroyImmediate(runner);
 			UnityEngine.Object.DestroyImmediate(obj);
+		}
+	}
+
+	// Fills the component's empty object, NGUI and array fields with placeholder children, as the scene would.
+	private static T Fill<T>(T c, Transform under) where T : Component
+	{
+		foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+		{
+			Type t = f.FieldType;
+			if (f.GetValue(c) != null || f.IsStatic)
+				continue;
+			if (t.IsArray)
+				f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+			else if (t == typeof(GameObject) || typeof(UIWidget).IsAssignableFrom(t))
+			{
+				GameObject go = new GameObject(f.Name);
+				go.transform.parent = under;
+				f.SetValue(c, t == typeof(GameObject) ? go : (object)go.AddComponent(t));
+			}
+		}
+		return c;
+	}
+
+	private static T Window<T>(Transform ui) where T : NGUIWidget
+	{
+		GameObject root = new GameObject(typeof(T).Name);
+		root.transform.parent = ui;
+		root.SetActive(false);
+		T w = root.AddComponent<T>();
+		w.widget = new GameObject("widget");
+		w.widget.transform.parent = root.transform;
+		new GameObject("bg").AddComponent<UISprite>().transform.parent = w.widget.transform;
+		Fill(w, w.widget.transform);
+		w.widget.SetActive(false);
+		root.SetActive(true);
+		return w;
+	}
+
+	// The level's HUD: the clock that hears TimeOver, the continue offer and the result screens.
+	private static NewHiddenLevelWidget Hud()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		Transform ui = new GameObject("UI Root").AddComponent<NGUIController>().transform;
+		NGUIController.instance = ui.GetComponent<NGUIController>();
+		Window<ShieldWidget>(ui);
+		Window<FailWidget>(ui);
+		EndlessSuccessWidget end = Window<EndlessSuccessWidget>(ui);
+		end.itemPrefab = new GameObject("rankItem");
+		end.itemPrefab.SetActive(false);
+		end.itemPrefab.AddComponent<UITexture>();
+		Fill(end.itemPrefab.AddComponent<KLeaderItem>(), end.itemPrefab.transform);
+		end.scrollView = new GameObject("Ranks").AddComponent<UIScrollView>();
+		end.grid = new GameObject("Grid").AddComponent<UIGrid>().transform;
+		end.grid.parent = end.scrollView.transform;
+		NewHiddenLevelWidget offer = Window<NewHiddenLevelWidget>(ui);
+		new GameObject("Label").AddComponent<UILabel>().transform.parent = offer.keyBtn.transform;
+		GameObject clock = new GameObject("Clock");
+		clock.SetActive(false);
+		Fill(clock.AddComponent<TimeWidget>(), clock.transform);
+		clock.SetActive(true);
+		Host.Step(Dt);
+		return offer;
+	}
+
+	// Runs level 901 until its clock runs out: TimeOver reaches the clock, which offers the continue.
+	private static NewHiddenLevelWidget RunOutOfTime()
+	{
+		KLevelManager.Instance.StartLevel("level 901");
+		Host.Run(3, Dt);
+		NewHiddenLevelWidget offer = Hud();
+		KGameManager.Instance.StartGame(Vector3.zero);
+		Host.Run(200, Dt);
+		Assert.True(offer.widget.activeSelf && KGameManager.Instance.gameStoped);
+		Assert.Equal(0, Time.timeScale);
+		return offer;
+	}
+
+	[Fact]
+	public void AStoredKeyContinuesTheRunAfterTheTimeRunsOut()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		try
+		{
+			KItemProduct key = KItemManager.Instance.GetProductByID("111");
+			key.currentCount = 1;
+			NewHiddenLevelWidget offer = RunOutOfTime();
+			Assert.True(offer.freeKeyBtn.activeSelf && !offer.keyBtn.activeSelf);
+			float x = KGameManager.Instance.gameDist;
+			offer.FreeGo2HiddenLevel();
+			Host.Run(10, Dt);
+			Assert.Equal(0, key.currentCount);
+			Assert.StartsWith("0,", KGameState.GetString(key.propID));
+			Assert.Equal(1, Time.timeScale);
+			Assert.True(KGameManager.Instance.gamePlaying && KGameManager.Instance.gameDist > x);
+			Assert.True(KGameMode.Instance.remainTime > 14 && !offer.widget.activeSelf);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			Close(launch);
+		}
+	}
+
+	[Fact]
+	public void AFailedLevelReachesTheFailScreen()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		try
+		{
+			NewHiddenLevelWidget offer = RunOutOfTime();
+			offer.CloseBtn();
+			Host.Run(5, Dt);
+			Assert.True(FailWidget.instance.widget.activeSelf);
+			Assert.Equal("限时收集", FailWidget.instance.modeLabel.text);
+			Assert.True(KGameManager.Instance.gameFinished && !KLevelManager.Instance.loadLevel.completed);
+			Assert.Equal(1, Time.timeScale);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			Close(launch);
+		}
+	}
+
+	[Fact]
+	public void AnEndlessRunOutOfStrengthEndsOnTheEndlessScreenWithItsBestSaved()
+	{
+		int errors = Host.errors.Count;
+		KLevel level = Level("level 904", null, KGameMode.ModeType.EndLess);
+		KGameMode endless = level.transform.GetChild(0).GetComponent<KGameMode>();
+		endless.endlessScoreNeeded = new[] { 100000, 200000, 300000 };
+		endless.endlessGlobalScore = new KGameMode.endlessScoreInfo[0];
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		Host.scenes["level 904"] = LevelScene;
+		GameObject board = new GameObject("Board");
+		board.transform.parent = launch.transform;
+		KLeaderBoard ranks = board.AddComponent<KLeaderBoard>();
+		for (int i = 0; i < 10; i++)
+			ranks.allUserDataList.Add(new KLeaderBoard.UserData { userName = "p" + i, highScore = 1000 * i });
+		GameObject cloth = new GameObject("Cloth");
+		cloth.SetActive(false);
+		KStuntClothProperty.Instance = cloth.AddComponent<KStuntClothProperty>();
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 904");
+			Host.Run(3, Dt);
+			NewHiddenLevelWidget offer = Hud();
+			KGameManager.Instance.StartGame(Vector3.zero);
+			Host.Run(20, Dt);
+			KGameMode.Instance.LoseHp(1);
+			Host.Run(110, Dt);
+			Assert.True(offer.widget.activeSelf && KGameManager.Instance.gameStoped);
+			offer.CloseBtn();
+			Host.Run(5, Dt);
+			Assert.True(EndlessSuccessWidget.instance.widget.activeSelf && level.completed);
+			Assert.Equal(100, level.highestScore);
+			Assert.Equal(100, KGameState.GetInt("endlessScore"));
+			Assert.Equal("100", EndlessSuccessWidget.instance.successScoreLabel.text);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			Host.scenes.Remove("level 904");
+			UnityEngine.Object.DestroyImmediate(cloth);
+			Close(launch);
 		}
 	}
 }

@@ -357,4 +357,127 @@ public class ShopTests : IDisposable
 		Assert.Equal(new[] { "cindy_3 ", "flybag2 " }, answers);
 		Assert.Empty(Host.errors);
 	}
+
+	static KItemProduct.PetLevelInfo PetLevel(float coins, Currency currency = Currency.Coin)
+	{
+		return new KItemProduct.PetLevelInfo { id = "pl" + coins, androidPayInfo = new KItemProduct.paymentInfo { cost = coins, currency = currency } };
+	}
+
+	[Fact]
+	public void PetIsUnlockedChosenLevelledAndFilledUpFromItsScreens()
+	{
+		KItemPet pet = Product<KItemPet>("pet", Currency.Coin, 0);
+		KItemProduct.LevelInfo unlock = Level("p1", Currency.Coin, 100);
+		unlock.petlevelInfo = new[] { PetLevel(0), PetLevel(50, Currency.Rmb), PetLevel(70) };
+		unlock.petLevelFullInfo = new[] { new KItemProduct.PetLevelFullInfo { id = "pf", androidPayInfo = new KItemProduct.paymentInfo { cost = 80 } } };
+		pet.itemLevels = new[] { unlock };
+		Scene(new KItem[] { pet });
+		KPetManager.currentPet = string.Empty;
+		// The list's row prefab, with the parts PetItem and Init use.
+		GameObject row = Host.Prefab("petRow");
+		PetItem item = row.AddComponent<PetItem>();
+		GameObject Child(string name, GameObject parent)
+		{
+			GameObject go = Host.Prefab(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+		item.buyButton = Child("buy", row);
+		Child("CurrencySprite", item.buyButton).AddComponent<UISprite>();
+		Child("PriceLabel", item.buyButton).AddComponent<UILabel>();
+		item.allButton = Child("all", row);
+		item.upgradeButton = Child("upgrade", row);
+		item.skillButton = Child("skill", row);
+		item.selectT = Child("selected", row);
+		item.lockSprite = Child("lock", row);
+		item.petAnchor = Child("anchor", row).transform;
+		item.petName = Child("name", row).AddComponent<UILabel>();
+		item.pet = Child("icon", row).AddComponent<UITexture>();
+		item.bg = Child("bg", row).transform;
+		item.bg.gameObject.AddComponent<UISprite>();
+		PetListWidget list = Window<PetListWidget>("PetListWidget");
+		list.itemGroup = string.Empty;
+		list.IArr = new KItem[0];
+		list.itemPrefab = row;
+		list.upSkillPlayerFX = Host.Prefab("upFx");
+		list.grid = Make("grid", list.widget).transform;
+		list.gameObject.SetActive(true);
+		list.widget.SetActive(true);
+		Host.Step(0.02f);
+		PetItem shown = list.grid.GetChild(0).GetComponent<PetItem>();
+		Assert.Equal("100", shown.buyButton.transform.Find("PriceLabel").GetComponent<UILabel>().text);
+		KGameState.Coin = 300;
+
+		// Unlocking charges level 1's price and chooses the pet.
+		UICamera.Click(shown.buyButton);
+		Assert.Equal(200, KGameState.Coin);
+		Assert.Equal(1, pet.currentItemLevel);
+		Assert.False(shown.buyButton.activeSelf);
+		Assert.Equal("pet", KPetManager.currentPet);
+		// Its row's select button takes the choice back and gives it again.
+		UICamera.Click(shown.allButton);
+		Assert.Equal(string.Empty, KPetManager.currentPet);
+		UICamera.Click(shown.allButton);
+		Assert.Equal("pet", KPetManager.currentPet);
+
+		// The details screen levels it up for money once billing pays, then buys the rest of its levels.
+		PetDetailsWidget details = Window<PetDetailsWidget>("PetDetailsWidget");
+		PetDetailsWidget.currenPet = pet;
+		AndroidDevice.billingPays = true;
+		details.Upgrade();
+		Host.Step(0.02f);
+		AndroidDevice.billingPays = false;
+		Assert.Equal(2, pet.currentPetLevel);
+		Assert.Equal(200, KGameState.Coin);
+		details.BuyFull();
+		Assert.Equal(3, pet.currentPetLevel);
+		Assert.Equal(120, KGameState.Coin);
+		Assert.Equal("0,0,1,3", KArchive.Load(KFileUtils.archiveUid, true).GetString("pet_pet"));
+		Assert.Equal(new[] { "pet 1", "pet 2", "pet 3" }, answers);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ValuePackIsPaidOnceAndLeavesTheNewPlayerGiftForSale()
+	{
+		KItemMagnet magnet = Product<KItemMagnet>("magnet", Currency.Coin, 50);
+		KItemGift newPlayer = Product<KItemGift>("giftPack", Currency.Rmb, 6, -1);
+		newPlayer.id = "100027";
+		newPlayer.giveProducts = new KItemProduct[] { magnet };
+		KItemGift valuePack = Product<KItemGift>("giftPack 1", Currency.Rmb, 12, -1);
+		valuePack.id = "100028";
+		valuePack.giveProducts = new KItemProduct[] { magnet };
+		Scene(new KItem[] { newPlayer, valuePack }, new KItem[] { magnet });
+		GameObject root = Make("ValuePackagePage");
+		ValuePackagePageWidget page = root.AddComponent<ValuePackagePageWidget>();
+		page.buyButton = Make("buy", root);
+		page.originalPrice = Make("price", root);
+		page.hintLabel = Make("hint", root).AddComponent<UILabel>();
+		Host.Step(0.02f);
+		Assert.True(page.buyButton.activeSelf);
+
+		// Unpaid, nothing is granted; paid, the pack grants its contents and is sold no more.
+		page.buyNewPlayerPackage();
+		Host.Step(0.02f);
+		Assert.Equal(0, magnet.currentCount);
+		AndroidDevice.billingPays = true;
+		try
+		{
+			page.buyNewPlayerPackage();
+			Host.Step(0.02f);
+		}
+		finally
+		{
+			AndroidDevice.billingPays = false;
+		}
+		Assert.Equal(2, magnet.currentCount);
+		Assert.False(valuePack.purchasable);
+		page.buyNewPlayerPackage();
+		Assert.Equal(2, magnet.currentCount);
+		// The new-player gift is saved apart, so it is still for sale.
+		Assert.True(newPlayer.purchasable);
+		Assert.StartsWith("-1,1,", KArchive.Load(KFileUtils.archiveUid, true).GetString(valuePack.propID));
+		Assert.Equal(new[] { "giftPack 1 failed Purchase Failed", "giftPack 1 ", "giftPack 1 failed Product can't purchasable" }, answers);
+		Assert.Empty(Host.errors);
+	}
 }
