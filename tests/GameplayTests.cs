@@ -83,6 +83,7 @@ public class GameplayTests
 			Object.Destroy(player.tumblePlayer.gameObject);
 			Object.Destroy(managerObj);
 			KPlayerMajor.Instance = null;
+			KGameMode.Instance = null;
 			Host.Step(Dt);
 		}
 	}

@@ -1,4 +1,4 @@
-// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level.
+// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level, boxes, the endless ranking and levels, the activity centre's first gem purchase, the video pages, the vote and the level-7 guide.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -234,8 +234,10 @@ public class MapTests : IDisposable
 		{
 			string name = "level " + i;
 			KGameState.SetString(name, i <= done ? "61" : string.Empty);
-			if (Resources.Load<KLevel>("Prefabs/Level/" + name) != null)
-				continue;
+			// Fresh prefabs each time: a level keeps its completion once loaded.
+			KLevel old = Resources.Load<KLevel>("Prefabs/Level/" + name);
+			if (old)
+				UnityEngine.Object.DestroyImmediate(old.gameObject);
 			KLevel l = Host.Prefab(name).AddComponent<KLevel>();
 			l.levelName = name;
 			l.displayName = i.ToString();
@@ -311,6 +313,8 @@ public class MapTests : IDisposable
 		Window<AnnouncementWidget>("AnnouncementWidget");
 		KLaunch.isAreadyActivity = true;
 		KConfig.Instance.hasShowTheFree = false;
+		// A run may leave a free outfit or an offer to show; none is pending here.
+		KConfig.Instance.showGiveCloth = KConfig.Instance.showSecKill = KConfig.Instance.showBuyPlayer = false;
 		Host.Step(0.02f);
 
 		// Tapping level 3 on the map: too few stars, so the unlock window offers it for gems.
@@ -474,6 +478,353 @@ public class MapTests : IDisposable
 		Assert.False(social.GetLoginState());
 		Assert.Equal("登录", w.buttonLabel.text);
 		Assert.Empty(social.m_listRankingsStars);
+		Assert.Empty(Host.errors);
+	}
+
+	// The activity centre as its scene holds it: 16 buttons and their pages, each page with its ActivityBase.
+	ActivityWidget Activities(Action<GameObject[]> pages = null)
+	{
+		return Window<ActivityWidget>("ActivityWidget", a =>
+		{
+			a.theScrollView.AddComponent<UIPanel>().gameObject.AddComponent<UIScrollView>();
+			a.grid = new GameObject("grid").AddComponent<UIGrid>();
+			a.grid.transform.parent = a.theScrollView.transform;
+			a.activityButton = new GameObject[16];
+			a.activityPage = new GameObject[16];
+			for (int i = 0; i < 16; i++)
+			{
+				a.activityButton[i] = new GameObject("button" + i);
+				a.activityButton[i].transform.parent = a.grid.transform;
+				a.activityPage[i] = new GameObject("page" + i);
+				a.activityPage[i].transform.parent = a.widget.transform;
+				ActivityBase b = a.activityPage[i].AddComponent<ActivityBase>();
+				b.id = i;
+				b.activityTitle = "title" + i;
+			}
+			pages?.Invoke(a.activityPage);
+		});
+	}
+
+	[Fact]
+	public void TheFirstGemPurchaseIsDoubledAndItsPageLeavesTheCentre()
+	{
+		KItemPack pack = Product<KItemPack>("gemPack 1", 60, 6);
+		pack.id = "pay.gem1";
+		pack.alwaysUnLock = true;
+		pack.packType = KItemPack.PackType.Gem;
+		pack.androidProductInfo.currency = KItemProduct.Currency.Rmb;
+		KItemManager m = Inactive<KItemManager>("KItemManager (gems)");
+		m.itemGroups = new[] { Group(NGUIBuyWidget.GemGroup, pack, Product<KItemPack>("gemPack 2", 1, 6)), Group("gift", Product<KItemGift>("giftPack"), Product<KItemGift>("giftPack 1")) };
+		m.gameObject.SetActive(true);
+		KItemPack.gemFirst = true;
+		BuyGemWidget shop = Window<BuyGemWidget>("BuyGemWidget", b =>
+		{
+			b.gemItemGroup = NGUIBuyWidget.GemGroup;
+			b.itemArr = new[] { new GameObject("item0"), new GameObject("item1") };
+			b.itemSpriteArr = new[] { Make("s0").AddComponent<UISprite>(), Make("s1").AddComponent<UISprite>() };
+			b.priceIconArr = new[] { Make("p0").AddComponent<UISprite>(), Make("p1").AddComponent<UISprite>() };
+			b.oldPriceBgs = new[] { Make("o0").AddComponent<UISprite>(), Make("o1").AddComponent<UISprite>() };
+			b.saleLabelArr = new[] { Make("l0").AddComponent<UILabel>(), Make("l1").AddComponent<UILabel>() };
+			b.countLabelArr = new[] { Make("c0").AddComponent<UILabel>(), Make("c1").AddComponent<UILabel>() };
+			b.priceLabelArr = new[] { Make("r0").AddComponent<UILabel>(), Make("r1").AddComponent<UILabel>() };
+			b.firstBuyADArr = new GameObject[0];
+			b.buyGemButton = new Transform[0];
+		});
+		firstBuyActivity first = null;
+		ActivityWidget centre = Activities(p =>
+		{
+			first = Fill(p[6].AddComponent<firstBuyActivity>(), p[6].transform);
+			first.buyFXPrefab = Host.Prefab("buyFx");
+		});
+		Host.Step(0.02f);
+		Assert.Equal("title0", centre.theTitle.text);
+		centre.Open();
+		Host.Run(30, 0.02f);
+		Assert.True(centre.theScrollView.activeSelf);
+		Assert.Equal("title5", centre.theTitle.text);
+		centre.buttonTouched_7();
+		Host.Step(0.02f);
+		Assert.Equal("title6", centre.theTitle.text);
+		Assert.True(first.buyButton.activeSelf && !first.alreadyBuyLabel.activeSelf);
+		Assert.True(first.buyButton.activeSelf && !first.alreadyBuyLabel.activeSelf);
+
+		// The page opens the gem shop, which offers the first pack doubled; billing pays, and 120 gems come in.
+		first.firstBuy();
+		Assert.True(shop.widget.activeSelf);
+		Assert.Equal("首冲双倍 120", shop.countLabelArr[0].text);
+		int gems = KGameState.Stone;
+		AndroidDevice.billingPays = true;
+		try
+		{
+			shop.Buy0();
+			Host.Step(0.02f);
+		}
+		finally
+		{
+			AndroidDevice.billingPays = false;
+		}
+		Assert.Equal(gems + 120, KGameState.Stone);
+		Assert.False(KItemPack.gemFirst);
+		// The centre drops the page's button and shows the next shown one (the gift packs are sold out); the next pack is no longer doubled.
+		Host.Step(0.02f);
+		Assert.False(centre.activityButton[6].activeSelf);
+		Assert.True(centre.activityPage[8].activeSelf);
+		Assert.Equal("title8", centre.theTitle.text);
+		shop.Open();
+		Assert.Equal("钻石数量 60", shop.countLabelArr[0].text);
+		KItemPack.gemFirst = true;
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheVideoPagesFindNoAdAndGrantNothing()
+	{
+		GameObject root = Make("videoPages");
+		root.SetActive(false);
+		vedioCoinPage coins = root.AddComponent<vedioCoinPage>();
+		vedioLifePage lives = root.AddComponent<vedioLifePage>();
+		vedioGemPage gems = root.AddComponent<vedioGemPage>();
+		gems.Downbaba2Button = Make("down2").AddComponent<UIButton>();
+		gems.Downbaba3Button = Make("down3").AddComponent<UIButton>();
+		gems.Downbaba2Button.gameObject.SetActive(false);
+		root.SetActive(true);
+		KPlatform.Instance.CheckVideoAvilible();
+		Host.Step(0.02f);
+		Assert.False(KConfig.Instance.isShowFreeButton);
+		// No partner game is installed, so both download buttons show and a tap only opens the store.
+		Assert.True(gems.Downbaba2Button.gameObject.activeSelf && gems.Downbaba3Button.gameObject.activeSelf);
+		int c = KGameState.Coin, g = KGameState.Stone;
+		coins.Watch();
+		lives.Watch();
+		gems.Down1();
+		gems.Down2();
+		Host.Run(3, 0.02f);
+		Assert.Equal(c, KGameState.Coin);
+		Assert.Equal(g, KGameState.Stone);
+		Assert.False(KConfig.Instance.hasGetNewYearDad2Reward || KConfig.Instance.hasGetNewYearDad3Reward);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void AVoteCountsAfterTheIntroThenWaitsOutItsCooldown()
+	{
+		Make("KCDKey").AddComponent<KCDKey>();
+		NoticeBoardWidget notice = Window<NoticeBoardWidget>("NoticeBoardWidget");
+		voteSuccessWidget done = Window<voteSuccessWidget>("voteSuccessWidget");
+		KConfig.Instance.isAlreadyLoadVoteSence = false;
+		KConfig.Instance.isAreadyShareVote = false;
+		VoteButton[] buttons = new VoteButton[25];
+		VoteActivityWidget vote = Window<VoteActivityWidget>("VoteActivityWidget", v =>
+		{
+			v._delay = v._animationTime = 0.1f;
+			v.timeLabel.gameObject.SetActive(false);
+			v.voteArray = new VoteActivityWidget.voteMember[25];
+			for (int i = 0; i < 25; i++)
+			{
+				Transform slot = Make((i + 1).ToString()).transform;
+				UIButton b = new GameObject("vote").AddComponent<UIButton>();
+				b.transform.parent = slot;
+				buttons[i] = b.gameObject.AddComponent<VoteButton>();
+				v.voteArray[i] = new VoteActivityWidget.voteMember { voteButton = b, voteNum = slot.gameObject.AddComponent<UILabel>(), votePic = Make("pic").AddComponent<UISprite>(), fatherName = Make("name").AddComponent<UILabel>() };
+				v.voteArray[i].votePic.spriteName = "pic" + i;
+				v.voteArray[i].fatherName.text = "father" + i;
+			}
+		});
+		// Without online settings the cost and the cooldown read "true", which parse as 0.
+		Host.Run(3, 0.02f);
+		Assert.False(buttons[0].gameObject.activeSelf);
+		Host.Run(12, 0.02f);
+		Assert.True(buttons[0].gameObject.activeSelf);
+		Assert.Equal("0", vote.coinLabel.text);
+		Assert.True(notice.widget.activeSelf);
+
+		// A vote for the father in slot 3 shows his count, hides the buttons and opens the success window a second later.
+		int coins = KGameState.Coin;
+		buttons[2].vote();
+		Assert.Equal(coins, KGameState.Coin);
+		Assert.Equal("1", vote.voteArray[2].voteNum.text);
+		Assert.False(buttons[0].gameObject.activeSelf);
+		Assert.True(KConfig.Instance.isAlreadyLoadVoteSence);
+		Host.Run(60, 0.02f);
+		Assert.True(done.widget.activeSelf);
+		Assert.Equal("pic2", done.selectSprite.spriteName);
+		// The cooldown of 0 runs out at the next tick and the buttons come back.
+		Host.Run(60, 0.02f);
+		Assert.False(vote.timeLabel.gameObject.activeSelf);
+		Assert.True(buttons[0].gameObject.activeSelf);
+		// Sharing the vote gives 20 gems the first time only.
+		int gems = KGameState.Stone;
+		done.Share();
+		done.Share();
+		Assert.Equal(gems + 20, KGameState.Stone);
+		KConfig.Instance.isAlreadyLoadVoteSence = false;
+		KConfig.Instance.isAreadyShareVote = false;
+		Assert.Empty(Host.errors);
+	}
+
+	// The guide overlay as a scene holds it; the tap area, the map's shop button and the shield carry colliders.
+	newPlayerGuideWidget Guide()
+	{
+		return Window<newPlayerGuideWidget>("newPlayerGuideWidget", g =>
+		{
+			g.widget.AddComponent<UIPanel>();
+			g.clothStoreButton = Make("clothStore");
+			g.clothStoreButton.AddComponent<UIPanel>();
+			g.clothStoreButton.AddComponent<UISprite>().depth = 3;
+			g.clothStoreButton.AddComponent<BoxCollider>().size = new Vector3(80, 60, 0);
+			g.touchArea.AddComponent<BoxCollider>();
+			g.shieldForGuide.AddComponent<BoxCollider>().size = new Vector3(1024, 768, 0);
+			g.needTohighlight1.AddComponent<BoxCollider>();
+		});
+	}
+
+	[Fact]
+	public void TheLevel7GuideLeadsToTheOutfitShopAndGivesItsCoins()
+	{
+		KConfig.Instance.bAlreadyShowLevel7Guide = false;
+		string last = KLaunch.lastLoadLevelName;
+		newPlayerGuideWidget guide = Guide();
+		Host.Step(0.02f);
+		guide.showSeventhLevelGuide();
+		Assert.True(guide.widget.activeSelf && ShieldWidget.instance.widget.activeSelf);
+		Assert.Equal(23, guide.clothStoreButton.GetComponent<UISprite>().depth);
+		Assert.Equal(new Vector3(80, 60, 0), guide.touchArea.GetComponent<BoxCollider>().size);
+		Host.Run(50, 0.02f);
+		Assert.True(guide.tapFinger.gameObject.activeSelf);
+
+		// Tapping the shop button goes to the outfit shop, where the guide carries on.
+		newPlayerGuideWidget next = null;
+		Host.scenes["EquipmentScene"] = () =>
+		{
+			GameObject cam = Make("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			NGUIController.instance = Make("UI Root").AddComponent<NGUIController>();
+			Window<ShieldWidget>("ShieldWidget");
+			next = Guide();
+		};
+		try
+		{
+			UICamera.Click(guide.touchArea);
+			Assert.True(KConfig.Instance.bNeedToShowGuideInEquipmentScene);
+			Host.Run(2, 0.02f);
+		}
+		finally
+		{
+			Host.scenes.Remove("EquipmentScene");
+		}
+		Assert.Equal("EquipmentScene", Application.loadedLevelName);
+		next.showSeventhLevelGuidePhase2();
+		Assert.Equal(new Vector3(1024, 768, 0), next.touchArea.GetComponent<BoxCollider>().size);
+		int coins = KGameState.Coin;
+		UICamera.Click(next.touchArea);
+		Assert.Equal(coins + 5000, KGameState.Coin);
+		Assert.Equal("我们先来翻新一下降落伞吧！", next.guideLabel.text);
+		KConfig.Instance.bNeedToShowGuideInEquipmentScene = false;
+		typeof(KLaunch).GetField("_lastLoadLevelName", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, last);
+		Assert.Empty(Host.errors);
+	}
+
+	// Fills the component's empty arrays of GameObjects, Transforms and widgets with n placeholders each.
+	static T Arrays<T>(T c, Transform under, int n) where T : Component
+	{
+		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type t = f.FieldType.GetElementType();
+			if (t == null || (f.GetValue(c) as Array)?.Length > 0 || (t != typeof(GameObject) && t != typeof(Transform) && !typeof(UIWidget).IsAssignableFrom(t)))
+				continue;
+			Array a = Array.CreateInstance(t, n);
+			for (int i = 0; i < n; i++)
+			{
+				GameObject go = new GameObject(f.Name + i);
+				go.transform.parent = under;
+				a.SetValue(t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : (object)go.AddComponent(t), i);
+			}
+			f.SetValue(c, a);
+		}
+		return c;
+	}
+
+	[Fact]
+	public void AnEndlessLevelIsChosenOnlyOnceItsMainLevelIsDone()
+	{
+		// Endless levels 2001 (after level 3, done) and 2002 (after level 9, not done), each with its upgrade item.
+		Levels(3);
+		KLevel[] endless = new KLevel[2];
+		for (int i = 0; i < 2; i++)
+		{
+			endless[i] = Host.Prefab("level 200" + (i + 1)).AddComponent<KLevel>();
+			endless[i].levelName = endless[i].name;
+			endless[i].displayName = i == 0 ? "无尽模式灵水村" : "无尽模式沙坡头";
+			endless[i].requiredLevelName = i == 0 ? "level 3" : "level 9";
+			endless[i].requiredItems = endless[i].unlockItems = new KItem[0];
+			endless[i].gradeInfo = new int[6];
+			KGameMode mode = Host.Prefab("GameMode").AddComponent<KGameMode>();
+			mode.transform.parent = endless[i].transform;
+			mode.modeType = KGameMode.ModeType.EndLess;
+			mode.requiredItems = new string[0];
+			mode.endlessScoreNeeded = new[] { 100, 200, 400 };
+			mode.endlessRedwardGemNum = new[] { 1, 2, 3 };
+			Resources.Register("Prefabs/Level/" + endless[i].name, endless[i]);
+		}
+		KItemProduct[] upgrades = { Product<KLevelLingShuiCun>("lingshuicun"), Product<KLevelShaPoTou>("shapotou") };
+		foreach (KItemProduct p in upgrades)
+		{
+			KItemProduct.LevelInfo top = new KItemProduct.LevelInfo { levelSkillInfo = Array.ConvertAll(new float[] { 5, 6, 7, 0.1f, 0.2f, 0 }, v => new KItemProduct.skillInfo { skillValue = v }) };
+			p.itemLevels = new[] { top, top };
+		}
+		KGameState.SetString(upgrades[0].propID, "0,0,1");
+		Items(Group("levelUnlocker"), Group("endlessLevel", upgrades));
+		Make("KLevelManager").AddComponent<KLevelManager>();
+		AnnouncementWidget notice = Window<AnnouncementWidget>("AnnouncementWidget");
+		NewPrepareWidget prepare = Window<NewPrepareWidget>("NewPrepareWidget", p =>
+		{
+			Arrays(p, p.widget.transform, 3).itemGroup = string.Empty;
+			p.scrollView = p.levelInfo.AddComponent<UIPanel>().gameObject.AddComponent<UIScrollView>();
+			p.nonBuyBtn = p.flag.AddComponent<UIButton>();
+			p.backGroundSprite.gameObject.AddComponent<BoxCollider>();
+			foreach (GameObject b in p._buyItemBtn)
+				new GameObject("Background").AddComponent<UISprite>().transform.parent = b.transform;
+			foreach (string n in new[] { "levelnameLabel", "extraScoreLabel", "extraCoinLabel", "extraGemLabel" })
+				new GameObject(n).AddComponent<UILabel>().transform.parent = p.maxLevel;
+		});
+		EndlessSelectWidget select = Window<EndlessSelectWidget>("EndlessSelectWidget", e =>
+		{
+			e.grid = e.widget.AddComponent<UIGrid>();
+			e.endlessButtons = new[] { new GameObject("level 2001"), new GameObject("level 2002") };
+			foreach (GameObject b in e.endlessButtons)
+				new GameObject("levelLv").AddComponent<UILabel>().transform.parent = b.transform;
+		});
+		MapUIController map = Inactive<MapUIController>("Map");
+		map.levelPosArr = new Vector3[10];
+		NGUIController ui = NGUIController.instance;
+		NGUIController.instance = map;
+		try
+		{
+			Host.Step(0.02f);
+			// The menu shows each endless level's upgrade level.
+			select.Open();
+			Assert.Equal("LV.2", select.endlessButtons[0].transform.Find("levelLv").GetComponent<UILabel>().text);
+			Assert.Equal("LV.1", select.endlessButtons[1].transform.Find("levelLv").GetComponent<UILabel>().text);
+			// The locked one names the main level to finish first.
+			UICamera.Click(select.endlessButtons[1]);
+			Assert.Equal("需要通关第33关才能进入本关卡哦!", notice.labelEndless.text);
+			Assert.False(prepare.widget.activeSelf);
+			// The open one closes the menu and opens its prepare screen with its upgrade's rewards.
+			UICamera.Click(select.endlessButtons[0]);
+			Host.Run(30, 0.02f);
+			Assert.False(select.widget.activeSelf);
+			Assert.True(prepare.widget.activeSelf);
+			Assert.Equal("无尽模式灵水村", prepare.levelLabel.text);
+			Assert.Equal("lingshuicun", KConfig.Instance.endlessLevelName);
+			Assert.Equal("x5", prepare.endlessGemNum[0].text);
+		}
+		finally
+		{
+			NGUIController.instance = ui;
+			foreach (KLevel l in endless)
+				UnityEngine.Object.DestroyImmediate(l.gameObject);
+		}
 		Assert.Empty(Host.errors);
 	}
 }

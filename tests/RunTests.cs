@@ -329,6 +329,7 @@ public class RunTests
 		Window<ShieldWidget>(ui);
 		Window<FailWidget>(ui);
 		EndlessSuccessWidget end = Window<EndlessSuccessWidget>(ui);
+		end.starSprite = new UISprite[3].Select(_ => new GameObject("star").AddComponent<UISprite>()).ToArray();
 		end.itemPrefab = new GameObject("rankItem");
 		end.itemPrefab.SetActive(false);
 		end.itemPrefab.AddComponent<UITexture>();
@@ -420,7 +421,11 @@ public class RunTests
 		endless.endlessGlobalScore = new KGameMode.endlessScoreInfo[0];
 		KItemProduct prop;
 		GameObject launch = Launch(out prop);
-		Host.scenes["level 904"] = LevelScene;
+		Host.scenes["level 904"] = () =>
+		{
+			LevelScene();
+			KGameManager.Instance.shouldOutPlane = true;
+		};
 		GameObject board = new GameObject("Board");
 		board.transform.parent = launch.transform;
 		KLeaderBoard ranks = board.AddComponent<KLeaderBoard>();
@@ -434,8 +439,8 @@ public class RunTests
 			KLevelManager.Instance.StartLevel("level 904");
 			Host.Run(3, Dt);
 			NewHiddenLevelWidget offer = Hud();
-			KGameManager.Instance.StartGame(Vector3.zero);
 			Host.Run(20, Dt);
+			Assert.True(KGameManager.Instance.gamePlaying);
 			KGameMode.Instance.LoseHp(1);
 			Host.Run(110, Dt);
 			Assert.True(offer.widget.activeSelf && KGameManager.Instance.gameStoped);

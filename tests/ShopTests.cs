@@ -435,6 +435,7 @@ public class ShopTests : IDisposable
 		Assert.Equal("0,0,1,3", KArchive.Load(KFileUtils.archiveUid, true).GetString("pet_pet"));
 		Assert.Equal(new[] { "pet 1", "pet 2", "pet 3" }, answers);
 		Assert.Empty(Host.errors);
+		KPetManager.currentPet = string.Empty;
 	}
 
 	[Fact]

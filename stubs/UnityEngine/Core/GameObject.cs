@@ -120,6 +120,10 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type);
+			if (c is MonoBehaviour)
+			{
+				InitFields(c, 0);
+			}
 			Attach(c);
 			c.Activate();
 			return c;

@@ -102,7 +102,43 @@ namespace UnityEngine
 		// [Serializable] classes deeply; references into the cloned hierarchy are remapped.
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
-			for (var type = from.GetType(); type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
+			foreach (var f in SerializedFields(from.GetType()))
+			{
+				f.SetValue(to, CopyValue(f.GetValue(from), map));
+			}
+		}
+
+		// Unity fills the serialized fields of a new script that hold nothing: "" for a string, an empty
+		// array or list, a new object of a [Serializable] class.
+		internal static void InitFields(object obj, int depth)
+		{
+			foreach (var f in SerializedFields(obj.GetType()))
+			{
+				var t = f.FieldType;
+				if (f.GetValue(obj) != null || t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine")
+				{
+					continue;
+				}
+				if (t == typeof(string))
+				{
+					f.SetValue(obj, "");
+				}
+				else if (t.IsArray)
+				{
+					f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+				}
+				else if (depth < 7 && !t.IsAbstract && (t.IsGenericType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
+				{
+					var value = Activator.CreateInstance(t, true);
+					InitFields(value, depth + 1);
+					f.SetValue(obj, value);
+				}
+			}
+		}
+
+		private static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (; type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
 			{
 				if (type.Assembly == typeof(Object).Assembly && (type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
 				{
@@ -110,11 +146,10 @@ namespace UnityEngine
 				}
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) || !Serializable(f.FieldType))
+					if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || Attribute.IsDefined(f, typeof(SerializeField))) && Serializable(f.FieldType))
 					{
-						continue;
+						yield return f;
 					}
-					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}
 			}
 		}
