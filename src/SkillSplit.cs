@@ -83,7 +83,8 @@ public class SkillSplit : Skill {
 	
 	private void DisablePrefab(int index)
 	{
-		if (flag) {
+		// A slot not launched yet, or already gone, holds nothing to despawn.
+		if (flag && prefabArray[index]) {
 			KSpawnPool.Despawn(prefabArray[index]);
 			prefabArray[index] = null;
 		}

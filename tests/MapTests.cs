@@ -1,4 +1,4 @@
-// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level, boxes, the endless ranking and levels, the activity centre's first gem purchase, the video pages, the vote and the level-7 guide.
+// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level, boxes, the endless ranking and levels, the activity centre's first gem purchase, the video pages, the vote, the level-7 guide, the newbie finger guide, the main menu and the offer notices.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -292,6 +292,44 @@ public class MapTests : IDisposable
 		return map;
 	}
 
+	// The managers, item groups and notice the map's scene holds, with these unlock gates and more groups.
+	AnnouncementWidget MapScene(KItem[] gates, params KItemManager.ItemGroup[] more)
+	{
+		KItem[] props = { Product<KItemProduct>("basket"), Product<KItemProduct>("clock"), Product<KItemProduct>("speed"), Product<KItemProduct>("magnet") };
+		List<KItemManager.ItemGroup> groups = new List<KItemManager.ItemGroup> { Group("levelUnlocker", gates), Group("endlessLevel"), Group("hiddenItem", Product<KItemProduct>("infinite")), Group("nonCProps", props), Group("bottle", Product<KItemProduct>("bottle")) };
+		groups.AddRange(more);
+		Items(groups.ToArray());
+		Make("KLevelManager").AddComponent<KLevelManager>();
+		Make("KLife").AddComponent<KLife>();
+		Make("KSocialManager").AddComponent<KSocialManager>();
+		Make("KCDKey").AddComponent<KCDKey>();
+		AnnouncementWidget notice = Window<AnnouncementWidget>("AnnouncementWidget");
+		KLaunch.isAreadyActivity = true;
+		KConfig.Instance.hasShowTheFree = false;
+		// A run may leave a free outfit or an offer to show; none is pending here.
+		KConfig.Instance.showGiveCloth = KConfig.Instance.showSecKill = KConfig.Instance.showBuyPlayer = false;
+		Host.Step(0.02f);
+		return notice;
+	}
+
+	// Back on the map with "next" after level 1.
+	MapUIController Back()
+	{
+		KLaunch.bTapNextToReturnMapUI = true;
+		KLaunch.prepareLevelName = "level 2";
+		try
+		{
+			MapUIController map = Map();
+			map.delayTime = 100;
+			Host.Step(0.02f);
+			return map;
+		}
+		finally
+		{
+			KLaunch.bTapNextToReturnMapUI = false;
+		}
+	}
+
 	[Fact]
 	public void AStarGatedLevelUnlocksOnlyWithEnoughStars()
 	{
@@ -303,19 +341,8 @@ public class MapTests : IDisposable
 			gates[i].requiredStars = 3 + i;
 			gates[i].unlockLevel = Resources.Load<KLevel>("Prefabs/Level/level " + (i + 2));
 		}
-		KItem[] props = { Product<KItemProduct>("basket"), Product<KItemProduct>("clock"), Product<KItemProduct>("speed"), Product<KItemProduct>("magnet") };
-		Items(Group("levelUnlocker", gates), Group("endlessLevel"), Group("hiddenItem", Product<KItemProduct>("infinite")), Group("nonCProps", props), Group("bottle", Product<KItemProduct>("bottle")));
-		Make("KLevelManager").AddComponent<KLevelManager>();
-		Make("KLife").AddComponent<KLife>();
-		Make("KSocialManager").AddComponent<KSocialManager>();
-		Make("KCDKey").AddComponent<KCDKey>();
 		UnlockerLevelWidget unlocker = Window<UnlockerLevelWidget>("UnlockerLevelWidget");
-		Window<AnnouncementWidget>("AnnouncementWidget");
-		KLaunch.isAreadyActivity = true;
-		KConfig.Instance.hasShowTheFree = false;
-		// A run may leave a free outfit or an offer to show; none is pending here.
-		KConfig.Instance.showGiveCloth = KConfig.Instance.showSecKill = KConfig.Instance.showBuyPlayer = false;
-		Host.Step(0.02f);
+		MapScene(gates);
 
 		// Tapping level 3 on the map: too few stars, so the unlock window offers it for gems.
 		MapUIController map = Map();
@@ -330,18 +357,7 @@ public class MapTests : IDisposable
 
 		// Coming back with "next" to level 2: enough stars, so its gate is passed and its particles play.
 		UnityEngine.Object.DestroyImmediate(map.gameObject);
-		KLaunch.bTapNextToReturnMapUI = true;
-		KLaunch.prepareLevelName = "level 2";
-		try
-		{
-			map = Map();
-			map.delayTime = 100;
-			Host.Step(0.02f);
-		}
-		finally
-		{
-			KLaunch.bTapNextToReturnMapUI = false;
-		}
+		map = Back();
 		Assert.True(gates[0].purchased);
 		Assert.True(map.shouldPlayParticle);
 		Assert.Empty(Host.errors);
@@ -825,6 +841,180 @@ public class MapTests : IDisposable
 			foreach (KLevel l in endless)
 				UnityEngine.Object.DestroyImmediate(l.gameObject);
 		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheNewbieFingerShowsOnceItsItemIsOnScreenAndAPressLetsPlayGoOn()
+	{
+		KUiManager oldUi = KUiManager.Instance;
+		KGameManager oldGame = KGameManager.Instance;
+		NGUIController oldCtl = NGUIController.instance;
+		// The HUD's Start needs a level; only its screen size and shield are used here.
+		Make("HUD").AddComponent<KUiManager>().enabled = false;
+		KGameManager.Instance = Inactive<KGameManager>("Game");
+		NewbieGuide guide = Inactive<NewbieGuide>("NewbieGuide");
+		Fill(guide, guide.transform);
+		guide.changeInterval = 0.1f;
+		guide.frezenDuration = 0.5f;
+		guide.viewportLimit = 10;
+		guide.tap.SetActive(false);
+		guide.longPress.SetActive(false);
+		guide.longPressFinger.transform.localPosition = new Vector3(0.4f, 0.4f, 0);
+		KTutorial tutorial = Make("Tutorial").AddComponent<KTutorial>();
+		tutorial.spawnerObj = Make("Spawner");
+		tutorial.tutorialInfos = new[] { new KTutorial.TutorialInfo { widgetType = NewbieGuide.widget.tap, containKey = "Arrow" }, new KTutorial.TutorialInfo { widgetType = NewbieGuide.widget.longPress, containKey = "Bar" } };
+		guide.gameObject.SetActive(true);
+		try
+		{
+			// An arrow spawns just below the screen: no finger yet. Once it comes into view the finger shows there and play freezes.
+			GameObject arrow = (GameObject)UnityEngine.Object.Instantiate(Host.Prefab("Arrow"));
+			arrow.transform.parent = tutorial.spawnerObj.transform;
+			arrow.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0.25f, -0.08f, 0));
+			Host.Run(3, 0.02f);
+			Assert.Equal(10 + 384, guide.viewportLimit);
+			Assert.False(guide.tap.activeSelf);
+			arrow.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0.25f, 0.1f, 0));
+			Host.Step(0.02f);
+			Assert.True(guide.tap.activeSelf && ShieldWidget.instance.widget.activeSelf);
+			Assert.Equal(0, Time.timeScale);
+			Assert.Equal(-307, Mathf.RoundToInt(guide.tap.transform.localPosition.y));
+			// A press dismisses it only after the frozen half second.
+			Input.SetMouseButton(0, true);
+			Host.Step(0.02f);
+			bool early = guide.tap.activeSelf;
+			Host.Run(30, 0.02f);
+			Input.SetMouseButton(0, false);
+			Assert.True(early);
+			Assert.False(guide.tap.activeSelf || ShieldWidget.instance.widget.activeSelf);
+			Assert.Equal(1, Time.timeScale);
+			Assert.True(KGameManager.Instance.inputEnable);
+
+			// A bar on screen shows the long-press finger, which keeps alternating its two sprites.
+			((GameObject)UnityEngine.Object.Instantiate(Host.Prefab("Bar"), Camera.main.ViewportToWorldPoint(new Vector3(0.25f, 0.5f, 0)), Quaternion.identity)).transform.parent = tutorial.spawnerObj.transform;
+			List<string> seen = new List<string>();
+			for (int i = 0; i < 40; i++)
+			{
+				Host.Step(0.02f);
+				if (guide.longPressFinger.spriteName != (seen.Count > 0 ? seen[seen.Count - 1] : string.Empty))
+					seen.Add(guide.longPressFinger.spriteName);
+			}
+			Assert.True(guide.longPress.activeSelf);
+			Assert.Equal(new[] { "tap1", "tap2", "tap1", "tap2" }, seen.GetRange(0, 4));
+			Assert.Equal(Vector3.zero, guide.longPressFinger.transform.localPosition);
+		}
+		finally
+		{
+			KUiManager.Instance = oldUi;
+			KGameManager.Instance = oldGame;
+			NGUIController.instance = oldCtl;
+			NewbieGuide.instance = null;
+		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheMainMenuParadesItsRunnersAndPlayGoesToTheCharacterPickerOnce()
+	{
+		string load = KLaunch.loadLevelName, last = KLaunch.lastLoadLevelName;
+		KPlayerManager oldPlayers = KPlayerManager.Instance;
+		NGUIController oldCtl = NGUIController.instance;
+		if (!Resources.Load("Prefabs/Player/menuTester"))
+		{
+			GameObject player = Host.Prefab("menuTester");
+			player.AddComponent<KPlayerMajor>().playerName = "menuTester";
+			Resources.Register("Prefabs/Player/menuTester", player);
+			KClothes model = Host.Prefab("menuModel").AddComponent<KClothes>();
+			model.playerName = "menuTester";
+			Host.Prefab("body").AddComponent<Animator>().transform.parent = model.transform;
+			Resources.Register("Prefabs/Models/Player/menuModel", model);
+		}
+		Make("PlayerManager").AddComponent<KPlayerManager>();
+		MainUIController menu = Inactive<MainUIController>("MainUI");
+		menu.logoFX = Host.Prefab("logoFX");
+		Fill(menu, menu.transform).bg.AddComponent<UISprite>();
+		menu.path = new[] { Make("p0").transform, Make("p1").transform, Make("p2").transform };
+		menu.path[1].position = new Vector3(5, 0, 0);
+		menu.path[2].position = new Vector3(10, 0, 0);
+		menu.playerNameArr = new[] { "menuTester" };
+		menu.playerArrScale = Vector3.one * 2;
+		menu.playerSpeedL = menu.playerSpeedH = 0.05f;
+		AndroidDevice.events.Clear();
+		menu.gameObject.SetActive(true);
+		try
+		{
+			// The build's extra buttons stay hidden, no new notice is marked, the logo gets its effect and a runner walks the path.
+			Host.Run(10, 0.02f);
+			Assert.False(menu.loginButton.activeSelf || menu.OfferWallButton.activeSelf || menu.crazyButton.activeSelf || menu.newNoticeLabel.activeSelf);
+			Assert.NotNull(menu.logo.Find("logoFX"));
+			Assert.Contains("JinLingGuan:1", AndroidDevice.events);
+			Transform runner = GameObject.Find("menuModel(Clone)").transform;
+			Assert.Equal(Vector3.one * 2, runner.localScale);
+			Assert.InRange(runner.parent.position.x, 2, 8);
+			// Play, tapped twice, loads the character picker once.
+			menu.Play();
+			menu.Play();
+			Host.Step(0.02f);
+			Assert.Equal("characterScene", Application.loadedLevelName);
+			Assert.Equal(load, KLaunch.lastLoadLevelName);
+		}
+		finally
+		{
+			foreach (string f in new[] { "_loadLevelName", "_lastLoadLevelName" })
+				typeof(KLaunch).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, f == "_loadLevelName" ? load : last);
+			KPlayerManager.Instance = oldPlayers;
+			NGUIController.instance = oldCtl;
+		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void BackOnTheMapAPendingOfferOrFlashSaleShowsItsNotice()
+	{
+		Levels(1);
+		KItemSecKill sale = Product<KItemSecKill>("seckillPack", 1, 12);
+		sale.androidProductInfo.currency = KItemProduct.Currency.Rmb;
+		sale.id = "pay.sale";
+		sale.alwaysUnLock = true;
+		sale.giveLife = 5;
+		sale.giveCost = new[] { new KItemSecKill.giveCurrency { curr = KItemSecKill.curren.coin, giveCount = 500 } };
+		OpenActivityWidget offer = Window<OpenActivityWidget>("OpenActivityWidget");
+		AnnouncementWidget notice = MapScene(new KItem[0], Group("seckillPack", sale));
+		notice.giveCostLabel = new[] { notice.giveLifeLabel.gameObject.AddComponent<UILabel>() };
+		notice.giveCostSprite = new[] { notice.seckillPackLabel.AddComponent<UISprite>() };
+		// A character offer is pending: the offer notice shows the gem pack's price and is marked shown once open.
+		KConfig.Instance.showBuyPlayer = true;
+		UnityEngine.Object.DestroyImmediate(Back().gameObject);
+		Assert.True(offer.widget.activeSelf);
+		Assert.Contains("价值6元的宝石包", offer.noticeLabel.text);
+		Host.Run(40, 0.02f);
+		Assert.False(KConfig.Instance.showBuyPlayer);
+		offer.Close();
+		Host.Run(40, 0.02f);
+		Assert.False(offer.widget.activeSelf);
+
+		// A flash sale is pending: its notice shows the lives it gives, and paying for it grants them.
+		KConfig.Instance.showSecKill = true;
+		KConfig.Instance.hasShowTheFree = false;
+		Back();
+		Assert.True(notice.widget.activeSelf && notice.seckillPackLabel.activeSelf && notice.giveLifeLabel.gameObject.activeSelf);
+		Assert.Equal("x500", notice.giveCostLabel[0].text);
+		Assert.False(KConfig.Instance.showSecKill);
+		int lives = KLife.Life, coins = KGameState.Coin;
+		AndroidDevice.billingPays = true;
+		try
+		{
+			UICamera.Click(notice.theButton);
+			Host.Step(0.02f);
+		}
+		finally
+		{
+			AndroidDevice.billingPays = false;
+		}
+		Assert.Equal(lives + 5, KLife.Life);
+		Assert.Equal(coins + 500, KGameState.Coin);
+		KLife.Life = lives;
+		KConfig.Instance.hasShowSecKill = false;
 		Assert.Empty(Host.errors);
 	}
 }

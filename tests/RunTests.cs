@@ -66,6 +66,7 @@ public class RunTests
 			new KItemManager.ItemGroup { groupName = "goldenKey", items = new KItem[] { Product<KItemProduct>("goldenKey", 0) } },
 			new KItemManager.ItemGroup { groupName = "endlessLevel", items = new KItem[0] },
 			new KItemManager.ItemGroup { groupName = "timeKey", items = new KItem[] { Product<KItemProduct>("timeContinueKey", 0) } },
+			new KItemManager.ItemGroup { groupName = "pet", items = new KItem[0] },
 		};
 		((KItemProduct)launch.GetComponent<KItemManager>().itemGroups[2].items[0]).id = "111";
 		launch.AddComponent<KLife>();
@@ -456,6 +457,236 @@ public class RunTests
 		{
 			Host.scenes.Remove("level 904");
 			UnityEngine.Object.DestroyImmediate(cloth);
+			Close(launch);
+		}
+	}
+
+	// A major runner on its own, without a level.
+	private static KPlayerMajor Runner()
+	{
+		GameObject runner = new GameObject("Runner");
+		runner.AddComponent<KPlayerController>();
+		KPlayerMajor.Instance = runner.AddComponent<KPlayerMajor>();
+		KPlayerMajor.Instance.active = true;
+		return KPlayerMajor.Instance;
+	}
+
+	private static GameObject Goblin(float x)
+	{
+		GameObject obj = new GameObject("Goblin");
+		obj.SetActive(false);
+		obj.AddComponent<Animator>();
+		obj.AddComponent<KPlayerController>();
+		KGoblin goblin = obj.AddComponent<KGoblin>();
+		goblin.hp = 5;
+		goblin.energy = 5;
+		goblin.diedDuration = 0.5f;
+		obj.transform.position = new Vector3(x, 0, 0);
+		obj.SetActive(true);
+		return obj;
+	}
+
+	[Fact]
+	public void GoblinsKilledByTheWeaponGiveEnergyAndTheirFinishedComboMore()
+	{
+		int errors = Host.errors.Count;
+		GameObject ui = new GameObject("Energy");
+		ui.SetActive(false);
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		NGUIController.instance = ui.AddComponent<NGUIController>();
+		EnergyDisplay meter = ui.AddComponent<EnergyDisplay>();
+		meter.levelArr = new[] { new EnergyDisplay.Level(), new EnergyDisplay.Level() };
+		meter.energyPB = ui.AddComponent<UISlider>();
+		meter.energyFX = Host.Prefab("EnergyOrb");
+		meter.energyFX.tag = "energyOrb";
+		meter.endTrans = cam.transform;
+		KEnergyFocuser focuser = ui.AddComponent<KEnergyFocuser>();
+		focuser.energyLevelTable = new[] { new KEnergyFocuser.EnergyLevel { maxEnergy = 100 }, new KEnergyFocuser.EnergyLevel { maxEnergy = 200 } };
+		focuser.comboDuration = 0.5f;
+		ui.SetActive(true);
+		KPlayerMajor player = Runner();
+		GameObject weapon = new GameObject("Weapon");
+		weapon.transform.parent = player.transform;
+		weapon.AddComponent<KWeapon>().attackDamage = 10;
+		GameObject[] goblins = { Goblin(1), Goblin(-1) };
+		try
+		{
+			Host.Run(5, Dt);
+			Assert.True(goblins.All(g => g.GetComponent<KGoblin>().died));
+			Assert.Equal(2, focuser.combo);
+			Assert.Equal(11, focuser.energy);
+			Assert.Equal(2, GameObject.FindGameObjectsWithTag("energyOrb").Length);
+
+			// The finished combo pays twice its count.
+			Host.Run(30, Dt);
+			Assert.Equal(0, focuser.combo);
+			Assert.Equal(15, focuser.energy);
+			Assert.Equal(0.15f, meter.energyPB.sliderValue, 2);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPlayerMajor.Instance = null;
+			foreach (GameObject o in goblins.Concat(new[] { player.gameObject, ui, cam }))
+				UnityEngine.Object.DestroyImmediate(o);
+		}
+	}
+
+	[Fact]
+	public void AnotherSkillCollectedEndsTheSplitSkillAndDespawnsItsClones()
+	{
+		int errors = Host.errors.Count;
+		KPlayerMajor player = Runner();
+		player.velocity = new Vector3(10, 0, 0);
+		GameObject mask = Host.Prefab("Mask");
+		foreach (string n in new[] { "SFX", "effect" })
+			new GameObject(n).AddComponent<ParticleSystem>().transform.parent = mask.transform;
+		SkillSplit split = Host.Prefab("Split").AddComponent<SkillSplit>();
+		split.skillName = "split";
+		split.maskPrefab = mask;
+		split.appearAndDisappearEffect = Host.Prefab("Appear").AddComponent<ParticleSystem>();
+		split.prefab = Host.Prefab("Clone");
+		split.prefab.AddComponent<KPlayerControllerRunner>().enabled = false;
+		split.prefab.tag = "splitClone";
+		split.createNum = 3;
+		split.createInverval = 0.1f;
+		split.liveDuration = 10;
+		Skill other = Host.Prefab("Other").AddComponent<Skill>();
+		other.skillName = "other";
+		GameObject obj = new GameObject("Skills");
+		obj.SetActive(false);
+		obj.AddComponent<SkillManager>().skillPrefabs = new[] { split, other };
+		obj.SetActive(true);
+		try
+		{
+			// Two of the three clones are out when another skill is collected.
+			SkillManager.Instance.OnCollected("split", 0, 1);
+			Host.Run(7, Dt);
+			Assert.Equal(2, GameObject.FindGameObjectsWithTag("splitClone").Length);
+			SkillManager.Instance.OnCollected("other", 0, 1);
+			Host.Run(10, Dt);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("splitClone"));
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPlayerMajor.Instance = null;
+			UnityEngine.Object.DestroyImmediate(player.gameObject);
+			UnityEngine.Object.DestroyImmediate(obj);
+		}
+	}
+
+	[Fact]
+	public void APetJoinsTheRunAtItsStartFollowsAndItsSkillSmashesAHazardOnce()
+	{
+		int errors = Host.errors.Count;
+		GameObject body = Host.Prefab("petBody");
+		body.AddComponent<Animator>();
+		for (int i = 0; i < 2; i++)
+			new GameObject("skin").AddComponent<MeshRenderer>().transform.parent = body.transform;
+		KPetModel model = Host.Prefab("petModel").AddComponent<KPetModel>();
+		model.petName = "pet_1";
+		model.materials = new[] { new Material() };
+		model.clothesModels = new[] { body };
+		KPet petPrefab = Host.Prefab("pet_1").AddComponent<KPet>();
+		petPrefab.petName = "pet_1";
+		petPrefab.kPetModelPrefab = model;
+		Resources.Register("Prefabs/Pets/pet_1", petPrefab);
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		launch.AddComponent<KPetManager>();
+		KItemPet petItem = Product<KItemPet>("pet_1", 0);
+		KGameState.SetString(petItem.propID, "0,0,1,1");
+		petItem.Load();
+		petItem.itemLevels = new[] { new KItemProduct.LevelInfo { petlevelInfo = new[] { new KItemProduct.PetLevelInfo { petlevelskillInfo = new[] { new KItemProduct.skillInfo { skillValue = 1 } } } } } };
+		KItemManager.Instance.GetItemGroup("pet").items = new KItem[] { petItem };
+		KPetManager.currentPet = "pet_1";
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 901");
+			Host.Run(3, Dt);
+			KGameManager.Instance.StartGame(Vector3.zero);
+			KPlayerMajor player = KPlayerMajor.Instance;
+			KPet pet = KPet.Instance;
+			Assert.True(pet && pet.gameObject.activeSelf && pet.petName == "pet_1");
+			Assert.Same(pet, player.kPet);
+			Assert.Same(player, pet.kPlayerMajor);
+			Host.Run(30, Dt);
+			Assert.InRange(pet.transform.position.x, player.transform.position.x - 6, player.transform.position.x - 3);
+			Assert.False(KGameMode.Instance.pet1SkillActive);
+
+			// Its skill (a second after the start) sends it ahead, where it smashes a rock on its way.
+			Host.Run(25, Dt);
+			Assert.True(KGameMode.Instance.pet1SkillActive);
+			GameObject rock = new GameObject("Rock");
+			rock.transform.position = pet.transform.position + player.transform.right;
+			rock.AddComponent<BoxCollider>();
+			KHazard hazard = rock.AddComponent<KHazard>();
+			hazard.smashFxPrefab = Host.Prefab("smashFx");
+			hazard.smashFxPrefab.tag = "smashFx";
+			hazard.hitFxPrefab = Host.Prefab("hitFx");
+			hazard.hitFxPrefab.tag = "hitFx";
+			Host.Run(20, Dt);
+			Assert.True(Vector3.Dot(pet.transform.position - player.transform.position, player.transform.right) > 5);
+			Assert.False(rock.activeSelf);
+			Assert.Single(GameObject.FindGameObjectsWithTag("smashFx"));
+			Assert.Empty(GameObject.FindGameObjectsWithTag("hitFx"));
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPet.Instance = null;
+			KPetModel.Instance = null;
+			KPetManager.currentPet = string.Empty;
+			Close(launch);
+			UnityEngine.Object.DestroyImmediate(petPrefab.gameObject);
+		}
+	}
+
+	[Fact]
+	public void AFullLevelCharactersReachLetsTheMagnetPullAQuestCoinThatFliesToTheHud()
+	{
+		int errors = Host.errors.Count;
+		KGameMode mode = Level("level 905", null, KGameMode.ModeType.Timer).GetComponentInChildren<KGameMode>();
+		mode.subModeType = KGameMode.SubModeType.Collect;
+		mode.requiredItems = new[] { "coin,5" };
+		mode.modeTime = 10;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		KItemProduct skill = Product<KItemProduct>("zhangliang", 0);
+		KGameState.SetString(skill.propID, "0,0,10");
+		skill.Load();
+		skill.itemLevels = Enumerable.Repeat(new KItemProduct.LevelInfo { levelSkillInfo = new[] { new KItemProduct.skillInfo { skillValue = 20 }, new KItemProduct.skillInfo() } }, 10).ToArray();
+		KItemManager.Instance.GetItemGroup("characterSkill").items = new KItem[] { skill };
+		GameObject coin = null;
+		Host.scenes["level 905"] = () =>
+		{
+			LevelScene();
+			GameObject cam = new GameObject("Camera");
+			cam.AddComponent<Camera>();
+			cam.AddComponent<KGameCamera>();
+			new GameObject("Magnet").AddComponent<KFuncMagnet>().attractSpeedUi = 1;
+			coin = new GameObject("Behind");
+			coin.AddComponent<KCoin>().category = "coin";
+			coin.transform.position = new Vector3(-15, 0, 0);
+		};
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 905");
+			Host.Run(3, Dt);
+			KGameManager.Instance.StartGame(Vector3.zero);
+			Host.Run(30, Dt);
+			Assert.Same(KGameCamera.GameCamera.transform, coin.transform.parent);
+			Vector3 at = coin.transform.localPosition;
+			Host.Run(10, Dt);
+			Assert.Equal(10 * Dt, Vector3.Distance(at, coin.transform.localPosition), 3);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			Host.scenes.Remove("level 905");
 			Close(launch);
 		}
 	}

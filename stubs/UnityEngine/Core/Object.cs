@@ -115,7 +115,7 @@ namespace UnityEngine
 			foreach (var f in SerializedFields(obj.GetType()))
 			{
 				var t = f.FieldType;
-				if (f.GetValue(obj) != null || t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine")
+				if (f.GetValue(obj) != null || t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.Namespace == "UnityEngine" && !t.IsArray)
 				{
 					continue;
 				}
