@@ -62,22 +62,6 @@ namespace UnityEngine
 			_parameters[id] = value ? 1f : 0f;
 		}
 
-		public int GetInteger(string name)
-		{
-			return (int)GetFloat(name);
-		}
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return _parameters.TryGetValue(StringToHash(name), out value) ? value : 0f;
-		}
-
-		public bool GetBool(string name)
-		{
-			return GetFloat(name) != 0f;
-		}
-
 		// No clips exist, and Unity gives a state without a clip a length of one second.
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -96,9 +80,5 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool IsPlaying(string name)
-		{
-			return _playing == name;
-		}
 	}
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
 		private AudioClip _clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		private bool _playing;
 		private float _position;
 		private float _since;

@@ -156,7 +156,7 @@ namespace UnityEngine
 
 		private static bool Serializable(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t == typeof(AnimationCurve))
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
 			{
 				return true;
 			}

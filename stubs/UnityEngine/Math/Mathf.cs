@@ -31,17 +31,6 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-		// Blends along the shorter way round the circle, e.g. 350 to 10 passes through 0.
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float d = Repeat(b - a, 360f);
-			if (d > 180f)
-			{
-				d -= 360f;
-			}
-			return a + d * Clamp01(t);
-		}
-
 		public static float Repeat(float t, float length) => t - (float)Math.Floor(t / length) * length;
 
 		public static float MoveTowards(float current, float target, float maxDelta)

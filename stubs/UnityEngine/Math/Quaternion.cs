@@ -151,8 +151,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x * s + b.x * k, a.y * s + b.y * k, a.z * s + b.z * k, a.w * s + b.w * k));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
 		private static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			float cos = Dot(a, b);
