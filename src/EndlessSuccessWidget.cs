@@ -142,10 +142,9 @@ public class EndlessSuccessWidget : NGUIWidget {
 			float score =l.currentScore;
 			if(length>0){
 				// Walks the thresholds from highest to lowest and stops at the first one the score
-				// meets, so the highest reached percentile wins. Index 0 is never tested; if no
-				// other threshold matches, endlessPercent keeps its previous value and the notice
-				// text is left unchanged.
-				for (int i=length-1;i>0;i--) {
+				// meets, so the highest reached percentile wins. If none matches, endlessPercent
+				// keeps its previous value and the notice text is left unchanged.
+				for (int i=length-1;i>=0;i--) {
 					if(score>=l.gameMode.endlessGlobalScore[i].score){
 
 						// The stored percent is a fraction. For example, 0.85 is shown as 85.

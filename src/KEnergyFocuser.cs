@@ -276,12 +276,14 @@ public class KEnergyFocuser : KFunction {
 		energyLevel = 0;
 
 		KGoblin.GoblinDiedEvent += OnGoblinDied;
+		KPlayerMajor.PlayerHardLandEvent += OnPlayerHandland;
 
 		_energy = 1;
 	}
 	
 	void OnDisable() {
 		KGoblin.GoblinDiedEvent -= OnGoblinDied;
+		KPlayerMajor.PlayerHardLandEvent -= OnPlayerHandland;
 	}
 	
 	void FixedUpdate () {

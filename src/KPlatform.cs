@@ -127,6 +127,12 @@ public class KPlatform : MonoBehaviour
 					NoticeBoardWidget.instance.showVoteNotice();
 				}
 				break;
+			case "activityButtonsControl":
+				if (ActivityWidget.instance && value == "true")
+				{
+					ActivityWidget.instance.activityButton[0].SetActive(true);
+				}
+				break;
 			case "voteAnnoucementDuration":
 				if (map)
 				{

@@ -82,7 +82,7 @@ public static class KSoundManager
 				g_layers[0].audio.Stop();
 				g_layers[1].audio.Stop();
 			}
-			else if (value && g_current && !g_interlude.clip)
+			else if (value && g_current && !InterludeHolds)
 			{
 				g_current.audio.volume = 1;
 				g_current.audio.Play();
@@ -96,6 +96,12 @@ public static class KSoundManager
 	public static MusicLayer CurrentMusicLayer
 	{
 		get { return g_current; }
+	}
+
+	// A looping interlude holds the music back until StopInterlude; a one-shot only while it plays.
+	static bool InterludeHolds
+	{
+		get { return g_interlude.clip && (g_interlude.loop || g_interlude.isPlaying); }
 	}
 
 	// Made on first use and kept across levels.
@@ -149,7 +155,7 @@ public static class KSoundManager
 		g_current.fade = fade ? 1 / FadeTime : 0;
 		g_current.numberOfPlays = 0;
 		g_current.lastTime = 0;
-		if (MusicEnable && !g_interlude.clip)
+		if (MusicEnable && !InterludeHolds)
 		{
 			g_current.audio.Play();
 		}
@@ -165,7 +171,7 @@ public static class KSoundManager
 	}
 
 	/// <summary>
-	/// The music pauses until StopInterlude.
+	/// The music pauses; StopInterlude plays it again.
 	/// </summary>
 	public static void PlayInterlude(AudioClip clip, bool loop)
 	{

@@ -72,15 +72,15 @@ public class ScoreBoxActivity : MonoBehaviour
                 sprite.spriteName = "UnlockerstarButton";
                 _canGetBox = false;
                 lable.text = "未达成";
-                // Marks the last num level sprites as not reached. If num is greater than the
-                // sprite count, the start index goes negative and indexing throws.
+                // Marks the last num level sprites as not reached, all of them if num is greater
+                // than the sprite count.
                 int num = KConfig.Instance.tempLevelNum - totalScore;
                 for (int i = 0; i < levelSprite.Length - num; i++)
 			    {
 			        levelSprite[i].spriteName ="upgradeBg";
 			    }
 
-                for (int i = levelSprite.Length - num; i < levelSprite.Length; i++)
+                for (int i = Mathf.Max(0, levelSprite.Length - num); i < levelSprite.Length; i++)
                 {
 			        levelSprite[i].spriteName ="unupgradeBg";
                 }

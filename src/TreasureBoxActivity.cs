@@ -69,11 +69,11 @@ public class TreasureBoxActivity : MonoBehaviour {
 				getLabel.text = "未达成";
 				// Number of levels still missing. For example, with 10 sprites, a threshold of 20
 				// and 17 completed, tempNum is 3: the first 7 sprites show as reached and the last
-				// 3 as not reached.
+				// 3 as not reached; with more missing than sprites, all show as not reached.
 				int tempNum = KConfig.Instance.tempLevelNum - tempLevelNumber;
 				for(int i = 0;i < levelSprite.Length - tempNum ;i++)
 					levelSprite[i].spriteName = "upgradeBg";
-				for(int i = levelSprite.Length - tempNum;i < levelSprite.Length;i++)
+				for(int i = Mathf.Max(0, levelSprite.Length - tempNum);i < levelSprite.Length;i++)
 					levelSprite[i].spriteName = "unupgradeBg";
 				_infoString = "解锁" + KConfig.Instance.tempLevelNum.ToString() +"个关卡可领取!";
 			}

@@ -202,6 +202,27 @@ public class MapTests : IDisposable
 		Assert.Empty(Host.errors);
 	}
 
+	[Fact]
+	public void TheRedeemCodeTabShowsOnlyForAChannelWithCodes()
+	{
+		Items(Group("gift", Product<KItemGift>("giftPack"), Product<KItemGift>("giftPack 1")));
+		bool shown = KConfig.isShowActivityCode;
+		ActivityWidget centre = Activities();
+		Host.Step(0.02f);
+		foreach (bool codes in new[] { true, false })
+		{
+			KConfig.isShowActivityCode = codes;
+			centre.Open();
+			Host.Run(30, 0.02f);
+			Assert.Equal(codes, centre.activityButton[0].activeSelf);
+			Assert.Equal(codes ? "title0" : "title5", centre.theTitle.text);
+			centre.Close();
+			Host.Run(30, 0.02f);
+		}
+		KConfig.isShowActivityCode = shown;
+		Assert.Empty(Host.errors);
+	}
+
 	T Product<T>(string name, int pack = 1, float cost = 0) where T : KItemProduct
 	{
 		T p = Make(name).AddComponent<T>();
@@ -382,31 +403,23 @@ public class MapTests : IDisposable
 			// Ten levels done (the treasure box), or an endless total of 10 (the score box), reach the first goal.
 			KConfig.Instance.tempLevelNum = 10;
 			KConfig.Instance.endlessTotalScore = 10;
-			GameObject box = Make("box");
-			GameObject button = new GameObject("get");
-			button.transform.parent = box.transform;
-			new GameObject("Background").AddComponent<UISprite>().transform.parent = button.transform;
-			UILabel label = new GameObject("Label").AddComponent<UILabel>();
-			label.transform.parent = button.transform;
-			UISprite[] marks = new UISprite[10];
-			for (int i = 0; i < 10; i++)
-				marks[i] = Make("m").AddComponent<UISprite>();
+			UILabel label;
+			UISprite[] marks;
 			Action claim;
+			GameObject box;
 			if (score)
 			{
-				ScoreBoxActivity b = box.AddComponent<ScoreBoxActivity>();
-				b.getBoxButton = button.transform;
-				b.levelSprite = marks;
+				ScoreBoxActivity b = BoxPage<ScoreBoxActivity>(out label, out marks);
 				b.treasureInfo = new[] { new ScoreBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
 				claim = b.GetBoxTreasure;
+				box = b.gameObject;
 			}
 			else
 			{
-				TreasureBoxActivity b = box.AddComponent<TreasureBoxActivity>();
-				b.getBoxButton = button.transform;
-				b.levelSprite = marks;
+				TreasureBoxActivity b = BoxPage<TreasureBoxActivity>(out label, out marks);
 				b.treasureInfo = new[] { new TreasureBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
 				claim = b.GetBoxTreasure;
+				box = b.gameObject;
 			}
 			NGUIController.instance = map;
 			Host.Step(0.02f);
@@ -429,7 +442,48 @@ public class MapTests : IDisposable
 			NGUIController.instance = ui;
 			UnityEngine.Object.DestroyImmediate(box);
 		}
+
+		// Both boxes share the goal: with seven levels done, a score box claim moves it to 20, 13
+		// levels more than the treasure box has marks; closing the notice refreshes both boxes.
+		Levels(7);
+		Make("KLevelManager").AddComponent<KLevelManager>();
+		KConfig.Instance.tempLevelNum = 10;
+		UILabel treasureLabel, scoreLabel;
+		UISprite[] treasureMarks, scoreMarks;
+		TreasureBoxActivity treasure = BoxPage<TreasureBoxActivity>(out treasureLabel, out treasureMarks);
+		ScoreBoxActivity scoreBox = BoxPage<ScoreBoxActivity>(out scoreLabel, out scoreMarks);
+		scoreBox.treasureInfo = new[] { new ScoreBoxActivity.treasure { coin = 100 } };
+		NGUIController.instance = map;
+		Host.Step(0.02f);
+		int before = KGameState.Coin;
+		scoreBox.GetBoxTreasure();
+		UICamera.Click(notice.theButton);
+		Host.Run(40, 0.02f);
+		Assert.All(treasureMarks, m => Assert.Equal("unupgradeBg", m.spriteName));
+		treasure.GetBoxTreasure();
+		Assert.Equal("解锁20个关卡可领取!", InfoWidget.instance.helpDesc.text);
+		Assert.Equal("未达成", scoreLabel.text);
+		scoreBox.GetBoxTreasure();
+		Assert.Equal(before + 100, KGameState.Coin);
+		NGUIController.instance = ui;
 		Assert.Empty(Host.errors);
+	}
+
+	// A box page: its get button with a background and a label, and ten goal marks.
+	T BoxPage<T>(out UILabel label, out UISprite[] marks) where T : MonoBehaviour
+	{
+		GameObject button = new GameObject("get");
+		button.transform.parent = Make("box").transform;
+		new GameObject("Background").AddComponent<UISprite>().transform.parent = button.transform;
+		label = new GameObject("Label").AddComponent<UILabel>();
+		label.transform.parent = button.transform;
+		marks = new UISprite[10];
+		for (int i = 0; i < 10; i++)
+			marks[i] = Make("m").AddComponent<UISprite>();
+		dynamic page = button.transform.parent.gameObject.AddComponent<T>();
+		page.getBoxButton = button.transform;
+		page.levelSprite = marks;
+		return page;
 	}
 
 	[Fact]
@@ -557,7 +611,7 @@ public class MapTests : IDisposable
 		centre.Open();
 		Host.Run(30, 0.02f);
 		Assert.True(centre.theScrollView.activeSelf);
-		Assert.Equal("title5", centre.theTitle.text);
+		Assert.Equal("title0", centre.theTitle.text);
 		centre.buttonTouched_7();
 		Host.Step(0.02f);
 		Assert.Equal("title6", centre.theTitle.text);
@@ -786,7 +840,7 @@ public class MapTests : IDisposable
 		KItemProduct[] upgrades = { Product<KLevelLingShuiCun>("lingshuicun"), Product<KLevelShaPoTou>("shapotou") };
 		foreach (KItemProduct p in upgrades)
 		{
-			KItemProduct.LevelInfo top = new KItemProduct.LevelInfo { levelSkillInfo = Array.ConvertAll(new float[] { 5, 6, 7, 0.1f, 0.2f, 0 }, v => new KItemProduct.skillInfo { skillValue = v }) };
+			KItemProduct.LevelInfo top = new KItemProduct.LevelInfo { levelSkillInfo = Array.ConvertAll(new float[] { 5, 6, 7, 0.1f, 0.2f, 0 }, v => new KItemProduct.skillInfo { skillValue = v }), androidPayInfo = new KItemProduct.paymentInfo() };
 			p.itemLevels = new[] { top, top };
 		}
 		KGameState.SetString(upgrades[0].propID, "0,0,1");
@@ -803,6 +857,8 @@ public class MapTests : IDisposable
 				new GameObject("Background").AddComponent<UISprite>().transform.parent = b.transform;
 			foreach (string n in new[] { "levelnameLabel", "extraScoreLabel", "extraCoinLabel", "extraGemLabel" })
 				new GameObject(n).AddComponent<UILabel>().transform.parent = p.maxLevel;
+			foreach (Transform t in new[] { p.preLevel, p.nextLevel })
+				new GameObject("levelnameLabel").AddComponent<UILabel>().transform.parent = t;
 		});
 		EndlessSelectWidget select = Window<EndlessSelectWidget>("EndlessSelectWidget", e =>
 		{
@@ -815,6 +871,7 @@ public class MapTests : IDisposable
 		map.levelPosArr = new Vector3[10];
 		NGUIController ui = NGUIController.instance;
 		NGUIController.instance = map;
+		string loaded = Application.loadedLevelName;
 		try
 		{
 			Host.Step(0.02f);
@@ -834,6 +891,21 @@ public class MapTests : IDisposable
 			Assert.Equal("无尽模式灵水村", prepare.levelLabel.text);
 			Assert.Equal("lingshuicun", KConfig.Instance.endlessLevelName);
 			Assert.Equal("x5", prepare.endlessGemNum[0].text);
+
+			// Play on the locked level is refused: the screen hides at once, the map stays, and the
+			// next choice opens the screen again. Tweens run on real time, as KLaunch sets them.
+			iTween.Defaults.useRealTime = true;
+			KLife.Life = 5;
+			prepare.Open(endless[1]);
+			Host.Run(30, 0.02f);
+			prepare.Play();
+			Host.Run(30, 0.02f);
+			Assert.False(prepare.widget.activeSelf);
+			Assert.Equal(loaded, Application.loadedLevelName);
+			select.Open();
+			UICamera.Click(select.endlessButtons[0]);
+			Host.Run(30, 0.02f);
+			Assert.True(prepare.widget.activeSelf);
 		}
 		finally
 		{

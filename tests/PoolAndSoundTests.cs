@@ -82,4 +82,25 @@ public class PoolAndSoundTests
 		PlayerPrefs.Reload();
 		Assert.True(KSoundManager.AudioEnable && KSoundManager.MusicEnable);
 	}
+
+	[Fact]
+	public void AResultScreensOneShotInterludeHoldsTheMusicOnlyWhileItPlays()
+	{
+		KSoundManager.MusicEnable = true;
+		// A looping interlude (a mount's, a skill's) holds the next music back until it is stopped.
+		KSoundManager.PlayInterlude(new AudioClip(), true);
+		KSoundManager.PlayMusic(new AudioClip(), false);
+		AudioSource music = KSoundManager.CurrentMusicLayer.audio;
+		Assert.False(music.isPlaying);
+		KSoundManager.StopInterlude();
+		Assert.True(music.isPlaying);
+
+		// The success screen's two-second jingle: the map's music waits for it, then plays.
+		KSoundManager.PlayInterlude(AudioClip.Create("success", 88200, 1, 44100, false), false);
+		KSoundManager.PlayMusic(new AudioClip(), false);
+		Assert.False(KSoundManager.CurrentMusicLayer.audio.isPlaying);
+		Host.Run(150, 0.02f);
+		KSoundManager.PlayMusic(new AudioClip(), false);
+		Assert.True(KSoundManager.CurrentMusicLayer.audio.isPlaying);
+	}
 }

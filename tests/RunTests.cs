@@ -419,7 +419,8 @@ public class RunTests
 		KLevel level = Level("level 904", null, KGameMode.ModeType.EndLess);
 		KGameMode endless = level.transform.GetChild(0).GetComponent<KGameMode>();
 		endless.endlessScoreNeeded = new[] { 100000, 200000, 300000 };
-		endless.endlessGlobalScore = new KGameMode.endlessScoreInfo[0];
+		// The run's 100 points reach only the lowest threshold of the global notice.
+		endless.endlessGlobalScore = new[] { new KGameMode.endlessScoreInfo { score = 100, percent = 0.5f }, new KGameMode.endlessScoreInfo { score = 5000, percent = 0.9f } };
 		KItemProduct prop;
 		GameObject launch = Launch(out prop);
 		Host.scenes["level 904"] = () =>
@@ -451,6 +452,7 @@ public class RunTests
 			Assert.Equal(100, level.highestScore);
 			Assert.Equal(100, KGameState.GetInt("endlessScore"));
 			Assert.Equal("100", EndlessSuccessWidget.instance.successScoreLabel.text);
+			Assert.Equal("你超过了全球50%的玩家哦!", EndlessSuccessWidget.instance.endlessNotice.text);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
@@ -461,9 +463,15 @@ public class RunTests
 		}
 	}
 
-	// A major runner on its own, without a level.
+	// A major runner on its own, without a level; a sleeping player manager counts it.
 	private static KPlayerMajor Runner()
 	{
+		if (!KPlayerManager.Instance)
+		{
+			GameObject players = new GameObject("Players");
+			players.SetActive(false);
+			KPlayerManager.Instance = players.AddComponent<KPlayerManager>();
+		}
 		GameObject runner = new GameObject("Runner");
 		runner.AddComponent<KPlayerController>();
 		KPlayerMajor.Instance = runner.AddComponent<KPlayerMajor>();
@@ -531,6 +539,34 @@ public class RunTests
 			KPlayerMajor.Instance = null;
 			foreach (GameObject o in goblins.Concat(new[] { player.gameObject, ui, cam }))
 				UnityEngine.Object.DestroyImmediate(o);
+		}
+	}
+
+	[Fact]
+	public void AHardLandingEmptiesTheEnergy()
+	{
+		int errors = Host.errors.Count;
+		GameObject ui = new GameObject("Energy");
+		ui.SetActive(false);
+		KEnergyFocuser focuser = ui.AddComponent<KEnergyFocuser>();
+		focuser.energyLevelTable = new[] { new KEnergyFocuser.EnergyLevel { maxEnergy = 100 } };
+		ui.SetActive(true);
+		KPlayerMajor player = Runner();
+		try
+		{
+			Host.Step(Dt);
+			focuser.IncreaseEnergy(30);
+			// The runner's collider meets the ground at 150 a second, past its hard landing speed.
+			KCollision.defaultCollision = new KCollision { normal = Vector3.up, normalSpeed = -150 };
+			player.GetComponent<KPlayerController>().OnCollisionHandler();
+			Assert.Equal(0, focuser.energy);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPlayerMajor.Instance = null;
+			UnityEngine.Object.DestroyImmediate(player.gameObject);
+			UnityEngine.Object.DestroyImmediate(ui);
 		}
 	}
 

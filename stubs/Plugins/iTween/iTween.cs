@@ -218,6 +218,21 @@ public class iTween : MonoBehaviour
 		tween.lastReal = Time.realtimeSinceStartup;
 	}
 
+	// Without a delay a tween starts with the frame's Starts, before any Update, and takes over then.
+	void Start()
+	{
+		if (delay <= 0f)
+		{
+			begun = Begin();
+		}
+	}
+
+	// The time the object was inactive does not count.
+	void OnEnable()
+	{
+		lastReal = Time.realtimeSinceStartup;
+	}
+
 	void Update()
 	{
 		if (done)
@@ -272,8 +287,8 @@ public class iTween : MonoBehaviour
 		Send("oncomplete");
 	}
 
-	// Reads the start values when the tween first runs. A newer tween of the same kind takes over
-	// from a running one, unless both were given the same arguments; then the newer one ends.
+	// Reads the start values when the tween starts. It takes over from a running tween of the same
+	// kind, unless both were given the same arguments; then it ends itself.
 	bool Begin()
 	{
 		foreach (iTween other in GetComponents<iTween>())
