@@ -44,8 +44,10 @@ static class Program
 
 		// The prepare screen's play button.
 		int lives = KLife.Life;
+		bool completedBefore = KLevelManager.Instance.GetLevelByName(LevelName).completed;
 		KLevelManager.Instance.StartLevel(LevelName);
-		for (int frame = 0; frame < 60 * 20; frame++)
+		// The run goes on until the result screen is open (the clock starts after the plane's fly-over).
+		for (int frame = 0; frame < 60 * 60 && !(SuccessWidget.instance && SuccessWidget.instance.widget.activeSelf); frame++)
 		{
 			// The HUD's start button, once the level's scene is up.
 			if (frame == 30)
@@ -66,7 +68,12 @@ static class Program
 			Console.WriteLine("distance: " + game.gameDist + ", score: " + game.gameScore + ", coins: " + game.gameCoin);
 		}
 		Console.WriteLine("lives: " + KLife.Life + " (" + lives + " before the start)");
-		Console.WriteLine("level completed: " + (level && level.completed));
+		Console.WriteLine("level completed: " + (level && level.completed) + " (" + completedBefore + " before the start)");
+		if (level)
+		{
+			// The best score and its grade (stars, two grades a star), as the prepare screen and the map read them.
+			Console.WriteLine("best score: " + level.highestScore + ", grade: " + level.highestGrade);
+		}
 		Console.WriteLine("errors: " + Host.errors.Count);
 		return Host.errors.Count == 0 ? 0 : 1;
 	}
@@ -115,12 +122,21 @@ static class Program
 		terrain.terrainCurveParamsArray = new[] { terrain.initialTerrainCurveParams };
 		Resources.Register("Level/" + LevelName + "/Terrain", ground);
 
-		// The run's functions (KFuncManager loads them): the character skill bonuses.
+		// The run's functions (KFuncManager loads them): the character skill bonuses and the magnet.
 		Resources.Register("Prefabs/System/Function/CharacterSkill", Host.Prefab("CharacterSkill").AddComponent<KFuncCharacterSkill>());
+		Resources.Register("Prefabs/System/Function/Magnet", Host.Prefab("Magnet").AddComponent<KFuncMagnet>());
+		// The run's stunts (KStuntManager loads them): the worn clothes' bonuses.
+		Resources.Register("Prefabs/System/Stunt/ClothProperty", Host.Prefab("ClothProperty").AddComponent<KStuntClothProperty>());
 
 		GameObject player = Host.Prefab(PlayerName);
 		player.AddComponent<KPlayerControllerRunner>().surfaceFxPrefabs = new KFxSurface[0];
-		player.AddComponent<KPlayerMajor>().playerName = PlayerName;
+		KPlayerMajor major = player.AddComponent<KPlayerMajor>();
+		major.playerName = PlayerName;
+		// The runner's clothes: one suit, its model and its bonuses.
+		major.clothesPrefab = Host.Prefab(PlayerName + "Clothes");
+		KClothes clothes = major.clothesPrefab.AddComponent<KClothes>();
+		clothes.clothesModels = new[] { Host.Prefab(PlayerName + "Suit") };
+		clothes.clothesInfos = new[] { new KClothes.ClothesInfo() };
 		Resources.Register("Prefabs/Player/" + PlayerName, player);
 	}
 
@@ -155,6 +171,7 @@ static class Program
 		players.playerCollections = new KPlayerManager.PlayerCollections[0];
 		world.AddComponent<KGameManager>();
 		world.AddComponent<KFuncManager>();
+		world.AddComponent<KStuntManager>();
 		world.AddComponent<KLoadLevel>();
 		// The plane the team rides in on: its seats and the team's plane models.
 		PlanePlayers plane = new GameObject("Plane").AddComponent<PlanePlayers>();
@@ -164,11 +181,55 @@ static class Program
 		{
 			plane.prefabs[i] = Host.Prefab("model" + i + "Plane");
 		}
-		KUiManager ui = new GameObject("HUD").AddComponent<KUiManager>();
+		GameObject hud = new GameObject("HUD");
+		hud.SetActive(false);
+		KUiManager ui = hud.AddComponent<KUiManager>();
 		ui.jumpButton = new GameObject("Jump");
 		startButton = new GameObject("Start");
 		// The button's message (NGUI's UIButtonMessage) calls OnStartBtn with the button.
 		UIEventListener.Get(startButton).onClick = go => ui.SendMessage("OnStartBtn", go);
+		// The clock, which hears the mode's TimeOver; the shield under the windows; the result screen.
+		TimeWidget clock = Part<TimeWidget>("Clock", hud);
+		clock.labelWidget = Child("Time", clock.gameObject);
+		clock.intLabel = Part<UILabel>("Seconds", clock.labelWidget);
+		clock.floatLabel = Part<UILabel>("Hundredths", clock.labelWidget);
+		ShieldWidget shield = Part<ShieldWidget>("Shield", hud);
+		shield.widget = Child("Window", shield.gameObject);
+		SuccessWidget success = Part<SuccessWidget>("Success", hud);
+		GameObject window = success.widget = Child("Window", success.gameObject);
+		window.SetActive(false);
+		success.levelLabel = Part<UILabel>("Level", window);
+		success.successScoreLabel = Part<UILabel>("Score", window);
+		success.coinLabel = Part<UILabel>("Coins", window);
+		success.extraScore = Child("ExtraScore", window);
+		success.extraScoreLabel = Part<UILabel>("Label", success.extraScore);
+		success.extraCoin = Child("ExtraCoin", window);
+		success.extraCoinLabel = Part<UILabel>("Label", success.extraCoin);
+		success.starSprite = new[] { Part<UISprite>("Star1", window), Part<UISprite>("Star2", window), Part<UISprite>("Star3", window) };
+		success.levelNotice = Child("Notice", window);
+		success.endlessNotice = Part<UILabel>("EndlessNotice", window);
+		success.endlessTitle = Child("EndlessTitle", window);
+		success.healthSprite = Child("Health", window);
+		success.nextButton = Child("Next", window);
+		success.rePlayBtn = Child("Replay", window);
+		success.rePlaySprite = Part<UISprite>("Sprite", success.rePlayBtn);
+		success.shareBtn = Child("Share", window);
+		success.shareSprite = Part<UISprite>("Sprite", success.shareBtn);
+		success.shareLabel = Part<UILabel>("Label", success.shareBtn);
+		success.shareReward = Child("Reward", success.shareBtn);
+		hud.SetActive(true);
 		world.SetActive(true);
+	}
+
+	static GameObject Child(string name, GameObject parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Part<T>(string name, GameObject parent) where T : Component
+	{
+		return Child(name, parent).AddComponent<T>();
 	}
 }

@@ -285,7 +285,7 @@ public class RunTests
 	}
 
 	// Fills the component's empty object, NGUI and array fields with placeholder children, as the scene would.
-	private static T Fill<T>(T c, Transform under) where T : Component
+	internal static T Fill<T>(T c, Transform under) where T : Component
 	{
 		foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
 		{
@@ -304,7 +304,7 @@ public class RunTests
 		return c;
 	}
 
-	private static T Window<T>(Transform ui) where T : NGUIWidget
+	internal static T Window<T>(Transform ui) where T : NGUIWidget
 	{
 		GameObject root = new GameObject(typeof(T).Name);
 		root.transform.parent = ui;

@@ -3,13 +3,14 @@ using UnityEngine;
 using Xunit;
 
 // The start as the example does it: the launch objects, StartLevel, the loading scene, the level's
-// scene with its assets from KLoadLevel, the HUD's start button, the plane ride and the run.
+// scene with its assets from KLoadLevel, the HUD's start button, the plane ride, the run and the
+// result screen that the clock opens when its time is over.
 public class StartTests
 {
 	private const float Dt = 0.02f;
 
 	[Fact]
-	public void TheStartButtonFliesTheTeamInAndTheRunnerLandsAndRuns()
+	public void TheStartButtonFliesTheTeamInTheRunnerRunsAndTheClockOpensTheResult()
 	{
 		int errors = Host.errors.Count;
 		if (Resources.Load("Prefabs/Level/level 951") == null)
@@ -18,11 +19,12 @@ public class StartTests
 			KLevel level = levelObj.AddComponent<KLevel>();
 			level.levelName = "level 951";
 			level.requiredItems = level.unlockItems = new KItem[0];
-			level.gradeInfo = new int[0];
+			level.gradeInfo = new[] { 100, 200, 300 };
 			GameObject modeObj = Host.Prefab("GameMode");
 			modeObj.transform.parent = levelObj.transform;
 			KGameMode mode = modeObj.AddComponent<KGameMode>();
 			mode.modeType = KGameMode.ModeType.Timer;
+			mode.modeTime = 10.0f;
 			mode.requiredItems = new string[0];
 			Resources.Register("Prefabs/Level/level 951", level);
 			GameObject ground = Host.Prefab("Terrain");
@@ -33,9 +35,22 @@ public class StartTests
 			Resources.Register("Level/level 951/Terrain", ground);
 			GameObject player = Host.Prefab("startTester");
 			player.AddComponent<KPlayerControllerRunner>().surfaceFxPrefabs = new KFxSurface[0];
-			player.AddComponent<KPlayerMajor>().playerName = "startTester";
+			KPlayerMajor major = player.AddComponent<KPlayerMajor>();
+			major.playerName = "startTester";
+			major.clothesPrefab = Host.Prefab("startClothes");
+			KClothes clothes = major.clothesPrefab.AddComponent<KClothes>();
+			clothes.clothesModels = new[] { Host.Prefab("startSuit") };
+			clothes.clothesInfos = new[] { new KClothes.ClothesInfo() };
 			Resources.Register("Prefabs/Player/startTester", player);
 		}
+		// The run's functions and the clothes' stunt, for this test only (destroyed at its end).
+		Object[] systems = {
+			Host.Prefab("Skill").AddComponent<KFuncCharacterSkill>(), Host.Prefab("Magnet").AddComponent<KFuncMagnet>(),
+			Host.Prefab("ClothProperty").AddComponent<KStuntClothProperty>(),
+		};
+		Resources.Register("Prefabs/System/Function/Skill", systems[0]);
+		Resources.Register("Prefabs/System/Function/Magnet", systems[1]);
+		Resources.Register("Prefabs/System/Stunt/ClothProperty", systems[2]);
 		GameObject launch = new GameObject("Launch");
 		launch.SetActive(false);
 		launch.AddComponent<KLaunch>();
@@ -47,6 +62,7 @@ public class StartTests
 		hidden.androidProductInfo = new KItemProduct.ProductInfo();
 		launch.AddComponent<KItemManager>().itemGroups = new[] {
 			new KItemManager.ItemGroup { groupName = "hiddenItem", items = new KItem[] { hidden } },
+			new KItemManager.ItemGroup { groupName = "characterSkill", items = new KItem[0] },
 		};
 		launch.AddComponent<KLife>();
 		launch.AddComponent<KLevelManager>();
@@ -61,6 +77,7 @@ public class StartTests
 			loading.guideArr = new Texture[] { new Texture() };
 		};
 		GameObject startButton = null;
+		SuccessWidget success = null;
 		Host.scenes["level 951"] = () =>
 		{
 			GameObject camera = new GameObject("Camera");
@@ -74,9 +91,12 @@ public class StartTests
 			players.groupHorses = new[] { "horse1,horse2" };
 			players.playerCollections = new KPlayerManager.PlayerCollections[0];
 			world.AddComponent<KGameManager>();
+			world.AddComponent<KFuncManager>();
+			world.AddComponent<KStuntManager>();
 			world.AddComponent<KLoadLevel>();
-			world.SetActive(true);
+			// The runner chosen before (saved), which the character skills read as the world wakes.
 			players.majorPlayerKey = "startTester";
+			world.SetActive(true);
 			PlanePlayers plane = new GameObject("Plane").AddComponent<PlanePlayers>();
 			plane.playerTransform = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject() };
 			plane.prefabs = Enumerable.Range(0, 11).Select(i => Host.Prefab("model" + i)).ToArray();
@@ -84,6 +104,13 @@ public class StartTests
 			ui.jumpButton = new GameObject("Jump");
 			startButton = new GameObject("Start");
 			UIEventListener.Get(startButton).onClick = go => ui.SendMessage("OnStartBtn", go);
+			RunTests.Window<ShieldWidget>(ui.transform);
+			success = RunTests.Window<SuccessWidget>(ui.transform);
+			success.starSprite = new UISprite[3].Select(_ => new GameObject("star").AddComponent<UISprite>()).ToArray();
+			GameObject clock = new GameObject("Clock");
+			clock.SetActive(false);
+			RunTests.Fill(clock.AddComponent<TimeWidget>(), clock.transform);
+			clock.SetActive(true);
 		};
 		try
 		{
@@ -108,6 +135,18 @@ public class StartTests
 			Assert.False(game.isOnPlane);
 			Assert.True(game.gameDist > 50, "distance " + game.gameDist);
 			Assert.True(KPlayerMajor.Instance.position.y > -10.0f);
+
+			// The clock runs out, the game finishes, the level completes and the result screen opens;
+			// the best score (a stunt's points here) and its grade are saved.
+			KGameManager.Instance.AddScore(150, 1, null);
+			for (int i = 0; i < 1000 && !success.widget.activeSelf; i++)
+			{
+				Host.Step(Dt);
+			}
+			KLevel level = KLevelManager.Instance.loadLevel;
+			Assert.True(success.widget.activeSelf && game.gameFinished && level.completed);
+			Assert.Equal("150", KGameState.GetString("level 951"));
+			Assert.Equal(1, level.highestGrade);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
@@ -116,6 +155,10 @@ public class StartTests
 			Host.scenes.Remove("level 951");
 			Application.LoadLevel("empty");
 			Object.DestroyImmediate(launch);
+			foreach (Object system in systems)
+			{
+				Object.DestroyImmediate(system);
+			}
 			Host.Step(Dt);
 		}
 	}
