@@ -45,6 +45,7 @@ static class Program
 		// The prepare screen's play button.
 		int lives = KLife.Life;
 		bool completedBefore = KLevelManager.Instance.GetLevelByName(LevelName).completed;
+		Console.WriteLine("completed in the save at the start: " + completedBefore);
 		KLevelManager.Instance.StartLevel(LevelName);
 		// The run goes on until the result screen is open (the clock starts after the plane's fly-over).
 		for (int frame = 0; frame < 60 * 60 && !(SuccessWidget.instance && SuccessWidget.instance.widget.activeSelf); frame++)
@@ -68,7 +69,7 @@ static class Program
 			Console.WriteLine("distance: " + game.gameDist + ", score: " + game.gameScore + ", coins: " + game.gameCoin);
 		}
 		Console.WriteLine("lives: " + KLife.Life + " (" + lives + " before the start)");
-		Console.WriteLine("level completed: " + (level && level.completed) + " (" + completedBefore + " before the start)");
+		Console.WriteLine("level completed: " + (level && level.completed));
 		if (level)
 		{
 			// The best score and its grade (stars, two grades a star), as the prepare screen and the map read them.
@@ -155,7 +156,8 @@ static class Program
 		screen.SetActive(true);
 	}
 
-	// The level's scene: the run's managers, the camera, the intro plane, and the HUD's start button.
+	// The level's scene: the run's managers, the camera, the intro plane, a score hazard on the runner's
+	// path, and the HUD's start button.
 	static void BuildLevelScene()
 	{
 		GameObject camera = new GameObject("Camera");
@@ -181,6 +183,15 @@ static class Program
 		{
 			plane.prefabs[i] = Host.Prefab("model" + i + "Plane");
 		}
+		// A score hazard on the runner's path, 100 units on (it gives 1000 points on contact): its box
+		// is tall and deep, so the runner passes through it whatever the ground's height.
+		GameObject swan = new GameObject("Swan");
+		swan.SetActive(false);
+		swan.transform.position = new Vector3(100, 0, 0);
+		swan.AddComponent<BoxCollider>().size = new Vector3(1, 100, 100);
+		Part<Animator>("Model", swan);
+		swan.AddComponent<KHazardScore>();
+		swan.SetActive(true);
 		GameObject hud = new GameObject("HUD");
 		hud.SetActive(false);
 		KUiManager ui = hud.AddComponent<KUiManager>();

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The start as the example does it: the launch objects, StartLevel, the loading scene, the level's
-// scene with its assets from KLoadLevel, the HUD's start button, the plane ride, the run and the
-// result screen that the clock opens when its time is over.
+// scene with its assets from KLoadLevel, the HUD's start button, the plane ride, the run past a score
+// hazard and the result screen that the clock opens when its time is over.
 public class StartTests
 {
 	private const float Dt = 0.02f;
@@ -97,6 +97,12 @@ public class StartTests
 			// The runner chosen before (saved), which the character skills read as the world wakes.
 			players.majorPlayerKey = "startTester";
 			world.SetActive(true);
+			// A score hazard where the runner passes (1000 points on contact), as the example places it.
+			GameObject swan = new GameObject("Swan");
+			swan.transform.position = new Vector3(100, 0, 0);
+			swan.AddComponent<BoxCollider>().size = new Vector3(1, 100, 100);
+			new GameObject("Model").AddComponent<Animator>().transform.parent = swan.transform;
+			swan.AddComponent<KHazardScore>();
 			PlanePlayers plane = new GameObject("Plane").AddComponent<PlanePlayers>();
 			plane.playerTransform = new[] { new GameObject(), new GameObject(), new GameObject(), new GameObject() };
 			plane.prefabs = Enumerable.Range(0, 11).Select(i => Host.Prefab("model" + i)).ToArray();
@@ -137,16 +143,16 @@ public class StartTests
 			Assert.True(KPlayerMajor.Instance.position.y > -10.0f);
 
 			// The clock runs out, the game finishes, the level completes and the result screen opens;
-			// the best score (a stunt's points here) and its grade are saved.
-			KGameManager.Instance.AddScore(150, 1, null);
+			// the best score (the score hazard's points) and its grade are saved.
 			for (int i = 0; i < 1000 && !success.widget.activeSelf; i++)
 			{
 				Host.Step(Dt);
 			}
 			KLevel level = KLevelManager.Instance.loadLevel;
 			Assert.True(success.widget.activeSelf && game.gameFinished && level.completed);
-			Assert.Equal("150", KGameState.GetString("level 951"));
-			Assert.Equal(1, level.highestGrade);
+			Assert.Equal(1000, game.gameScore);
+			Assert.Equal("1000", KGameState.GetString("level 951"));
+			Assert.Equal(3, level.highestGrade);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
