@@ -215,7 +215,6 @@ public class iTween : MonoBehaviour
 		tween.loop = args.Contains("looptype") ? Parse<LoopType>(args["looptype"]) : LoopType.none;
 		tween.realTime = args.Contains("ignoretimescale") ? Bool(args, "ignoretimescale") : Defaults.useRealTime;
 		tween.local = Bool(args, "islocal");
-		tween.lastReal = Time.realtimeSinceStartup;
 	}
 
 	// Without a delay a tween starts with the frame's Starts, before any Update, and takes over then.
