@@ -135,7 +135,7 @@ public class EconomyWidgetInGame : MonoBehaviour
 			{
 				// Items are matched by itemName, not by reference. On success the slots refresh
 				// before hiding; on failure the widget only hides.
-				if(item.itemName == ip.itemName)
+				if(item != null && item.itemName == ip.itemName)
 				{
 					if(flag)
 					{
