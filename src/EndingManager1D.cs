@@ -157,6 +157,7 @@ public class EndingManager1D : MonoBehaviour {
 		currState = state.detect;
 
 		stopFlag = false;
+		changeBossSpeed = false;
 	}
 
 	/// <summary>
