@@ -63,8 +63,7 @@ public class EndlessSuccessWidget : NGUIWidget {
 	private float _needAnimationTime; //星星动画需要时间
 	
 	/// <summary>
-	/// One-shot flags so each star's bounce runs once. They are only set to true, so a later Open()
-	/// on the same instance starts with them already set.
+	/// One-shot flags so each star's bounce runs once. Open() clears them so every opening animates again.
 	/// </summary>
 	private bool _bonce1 = false;
 	private bool _bonce2 = false;
@@ -112,6 +111,9 @@ public class EndlessSuccessWidget : NGUIWidget {
 		   						
 		l = KLevelManager.Instance.loadLevel;
 		levelLabel.text = l.displayName;
+		_bonce1 = false;
+		_bonce2 = false;
+		_bonce3 = false;
 		
 		starSprite[0].fillAmount = 0.0f;
 		starSprite[1].fillAmount = 0.0f;

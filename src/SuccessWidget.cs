@@ -84,6 +84,7 @@ public class SuccessWidget : NGUIWidget
         starSprite[0].fillAmount = 0;
         starSprite[1].fillAmount = 0;
         starSprite[2].fillAmount = 0;
+        _bonce1 = _bonce2 = _bonce3 = false;
 
         if (l.gameMode.modeType == KGameMode.ModeType.EndLess)
         {            
