@@ -42,6 +42,8 @@ public class ExchangeSuccWidget : NGUIWidget {
 			// The parachute layout moves the icon to x = 0 and never moves it back, so later
 			// normal exchanges keep it centred.
 			numLabel.text = string .Empty;
+			topLabel.text = "兑换成功";
+			icon.gameObject.SetActive(true);
 			Vector3 iconPos = icon.transform.localPosition;
 			iconPos.x = 0f;
 			icon.transform.localPosition = iconPos;
