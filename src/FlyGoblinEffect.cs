@@ -39,6 +39,7 @@ public class FlyGoblinEffect : MonoBehaviour
 
 		goblinModel.transform.localPosition=ramPos;
 		inView = false;
+		posFlag = false;
 	}
 
 	void OnDisable ()
