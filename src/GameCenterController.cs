@@ -38,8 +38,7 @@ public class GameCenterController : MonoBehaviour {
 		{
 			if(GCC == null)
 			{
-				GCC = new GameCenterController();
-				GCC.Authenticate();
+				GCC = new GameObject("GameCenterController").AddComponent<GameCenterController>();
 			}
 			return GCC;
 		}
@@ -47,6 +46,7 @@ public class GameCenterController : MonoBehaviour {
 	
     private void Awake()
     {
+		GCC = this;
 		// Instances must exist before LoadAchievements fills them. achievementsID sets their count
 		// and order.
 		CreateAchievementInstances();
@@ -233,7 +233,9 @@ public class GameCenterController : MonoBehaviour {
 		if(ach != null){
 			// Adds to the cached percentage. Example: cached 40 plus 10 reports 50. An unknown id
 			// reports the increment itself as the total.
-			ReportAchievementProgress(id,(float)ach.percentCompleted+percentageToAdd);
+			ach.percentCompleted += percentageToAdd;
+			SaveAchievements();
+			ReportAchievementProgress(id,(float)ach.percentCompleted);
 		}else{
 			ReportAchievementProgress(id,percentageToAdd);
 		}
