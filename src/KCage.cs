@@ -64,6 +64,10 @@ public class KCage : MonoBehaviour {
       TransformUtils.Instantiate(hitEffectPrefabVertical, transform, false, true);
     }
     State = 1;
+    foreach (var human in m_jailHumans) {
+      human.Free();
+    }
+    m_jailHumans.Clear();
   }
 
   private void Awake() {
