@@ -55,7 +55,7 @@ public class KCollection : MonoBehaviour {
       CollectedEvent(category, _questIndex, count);
     }
 
-    if (KGameMode.Instance.modeType == KGameMode.ModeType.EndLess) {
+    if (KGameMode.Instance && KGameMode.Instance.modeType == KGameMode.ModeType.EndLess) {
       if (category.Equals("hp")) {
         KGameMode.Instance.AddHp(30);
         if (EndlessWidget.instance) {
