@@ -412,7 +412,7 @@ public class KFlamePowerUp : MonoBehaviour
 		{
 			_activeLevel = Level.L0;
 			_activeFlame = null;
-			_nextFlame = flameLevel1;
+			_nextFlame = GetFlame(Level.L1);
 			_dwindling = false;
 			_emitting = false;
 			_flameTimer = 0f;
@@ -454,7 +454,7 @@ public class KFlamePowerUp : MonoBehaviour
 			{
 				_nextFlame.SetRatio(0f);
 			}
-			_nextFlame = flameLevel1;
+			_nextFlame = GetFlame(Level.L1);
 		}
 		else
 		{
