@@ -54,8 +54,8 @@ public class KFxJdy : MonoBehaviour {
 	}
 	
 	void OnEnable() {
-		// Sets the backing field rather than the property, so no physics values are written here.
-		_active = false;
+		// Goes through the property, so baselines left boosted by a disable are restored here.
+		active = false;
 	}
 	
 	void FixedUpdate() {
