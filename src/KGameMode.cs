@@ -274,6 +274,8 @@ public class KGameMode : MonoBehaviour
     private void GenerateItems(ItemInfo[] itemInfos, int totalCount)
     {
         int num = itemInfos.Length;
+        if (num == 0)
+            return;
         // num is decremented after sizing, so the array has one slot per item while num becomes
         // the index of the last slot. Every slot except the last gets a random share.
         int[] array = new int[num--];
@@ -596,8 +598,8 @@ public class KGameMode : MonoBehaviour
 
     void Update()
     {
-        // _timeOver is not cleared here, so this block runs every frame until AddExtraTime clears
-        // it. Each pass resets _overTimer to 1, which delays TimeOver until the flag is cleared.
+        // _timeOver stays set until AddExtraTime clears it; StopGame detaches KPlayerMajor.Instance,
+        // so this block runs once per time-out and sets _overTimer to 1, the delay before TimeOver.
         if (_timeOver && KPlayerMajor.Instance)
         {
             if (KGameCamera.Instance)
