@@ -228,7 +228,7 @@ public class KGameState : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Merges the gift into both archives. Its coin is then added to the persistent total, not
+	/// Merges the gift into both archives. Its coin is then added to the coin total of each, not
 	/// taken as a maximum.
 	/// </summary>
 	static bool MergeGiftArchive(byte[] bytes)
@@ -242,6 +242,10 @@ public class KGameState : MonoBehaviour
 				g_temporaryArchive.Merge(giftArchive);
 			}
 			g_persistentArchive.coin	+= giftArchive.coin;
+			if (g_persistentArchive != g_temporaryArchive)
+			{
+				g_temporaryArchive.coin	+= giftArchive.coin;
+			}
 			return true;
 		}
 		return false;
