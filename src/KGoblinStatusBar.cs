@@ -105,6 +105,10 @@ public class KGoblinStatusBar : MonoBehaviour {
     healthNumberObj.transform.localPosition = _healthNumberObjStartPosition;
     // Earlier tweens are stopped so overlapping hits restart the animation cleanly.
     iTween.Stop(healthNumberObj);
+    var numberRenderer = healthNumberObj.GetComponent<Renderer>();
+    var numberColor = numberRenderer.material.color;
+    numberColor.a = 1.0f;
+    numberRenderer.material.color = numberColor;
     iTween.MoveBy(healthNumberObj, new Vector3(1.0f, 1.0f, 0), 0.5f);
 
     // fade out in 0.8 second
