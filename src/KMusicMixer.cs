@@ -53,9 +53,9 @@ public class KMusicMixer : MonoBehaviour
             QueuedMusic queued = m_musicQueue[0];
 
             var layer_player = KSoundManager.CurrentMusicLayer;
-            // A clip already on the layer keeps playing instead of restarting. The entry rotates
-            // even when there is no layer.
-            if (layer_player && layer_player.audio.clip != queued.musicClip)
+            // A clip already on the layer keeps playing instead of restarting; with no layer yet
+            // (nothing played, or after StopMusic) the clip is started.
+            if (!layer_player || layer_player.audio.clip != queued.musicClip)
             {
                 KSoundManager.PlayMusic(queued.musicClip, true);
             }
