@@ -252,12 +252,11 @@ public class KParaglider : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only clears the flag without restoring the controller's limits, so the boosted values stay
-	/// in place until active is assigned again.
+	/// Clears the flag and restores the controller's normal limits.
 	/// </summary>
 	private void OnDisable()
 	{
-		_active = false;
+		active = false;
 	}
 
 	private void FixedUpdate()
