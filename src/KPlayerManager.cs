@@ -61,6 +61,9 @@ public class KPlayerManager : MonoBehaviour
                 for (var i = 0; i < keys.Length; i++)
                 {
                     string key = keys[i];
+                    // A key listed more than once is handled at its first occurrence only.
+                    if (System.Array.IndexOf(keys, key) < i)
+                        continue;
                     PlayerSet playerSet;
                     if (_playerSetTable.ContainsKey(key))
                     {
