@@ -137,10 +137,10 @@ public class KPlayerMount : KPlayerMajor
                     }
                 }
             }
-            // Lives used follow elapsed time, truncated. With lifeDuration 10, lifeCount 3 and 5
+            // Lives used are at least the elapsed-time share, truncated. With lifeDuration 10, lifeCount 3 and 5
             // seconds left: (1 - 0.5) * 3 = 1.5, so 1.
             int newLife = (int) ((1 - _lifeTimer / lifeDuration) * lifeCount);
-            if (_lifeIndex != newLife) SetLife(newLife);
+            if (newLife > _lifeIndex) SetLife(newLife);
         }
     }
 }
