@@ -56,7 +56,7 @@ public class KPlayerPlane : MonoBehaviour
                 if (transform.position.y < 33 && !_isCreate)
                 {
                     _isCreate = true;
-                    _animatorObj.SetInteger(KPlayer.majorStateHash, 11);
+                    if (_animatorObj) _animatorObj.SetInteger(KPlayer.majorStateHash, 11);
                     TransformUtils.Instantiate(paragilder, transform);
                 }
             }
