@@ -30,6 +30,7 @@ public class KSkillCrit : KSkill
         {
             _spawnObj.transform.position = position;
             _spawnObj.SetActive(true);
+            _skillTimer = skillDuration;
         }
     }
 
