@@ -201,11 +201,11 @@ public class KSocialManager : MonoBehaviour
             }
             else
             {
-                if (x.m_userID == m_userInfo.m_userID)
+                if (x.m_userID == m_userInfo.m_userID && y.m_userID != m_userInfo.m_userID)
                 {
                     return -1;
                 }
-                else if (y.m_userID == m_userInfo.m_userID)
+                else if (y.m_userID == m_userInfo.m_userID && x.m_userID != m_userInfo.m_userID)
                 {
                     return 1;
                 }
