@@ -280,10 +280,15 @@ public class KSpawner : MonoBehaviour
 			var beginCullX = cameraLeft - (float)Mathf.Max(backwardSpawnOffset, kv.Key.cullBehindDistance);
 			var endCullX = cameraRight + (float)Mathf.Max(forwardSpawnOffset, kv.Key.cullForwardDistance);
 			
-			foreach (var gameObj in kv.Value.spawnedInstances)
+			for (int i = kv.Value.spawnedInstances.Count - 1; i >= 0; i--)
 			{
+				var gameObj = kv.Value.spawnedInstances[i];
+				// A copy that went back to the pool by itself no longer counts as active.
 				if (!gameObj.activeSelf)
+				{
+					kv.Value.spawnedInstances.RemoveAt(i);
 					continue;
+				}
 					
 				var currentX = gameObj.transform.position.x;
 
@@ -293,6 +298,7 @@ public class KSpawner : MonoBehaviour
 					var grpSpawner = gameObj.GetComponent<KGroupSpawner>();
 					if (grpSpawner)
 						grpSpawner.OnDespawn();
+					kv.Value.spawnedInstances.RemoveAt(i);
 					
 					KSpawnPool.Despawn(gameObj);
 				}
