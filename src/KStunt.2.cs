@@ -43,6 +43,7 @@ public class KStuntManager : MonoBehaviour
 		{
 			Destroy( st.gameObject );
 		}
+		_stuntObjs.Clear();
 	}
 }
 
