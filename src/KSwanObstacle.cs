@@ -6,8 +6,14 @@ using UnityEngine;
 /// </summary>
 public class KSwanObstacle : MonoBehaviour
 {
+    private GameObject lastBuilding;
+    private GameObject lastBuilding1;
+
     void OnEnable()
     {
+        if (lastBuilding != null) GameObject.Destroy(lastBuilding);
+        if (lastBuilding1 != null) GameObject.Destroy(lastBuilding1);
+
         KAttachNode[] attachPoints = GetComponentsInChildren<KAttachNode>();
 
         // Needs at least four selected players and two attach nodes. Each model needs a KClothes
@@ -18,6 +24,8 @@ public class KSwanObstacle : MonoBehaviour
         GameObject c = KPlayerManager.Instance.GetPlayerModel(players[3]) as GameObject;
         var building = GameObject.Instantiate(b) as GameObject;
         var building1 = GameObject.Instantiate(c) as GameObject;
+        lastBuilding = building;
+        lastBuilding1 = building1;
 
         building.transform.parent = attachPoints[0].transform;
         building1.transform.parent = attachPoints[1].transform;
