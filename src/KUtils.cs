@@ -51,16 +51,14 @@ public static class KUtils {
 	
 	public static int SetHighShort(short high, int intval)
 	{
-		// Adding the sign-extended low short borrows from the high half when the low word is
-		// negative.
-		return ((high<<16)+(short)intval);
+		// Combines high with the low 16 bits of intval taken as unsigned, so no borrow occurs.
+		return ((high<<16)|(intval & 0xFFFF));
 	}
 
 	public static int SetLowShort(short low, int intval)
 	{
-		// Keeps intval's high half and adds low. A negative low short also borrows from the high
-		// half.
-		return (low+((intval>>16)<<16));
+		// Keeps intval's high half and replaces the low 16 bits with low, so no borrow occurs.
+		return (((intval>>16)<<16)|(low & 0xFFFF));
 	}
 
     // 封装 1
