@@ -15,12 +15,15 @@ public class NGUIBuyWidget : NGUIWidget {
 	/// 初始化商店数据
 	/// </summary>
 	public virtual void Init() {
-		// With a group name the items come from that group and IPArr stays an array of nulls the
-		// same length; without one, IArr set in the inspector is cast item by item, and any entry
+		// With a group name the items come from that group; without one, IArr set in the inspector
+		// is used. Either way IArr is cast item by item into IPArr, and any entry
 		// that is not a KItemProduct becomes null.
 		if(itemGroup != string.Empty) {
 			IArr = KItemManager.Instance.GetItemGroup(itemGroup).items;
 			IPArr = new KItemProduct[IArr.Length];
+			for(int i = 0; i < IArr.Length; i++) {
+				IPArr[i] = IArr[i] as KItemProduct;
+			}
 		}else {
 			IPArr = new KItemProduct[IArr.Length];
 			for(int i = 0; i < IArr.Length; i++) {
