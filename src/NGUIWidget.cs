@@ -95,7 +95,7 @@ public class NGUIWidget : MonoBehaviour {
 			
 			// Depth never goes below zero, and reaching zero closes the shield instead of
 			// re-enabling the window below.
-			if(NGUIController.instance.currDepth > 0) {
+			if(NGUIController.instance.currDepth > 0 && NGUIController.instance.widgetList.Contains(this)) {
 				NGUIController.instance.currDepth -= 10;
 			}	
 			if(NGUIController.instance.widgetList.Contains(this)) {
