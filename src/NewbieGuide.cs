@@ -100,6 +100,7 @@ public class NewbieGuide : MonoBehaviour {
                     // Play is frozen here, so all timing below uses realtimeSinceStartup;
                     // Time.time would stop advancing while paused.
                     Time.timeScale = 0;
+                    newbieGuideTS = Time.realtimeSinceStartup;
 
                     KUiManager.Instance.Shield(true);
                 }
@@ -132,7 +133,7 @@ public class NewbieGuide : MonoBehaviour {
 
                             tapFinger.MakePixelPerfect();
                         }
-                        // A press only dismisses after frezenDuration real seconds since Show, so
+                        // A press only dismisses after frezenDuration real seconds since the hint appeared, so
                         // a held press cannot skip the hint at once.
                         if (Input.GetMouseButton(0) && Time.realtimeSinceStartup - newbieGuideTS > frezenDuration)
 			            {
