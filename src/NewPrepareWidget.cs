@@ -968,7 +968,7 @@ public class NewPrepareWidget : NGUIBuyWidget {
         // The level starts only while lives remain. With no lives the health shop opens instead.
         if (KLife.Life > 0)
         {
-            if ((NGUIController.instance as MapUIController).lastLevel < level.levelNumber)
+            if ((NGUIController.instance as MapUIController).lastLevel < level.levelNumber - (NGUIController.instance as MapUIController).levelStartIndex)
             {
                 (NGUIController.instance as MapUIController).lastLevel = level.levelNumber - (NGUIController.instance as MapUIController).levelStartIndex;
             }

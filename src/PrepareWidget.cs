@@ -55,6 +55,8 @@ public class PrepareWidget : NGUIWidget
 	private KLevel level;
 
 	private GameObject tap;
+
+	private GameObject playerObj;
 	
 	private Vector3 _originalPostion;		// 准备界面只有一个父节点,故无需用_postions列表存入所有需要动画的节点起始位置
 	public float animateTime;
@@ -75,7 +77,11 @@ public class PrepareWidget : NGUIWidget
 
 		// A new player model is spawned on every open. Its render queue matches the panel and its
 		// renderer sits on the UI layer, so it draws inside the panel.
+		if(playerObj){
+			Destroy(playerObj);
+		}
 		GameObject obj = TransformUtils.Instantiate(KPlayerManager.Instance.GetPlayerModel(), playerAnchor) as GameObject;
+		playerObj = obj;
 		UIPanel panel = widget.GetComponent<UIPanel>();
 		if(panel != null) {
 			NGUIUtils.SetRenderQ(obj,panel.startingRenderQueue);
@@ -332,7 +338,7 @@ public class PrepareWidget : NGUIWidget
 		if (KLife.Life > 0) {
 			// lastLevel is stored relative to levelStartIndex; for example, level 12 with start
 			// index 10 stores 2.
-			if((NGUIController.instance as MapUIController).lastLevel < level.levelNumber)
+			if((NGUIController.instance as MapUIController).lastLevel < level.levelNumber - (NGUIController.instance as MapUIController).levelStartIndex)
 				(NGUIController.instance as MapUIController).lastLevel = level.levelNumber - (NGUIController.instance as MapUIController).levelStartIndex;
 			
 			KLevelManager.Instance.StartLevel(selectedLevel);

@@ -1188,9 +1188,8 @@ public class SkillsUpgradWidget : NGUIBuyWidget
 
 		if(KLife.Life > 0)
 		{
-			// lastLevel is compared with the absolute level number but stored relative to
-			// levelStartIndex.
-			if(((MapUIController)NGUIController.instance).lastLevel < level.levelNumber)
+			// lastLevel is stored relative to levelStartIndex.
+			if(((MapUIController)NGUIController.instance).lastLevel < level.levelNumber - ((MapUIController)NGUIController.instance).levelStartIndex)
 			{
 				((MapUIController)NGUIController.instance).lastLevel = level.levelNumber - ((MapUIController)NGUIController.instance).levelStartIndex;
 			}
