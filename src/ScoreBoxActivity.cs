@@ -136,10 +136,11 @@ public class ScoreBoxActivity : MonoBehaviour
         if (_canGetBox)
         {
             // Converts the threshold to a table index: a tempLevelNum of 10 gives 0 and 30 gives
-            // 2. treasureInfo must have an entry for each threshold reached.
-            _treasureLevelNum = KConfig.Instance.tempLevelNum / 10 - 1;
+            // 2. Thresholds past the end of treasureInfo use its last entry.
+            _treasureLevelNum = Mathf.Min(KConfig.Instance.tempLevelNum / 10 - 1, treasureInfo.Length - 1);
 
-            getTreasureByNum(_treasureLevelNum);
+            if (treasureInfo.Length > 0)
+                getTreasureByNum(_treasureLevelNum);
 
             string name = string.Empty;
             int num = 0;

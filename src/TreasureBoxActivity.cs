@@ -119,10 +119,11 @@ public class TreasureBoxActivity : MonoBehaviour {
 	}
 	public void GetBoxTreasure(){
 		if(_canGetBox){
-			// Entry index is derived from the threshold, for example 30 / 10 - 1 = 2. It must be
-			// read before the threshold is raised below.
-			_treasureLevelNum = KConfig.Instance.tempLevelNum / 10 - 1;
-			getTreasureByNum(_treasureLevelNum);
+			// Entry index is derived from the threshold, for example 30 / 10 - 1 = 2; thresholds past
+			// the table use its last entry. It must be read before the threshold is raised below.
+			_treasureLevelNum = Mathf.Min(KConfig.Instance.tempLevelNum / 10 - 1, treasureInfo.Length - 1);
+			if(treasureInfo.Length > 0)
+				getTreasureByNum(_treasureLevelNum);
 			string productInfo = string.Empty;
 			int num = 0;
 			// Raising the threshold by 10 makes this box claimable only once and moves the player
