@@ -20,6 +20,7 @@ public class SkillDragon : Skill
         base.EnableSkill();
         // The lifetime restarts on every enable.
         liveTimer = liveDuration;
+        currPlayer = KPlayerMajor.Instance;
 		// The interlude plays only when a player exists and skillPrefab is set.
 		if(KPlayerMajor.Instance && skillPrefab)
 		{
@@ -52,6 +53,7 @@ public class SkillDragon : Skill
             // The skill also ends if the player instance has been replaced.
             if (currPlayer != KPlayerMajor.Instance)
             {
+                liveTimer = 0;
                 DisableSkill();
             }
 
