@@ -33,6 +33,7 @@ public class SkillGoldenBellShield : Skill
             bellEffect = KSpawnPool.Spawn(bellPrefab, KPlayerMajor.Instance.centerPosition, Quaternion.identity);
 
             KPlayerMajor.Instance.alwaysInvulnerable = true;
+            invulnerableFlag = false;
 
             foreach (var item in ballList)
             {
@@ -48,6 +49,7 @@ public class SkillGoldenBellShield : Skill
         {
             invulnerableTS = Time.time;
             invulnerableFlag = true;
+            KSpawnPool.Despawn(bellEffect);
             bellEffect = null;
 
             foreach (var item in ballList)
