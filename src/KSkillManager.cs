@@ -58,7 +58,7 @@ public class KSkillManager : MonoBehaviour
         KCollection.CollectedEvent -= OnCollect;
         foreach (var item in _skillTable.Values)
         {
-            Destroy(item);
+            Destroy(item.gameObject);
         }
         _skillTable.Clear();
     }

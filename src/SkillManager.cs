@@ -70,7 +70,7 @@ public class SkillManager : MonoBehaviour
 
         foreach (var item in m_skillInstances.Values)
         {
-            Destroy(item);
+            Destroy(item.gameObject);
         }
         m_skillInstances.Clear();
     }
