@@ -18,7 +18,7 @@ public class SpringCanoon : MonoBehaviour
     public GameObject[] prefabs;
     public Vector3[] offsets;
     private bool _onSurface;
-    private bool _complete;
+    private bool _complete = true;
     private GameObject[] _gameObjs;
     private KSurface _selfSurface;
     private bool _isInstantiate;
@@ -99,7 +99,7 @@ public class SpringCanoon : MonoBehaviour
 
     void Update()
     {
-        // Fires once per component lifetime because _complete is never cleared. Reports the
+        // Fires once per spawned set, since _complete is only cleared in createCollections. Reports the
         // offsets count as the total.
         if (!_complete && transform.childCount == 0)
         {
@@ -129,6 +129,7 @@ public class SpringCanoon : MonoBehaviour
             _gameObjs[i].transform.localPosition = offsets[i];
         }
         _isInstantiate = true;
+        _complete = false;
         _InstantiateTime = Time.time;
     }
     #region MonoBehaviour functions
