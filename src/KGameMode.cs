@@ -253,7 +253,7 @@ public class KGameMode : MonoBehaviour
     public override string ToString()
     {
         if(IsTimerMode())
-            return string.Format("{0:00.00}",_modeTimer);
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:00.00}",_modeTimer);
         else
             return string.Empty;			
     }

@@ -275,7 +275,7 @@ public class TimeWidget : MonoBehaviour
                 }
                 else
                 {
-                    ShowTime(string.Format("{0:00.00}", KGameMode.Instance.modeTime));
+                    ShowTime(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:00.00}", KGameMode.Instance.modeTime));
                 }
                 
             }
