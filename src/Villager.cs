@@ -181,7 +181,7 @@ public class Villager : MonoBehaviour {
     } else if (m_state == State.Jail) {
       Vector3 point = transform.position;
       // Jailed villagers move themselves here, since their controller is disabled.
-      point += m_playerController.velocity.normalized * m_jailSpeed * Time.deltaTime;
+      point += Vector3.right * m_jailSpeed * Time.deltaTime;
 
       // check for run out of center
       float delta = m_center.x - point.x;
