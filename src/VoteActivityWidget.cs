@@ -32,6 +32,7 @@ public class VoteActivityWidget : NGUIWidget
 	public float tempTime;
 	private float[] voteNumArray;
 	private bool flag = false;
+	private float _tickTime = 0f;
 
 	[System.Serializable]
 	public class voteMember {
@@ -301,10 +302,11 @@ public class VoteActivityWidget : NGUIWidget
 						voteArray[i].voteButton.gameObject.SetActive(false);
 					}
 					
-					// Ticks once every 60 frames, so the countdown is one second per tick only at
-					// 60 fps.
-					if(Time.frameCount%60==0)
+					// Ticks once per second of elapsed time, whatever the frame rate.
+					_tickTime += Time.deltaTime;
+					if(_tickTime >= 1f)
 					{
+						_tickTime -= 1f;
 						CoolTime();
 					}
 			
