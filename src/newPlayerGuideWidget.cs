@@ -431,6 +431,7 @@ public class newPlayerGuideWidget : NGUIWidget
         widget.GetComponent<UIPanel>().depth = 0;
         ShieldWidget.instance.widget.GetComponent<UISprite>().depth = 9;
         highlightObject(buyUI, false);
+        BuyBtn.GetComponent<BoxCollider>().enabled = true;
         theGuideShield9.SetActive(false);
         ShieldWidget.instance.widget.SetActive(false);
         BuykeyWidget.instance.Buy0();
