@@ -16,17 +16,16 @@ public class shakeEffect : MonoBehaviour {
 	private Quaternion rotation;
 	// Use this for initialization
 	void Start () {
-		// These are quaternion components, not Euler angles, yet they are added to Euler values in
-		// degrees, so the swing is centred near zero, not on the starting angle.
-		rotation = transform.rotation;
+		// The swing is centred on the starting angle, read below as Euler values in degrees.
+		rotation = _islocal ? transform.localRotation : transform.rotation;
 		OnShakeRotation ();
 	}
 	
 	void OnShakeRotation(){
 		// Each half-swing calls the other one when it ends, so the loop never stops by itself.
-		iTween.RotateTo (gameObject, iTween.Hash("x", rotation.x + _xShakeMagnitude,
-                                                  "y", rotation.y + _yShakeMagnitude,
-                                                  "z", rotation.z + _zShakeMagnitude,
+		iTween.RotateTo (gameObject, iTween.Hash("x", rotation.eulerAngles.x + _xShakeMagnitude,
+                                                  "y", rotation.eulerAngles.y + _yShakeMagnitude,
+                                                  "z", rotation.eulerAngles.z + _zShakeMagnitude,
                                                   "time", _animateTime,
                                                   "delay", _animateDelay,
                                                   "easetype", iTween.EaseType.easeInOutSine,
@@ -37,9 +36,9 @@ public class shakeEffect : MonoBehaviour {
 	}
 	
 	void OnShakeRotation2(){
-		iTween.RotateTo (gameObject, iTween.Hash("x", rotation.x - _xShakeMagnitude,
-			"y", rotation.y - _yShakeMagnitude,
-			"z", rotation.z - _zShakeMagnitude,
+		iTween.RotateTo (gameObject, iTween.Hash("x", rotation.eulerAngles.x - _xShakeMagnitude,
+			"y", rotation.eulerAngles.y - _yShakeMagnitude,
+			"z", rotation.eulerAngles.z - _zShakeMagnitude,
 			"time", _animateTime,
 			"delay", _animateDelay,
 			"easetype", iTween.EaseType.easeInOutSine,
