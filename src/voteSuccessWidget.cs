@@ -8,6 +8,8 @@ public class voteSuccessWidget : NGUIWidget {
 
 	private Vector3 _standardScale;
 	private Vector3 _originalPostion;
+	private Vector3 _webButtonPosition;
+	private bool _webButtonPositionSaved;
 
 	public UISprite selectSprite;
 	public GameObject shareButton;
@@ -45,7 +47,11 @@ public class voteSuccessWidget : NGUIWidget {
 		   KConfig.Instance.version == KConfig.versionEnum.androidYidong){
 			shareButton.SetActive(false);
 
-			Vector3 tmpVector3 = openWebButton.transform.localPosition;
+			if(!_webButtonPositionSaved){
+				_webButtonPosition = openWebButton.transform.localPosition;
+				_webButtonPositionSaved = true;
+			}
+			Vector3 tmpVector3 = _webButtonPosition;
 			tmpVector3.x += buttonOffsetX;
 			openWebButton.transform.localPosition = tmpVector3;
 		}
