@@ -257,8 +257,8 @@ public sealed class KGameCamera : MonoBehaviour
 	public static bool IsPointVisible(Vector3 position)
 	{
 		Vector3 screen = GameCamera.WorldToViewportPoint(position);
-		// Accepts viewport coordinates from -1 to 2 wide margins, so points up to one screen width
-		// outside the view count as visible.
+		// Accepts viewport coordinates from -1 to 1, so points up to one screen width past the left
+		// or bottom edge count as visible, but none past the right or top edge.
 		return (screen.x >= -1.0f && screen.x <= 1.0f && screen.y >= -1.0f && screen.y <= 1.0f);
 	}
 }
