@@ -867,8 +867,6 @@ public class AnnouncementWidget : NGUIBuyWidget
         }
     }
 
-    private static Dictionary<string,int> co;
-
     /// <summary>
     /// Raised for every product purchase while this panel is enabled, not only for purchases
     /// started here. Products are matched by itemName, and only a true flag counts as success.

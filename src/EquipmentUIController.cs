@@ -1440,5 +1440,4 @@ public class EquipmentUIController : NGUIController
 
 	private string skillDescription = string.Empty;
 
-	private static Dictionary<string, int> cu;
 }

@@ -30,7 +30,6 @@ public class GameCenterController : MonoBehaviour {
 	public string[] achievementsID;
 	
 	private static GameCenterController GCC;
-	private static Action<bool> br;
 
 	public static GameCenterController Instance
 	{

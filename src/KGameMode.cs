@@ -114,8 +114,6 @@ public class KGameMode : MonoBehaviour
 
     private bool _timeOver;
     private bool _hpOver;
-    private static Dictionary<string, int> cd;
-    private static Dictionary<string, int> ce;
 
     private bool _hasPlayedFX = false;
     public bool active { get { return _active; } set { _active = value; } }

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class LevelUI : MonoBehaviour
 {
-	private static System.Collections.Generic.Dictionary<string,int> cz;
-
     public void OnClickT()
     {
 		// Clicks are ignored while the map is locked or a particle effect is pending. The cast

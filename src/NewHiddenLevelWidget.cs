@@ -513,6 +513,4 @@ public class NewHiddenLevelWidget : NGUIWidget {
 		KItemManager.OnBuyProductResponse -= BuyResponse;
 	}
 	
-	static Dictionary<string, int> df;
-	
 }

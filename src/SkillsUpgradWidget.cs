@@ -136,10 +136,6 @@ public class SkillsUpgradWidget : NGUIBuyWidget
 
 	GameObject fx ;
 	GameObject fx1 ;
-	
-	private static Dictionary<string,int> dh;
-	
-	private static Dictionary<string,int> di;
 
 
 	void Awake()
