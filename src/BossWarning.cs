@@ -17,7 +17,7 @@ public class BossWarning : MonoBehaviour
 	private bool	activeFlag;
 	private float	originX;	//the original position
 	private Vector3 	bossP;
-	private float div;			//distance between player and boss
+	private float distanceToBoss;			//distance between player and boss
 	private float factor;
 			
 	// Use this for initialization
@@ -37,8 +37,8 @@ public class BossWarning : MonoBehaviour
 	{
 		if(KPlayerMajor.Instance && Boss.Instance)
 		{
-			div = KPlayerMajor.Instance.transform.position.x - Boss.Instance.transform.position.x;
-			if(div <= ActiveDistance)
+			distanceToBoss = KPlayerMajor.Instance.transform.position.x - Boss.Instance.transform.position.x;
+			if(distanceToBoss <= ActiveDistance)
 			{
 				// activeFlag makes each fade start once per crossing rather than every frame.
 				if(!activeFlag)		//fade in
@@ -51,7 +51,7 @@ public class BossWarning : MonoBehaviour
 				}
 				// A gap of ActiveDistance puts the boss logo at its start x, and a gap of zero
 				// puts it on the player icon.
-				bossP.x = div * factor + objX;
+				bossP.x = distanceToBoss * factor + objX;
 				bossLogo.transform.localPosition = bossP;
 			}
 			else

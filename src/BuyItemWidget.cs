@@ -24,7 +24,7 @@ public class BuyItemWidget : NGUIBuyWidget
 		_originalPostion = widget.transform.localPosition;
 	}
 	
-	private int i;
+	private int _selectedIndex;
 	public void Open(KItem[] items, int index){
 		IArr = items;
 		// On these Android builds a four-entry item list is shortened by one before display.
@@ -36,7 +36,7 @@ public class BuyItemWidget : NGUIBuyWidget
 			}
 		}
 		// Remembered so Init and Buy() both act on the same entry of IPArr.
-		i = index;
+		_selectedIndex = index;
 		Open();
 	}
 	
@@ -72,14 +72,14 @@ public class BuyItemWidget : NGUIBuyWidget
 	{
 		base.Init();
 
-		buyItemIcon.spriteName = IPArr[i].iconName;
+		buyItemIcon.spriteName = IPArr[_selectedIndex].iconName;
 		buyItemIcon.MakePixelPerfect();
-		buyItemName.text = IPArr[i].displayName;
-		buyItemCount.text = "x"+IPArr[i].packCount;
-		buyItemPrice.text = IPArr[i].currentCost.ToString();
+		buyItemName.text = IPArr[_selectedIndex].displayName;
+		buyItemCount.text = "x"+IPArr[_selectedIndex].packCount;
+		buyItemPrice.text = IPArr[_selectedIndex].currentCost.ToString();
 		
 		buyItemMoneySprite.gameObject.SetActive(true);
-		switch(IPArr[i].currentCurrency)
+		switch(IPArr[_selectedIndex].currentCurrency)
 		{
 		case KItemProduct.Currency.Coin:
 			buyItemMoneySprite.spriteName = "coin";
@@ -90,10 +90,10 @@ public class BuyItemWidget : NGUIBuyWidget
 		// Real-money prices show a text price and no currency icon.
 		case KItemProduct.Currency.Rmb:
 			buyItemMoneySprite.gameObject.SetActive(false);
-			buyItemPrice.text = IPArr[i].currentRmbCost;
+			buyItemPrice.text = IPArr[_selectedIndex].currentRmbCost;
 			break;
 		}
-		buyItemDesc.text = IPArr[i].description;
+		buyItemDesc.text = IPArr[_selectedIndex].description;
 		widget.transform.localScale = Vector3.one;
 		iTween.ScaleFrom(widget, iTween.Hash ("x", 0.0f , "y", 0.0f , "time", 0.5f , "easetype", iTween.EaseType.easeOutBack));
 	}
@@ -105,7 +105,7 @@ public class BuyItemWidget : NGUIBuyWidget
 	
 	public void Buy()
 	{
-		Buy (i);
+		Buy (_selectedIndex);
 	}
 	
 	/// <summary>

@@ -216,126 +216,126 @@ public class KConfig : MonoBehaviour
     /// </summary>
     private string getChannelNameBySelectedEnum()
     {
-        string two_letter = string.Empty;
+        string channelName = string.Empty;
         switch (androidChannelSelected)
         {
             case ChannelName.channel_91:
-                two_letter = "channel_91";
+                channelName = "channel_91";
                 break;
             case ChannelName.channel_360:
-                two_letter = "channel_360";
+                channelName = "channel_360";
                 break;
             case ChannelName.channel_duoku:
-                two_letter = "channel_duoku";
+                channelName = "channel_duoku";
                 break;
             case ChannelName.channel_Tele:
-                two_letter = "channel_Tele";
+                channelName = "channel_Tele";
                 break;
             case ChannelName.channel_Unicom:
-                two_letter = "channel_Unicom";
+                channelName = "channel_Unicom";
                 break;
             case ChannelName.channel_Cmcc:
-                two_letter = "channel_Cmcc";
+                channelName = "channel_Cmcc";
                 break;
             case ChannelName.channel_MobileMM:
-                two_letter = "channel_MobileMM";
+                channelName = "channel_MobileMM";
                 break;
             case ChannelName.channel_WanDouJia:
-                two_letter = "channel_WanDouJia";
+                channelName = "channel_WanDouJia";
                 break;
             case ChannelName.channel_UC:
-                two_letter = "channel_UC";
+                channelName = "channel_UC";
                 break;
             case ChannelName.channel_SougouGame:
-                two_letter = "channel_SougouGame";
+                channelName = "channel_SougouGame";
                 break;
             case ChannelName.channel_SougouInput:
-                two_letter = "channel_SougouInput";
+                channelName = "channel_SougouInput";
                 break;
             case ChannelName.channel_Xiaomi:
-                two_letter = "channel_Xiaomi";
+                channelName = "channel_Xiaomi";
                 break;
             case ChannelName.channel_JinShan:
-                two_letter = "channel_JinShan";
+                channelName = "channel_JinShan";
                 break;
             case ChannelName.channel_Oppo:
-                two_letter = "channel_Oppo";
+                channelName = "channel_Oppo";
                 break;
             case ChannelName.channel_DangLe:
-                two_letter = "channel_DangLe";
+                channelName = "channel_DangLe";
                 break;
             case ChannelName.channel_AnZhi:
-                two_letter = "channel_AnZhi";
+                channelName = "channel_AnZhi";
                 break;
             case ChannelName.channel_YingYongHui:
-                two_letter = "channel_YingYongHui";
+                channelName = "channel_YingYongHui";
                 break;
             case ChannelName.channel_BuBuGao:
-                two_letter = "channel_BuBuGao";
+                channelName = "channel_BuBuGao";
                 break;
             case ChannelName.channel_KuPai:
-                two_letter = "channel_KuPai";
+                channelName = "channel_KuPai";
                 break;
             case ChannelName.channel_LianXiang:
-                two_letter = "channel_LianXiang";
+                channelName = "channel_LianXiang";
                 break;
             case ChannelName.channel_JinLi:
-                two_letter = "channel_JinLi";
+                channelName = "channel_JinLi";
                 break;
             case ChannelName.channel_Hula:
-                two_letter = "channel_Hula";
+                channelName = "channel_Hula";
                 break;
             case ChannelName.channel_DiXinTong:
-                two_letter = "channel_DiXinTong";
+                channelName = "channel_DiXinTong";
                 break;
             case ChannelName.channel_SuZhouRuiYi:
-                two_letter = "channel_SuZhouRuiYi";
+                channelName = "channel_SuZhouRuiYi";
                 break;
             case ChannelName.channel_Samsung:
-                two_letter = "channel_Samsung";
+                channelName = "channel_Samsung";
                 break;
             case ChannelName.channel_TV:
-                two_letter = "channel_TV";
+                channelName = "channel_TV";
                 break;
             case ChannelName.channel_HuaWei:
-                two_letter = "channel_HuaWei";
+                channelName = "channel_HuaWei";
                 break;
             case ChannelName.channel_YouYouCun:
-                two_letter = "channel_YouYouCun";
+                channelName = "channel_YouYouCun";
                 break;
             case ChannelName.channel_YouKuTuDou:
-                two_letter = "channel_YouKuTuDou";
+                channelName = "channel_YouKuTuDou";
                 break;
             case ChannelName.channel_SiChuanXinChan:
-                two_letter = "channel_SiChuanXinChan";
+                channelName = "channel_SiChuanXinChan";
                 break;
             case ChannelName.channel_XiZangLanHai:
-                two_letter = "channel_XiZangLanHai";
+                channelName = "channel_XiZangLanHai";
                 break;
             case ChannelName.channel_SheHui3G:
-                two_letter = "channel_SheHui3G";
+                channelName = "channel_SheHui3G";
                 break;
             case ChannelName.channel_ShengFen3G:
-                two_letter = "channel_ShengFen3G";
+                channelName = "channel_ShengFen3G";
                 break;
             case ChannelName.channel_YingYongBao:
-                two_letter = "channel_YingYongBao";
+                channelName = "channel_YingYongBao";
                 break;
             case ChannelName.channel_P7k7k:
-                two_letter = "channel_P7k7k";
+                channelName = "channel_P7k7k";
                 break;
             case ChannelName.channel_YouXiBao:
-                two_letter = "channel_YouXiBao";
+                channelName = "channel_YouXiBao";
                 break;
             // Any enum value without a case falls back to "channel_91". This includes
             // channel_Baidushoujizhushou, channel_Baidutieba, channel_4399, channel_meituyouxi,
             // channel_Jule, channel_Aliyun, channel_Meizu and channel_955. Those channels therefore take the
             // channel_91 entry's settings.
             default:
-                two_letter = "channel_91";
+                channelName = "channel_91";
                 break;
         }
-        return two_letter;
+        return channelName;
     }
 
     /// <summary>
