@@ -339,7 +339,7 @@ public class iTween : MonoBehaviour
 				break;
 			case Kind.Fade:
 				renderers = GetComponentsInChildren<Renderer>();
-				from = new Vector3(renderers.Length > 0 ? MaterialColor(renderers[0].material).a : 1f, 0f, 0f);
+				from = new Vector3(renderers.Length > 0 ? renderers[0].material.color.a : 1f, 0f, 0f);
 				to = new Vector3(Float(args, args.Contains("alpha") ? "alpha" : "amount"), 0f, 0f);
 				break;
 		}
@@ -413,20 +413,13 @@ public class iTween : MonoBehaviour
 				{
 					if (r)
 					{
-						Color c = MaterialColor(r.material);
+						Color c = r.material.color;
 						c.a = v.x;
 						r.material.SetColor("_Color", c);
 					}
 				}
 				break;
 		}
-	}
-
-	// TODO core: Material.color (the "_Color" property, white when unset) is missing; until it
-	// exists the fade starts from opaque white.
-	static Color MaterialColor(Material m)
-	{
-		return Color.white;
 	}
 
 	// A random offset within the amount, dying away to nothing at the end.
