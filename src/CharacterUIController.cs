@@ -43,7 +43,7 @@ public class CharacterUIController : NGUIController {
 			playerAnimatorArr[i] = p.GetComponentInChildren<Animator>();
 		}
 		foreach(Animator ani in playerAnimatorArr){
-			ani.SetInteger(KPlayer.majorStateHash,0);
+			ani.SetInteger(KPlayer.majorStateHash,(int)KPlayer.PlayerState.Idle);
 		}
 		for(int i=0;i<10;i++){
 			PlayAnim(i);

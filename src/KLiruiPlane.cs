@@ -19,7 +19,7 @@ public class KLiruiPlane : MonoBehaviour
         if ((bool)animatorPrefab)
         {
             _animatorObj = TransformUtils.Instantiate(animatorPrefab, base.transform).GetComponentInChildren<Animator>();
-            _animatorObj.SetInteger(KPlayer.majorStateHash, 10);
+            _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Onplane);
         }
         _startTime = Time.time;
         _ran1 = Random.Range(3, 8);

@@ -20,7 +20,7 @@ public class KPlayerPlane : MonoBehaviour
         if (animatorPrefab)
         {
             _animatorObj = TransformUtils.Instantiate(animatorPrefab, transform).GetComponentInChildren<Animator>();
-            _animatorObj.SetInteger(KPlayer.majorStateHash, 10);
+            _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Onplane);
         }
 
         // Integer Random.Range excludes the max, so this is 3 to 7. The plane drifts left by a
@@ -56,7 +56,7 @@ public class KPlayerPlane : MonoBehaviour
                 if (transform.position.y < 33 && !_isCreate)
                 {
                     _isCreate = true;
-                    if (_animatorObj) _animatorObj.SetInteger(KPlayer.majorStateHash, 11);
+                    if (_animatorObj) _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Onland);
                     TransformUtils.Instantiate(paragilder, transform);
                 }
             }

@@ -89,7 +89,7 @@ public class KPlayerTrigger : MonoBehaviour
         if (animatorPrefab)
         {
             _animatorObj = TransformUtils.Instantiate(animatorPrefab, transform).GetComponentInChildren<Animator>();
-            _animatorObj.SetInteger(KPlayer.majorStateHash, 1);
+            _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Walk);
         }
     }
 
@@ -101,7 +101,7 @@ public class KPlayerTrigger : MonoBehaviour
         // 当物体被生成触发运动动画
         if (_animatorObj)
         {
-            _animatorObj.SetInteger(KPlayer.majorStateHash, 1);
+            _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Walk);
         }
 
         // Reset so that a pooled trigger can fire again after a respawn.

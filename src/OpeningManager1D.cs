@@ -271,7 +271,7 @@ public class OpeningManager1D : MonoBehaviour {
             players[i] = TransformUtils.Instantiate(playersIdle[i], transform, true, false);
             players[i].transform.position = playersPos[i];
             animatorArray[i] = players[i].GetComponent<Animator>();
-            animatorArray[i].SetInteger(KPlayer.majorStateHash, 8);
+            animatorArray[i].SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Opening);
             animatorArray[i].SetInteger(KPlayer.minorStateHash, 0);
         }
 

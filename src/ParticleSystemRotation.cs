@@ -17,6 +17,6 @@ public class ParticleSystemRotation : MonoBehaviour
         // Cancels the object's own z rotation so the particles keep the chosen angle in world
         // space. Converts degrees to radians.
         float r = Random.Range (minRotation, maxRotation) - transform.rotation.eulerAngles.z;
-        m_particleSystem.startRotation = 0.0174533f * r;
+        m_particleSystem.startRotation = KDefine.AngToRad * r;
     }
 }

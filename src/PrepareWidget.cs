@@ -90,7 +90,7 @@ public class PrepareWidget : NGUIWidget
 		obj.transform.localScale = playerScale;
 		
 		playerAnimator = obj.GetComponentInChildren<Animator>();
-		playerAnimator.SetInteger(KPlayer.majorStateHash, 0);
+		playerAnimator.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Idle);
 
 		// ADD for level
 		selectedLevel = level.levelName;
