@@ -44,7 +44,7 @@ public class KCave : MonoBehaviour
 	private void OnEnable()
 	{
 		KTerrain terrainForLayer = KTerrain.GetTerrainForLayer(terrainLayer);
-		if ((bool)terrainForLayer)
+		if (terrainForLayer)
 		{
 			// The bounds run exactly from the first to the last column, unpadded, so that KTerrain's
 			// lookups of a segment and the one after it stay inside the arrays.
@@ -65,7 +65,7 @@ public class KCave : MonoBehaviour
 	private void OnDisable()
 	{
 		KTerrain terrainForLayer = KTerrain.GetTerrainForLayer(terrainLayer);
-		if ((bool)terrainForLayer)
+		if (terrainForLayer)
 		{
 			terrainForLayer.RemoveCave(this);
 		}

@@ -103,7 +103,7 @@ public class KFlamePowerUp : MonoBehaviour
 			_igniting = true;
 			_flameParticles.Play(withChildren: true);
 			UpdateIgnite(1f);
-			if (KSoundManager.AudioEnable && _audioSource != null && (bool)igniteSound)
+			if (KSoundManager.AudioEnable && _audioSource != null && igniteSound)
 			{
 				_audioSource.PlayOneShot(igniteSound);
 			}
@@ -408,7 +408,7 @@ public class KFlamePowerUp : MonoBehaviour
 	private void OnEnable()
 	{
 		// Reset only runs once a controller has been assigned, since RevertToNormal writes to it.
-		if ((bool)_playerController)
+		if (_playerController)
 		{
 			_activeLevel = Level.L0;
 			_activeFlame = null;

@@ -16,7 +16,7 @@ public class KLiruiPlane : MonoBehaviour
     private float _ran2;
     protected virtual void Start()
     {
-        if ((bool)animatorPrefab)
+        if (animatorPrefab)
         {
             _animatorObj = TransformUtils.Instantiate(animatorPrefab, base.transform).GetComponentInChildren<Animator>();
             _animatorObj.SetInteger(KPlayer.majorStateHash, (int)KPlayer.PlayerState.Onplane);

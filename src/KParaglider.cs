@@ -187,7 +187,7 @@ public class KParaglider : MonoBehaviour
 
 	private void Start()
 	{
-		if ((bool)base.transform.parent)
+		if (base.transform.parent)
 		{
 			_playerController = base.transform.parent.GetComponent<KPlayerController>();
 			_normalGravity = _playerController.initialGravity;
@@ -287,11 +287,11 @@ public class KParaglider : MonoBehaviour
 		if (_currentValue > float.Epsilon)
 		{
 			active = true;
-			if ((bool)_trailFxObj)
+			if (_trailFxObj)
 			{
 				_trailFxObj.SetActive(value: true);
 			}
-			if ((bool)_mainFxObj)
+			if (_mainFxObj)
 			{
 				_mainFxObj.SetActive(value: true);
 			}
@@ -299,11 +299,11 @@ public class KParaglider : MonoBehaviour
 		else
 		{
 			active = false;
-			if ((bool)_trailFxObj)
+			if (_trailFxObj)
 			{
 				_trailFxObj.SetActive(value: false);
 			}
-			if ((bool)_mainFxObj)
+			if (_mainFxObj)
 			{
 				_mainFxObj.SetActive(value: false);
 			}
@@ -332,7 +332,7 @@ public class KParaglider : MonoBehaviour
 		}
 		Vector3 up = Vector3.Cross(Vector3.forward, _filterDir);
 		Quaternion rotation = Quaternion.LookRotation(Vector3.forward, up);
-		if ((bool)_trailFxObj)
+		if (_trailFxObj)
 		{
 			_trailFxObj.transform.rotation = rotation;
 		}

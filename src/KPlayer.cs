@@ -208,7 +208,7 @@ public class KPlayer : MonoBehaviour
 		set
 		{
 			_majorState = value;
-			if ((bool)_animatorObj)
+			if (_animatorObj)
 			{
 				_animatorObj.SetInteger(majorStateHash, value);
 			}
@@ -220,7 +220,7 @@ public class KPlayer : MonoBehaviour
 		set
 		{
 			_minorState = value;
-			if ((bool)_animatorObj)
+			if (_animatorObj)
 			{
 				_animatorObj.SetInteger(minorStateHash, value);
 			}
@@ -235,7 +235,7 @@ public class KPlayer : MonoBehaviour
 		set
 		{
 			_subState = value;
-			if ((bool)_animatorObj)
+			if (_animatorObj)
 			{
 				_animatorObj.SetFloat(subStateHash, value);
 			}
@@ -249,12 +249,12 @@ public class KPlayer : MonoBehaviour
 	protected virtual void Awake()
 	{
 		_transform = base.transform;
-		if ((bool)clothesPrefab)
+		if (clothesPrefab)
 		{
 			_clothesObj = TransformUtils.Instantiate(clothesPrefab, _transform).GetComponent<KClothes>();
 			_animatorObj = _clothesObj.animatorObj;
 		}
-		if ((bool)weaponPrefab)
+		if (weaponPrefab)
 		{
 			_weaponObj = TransformUtils.Instantiate(weaponPrefab, _transform).GetComponent<KWeapon>();
 		}

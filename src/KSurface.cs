@@ -71,7 +71,7 @@ public class KSurface : MonoBehaviour
 		KTerrain terrainForLayer = KTerrain.GetTerrainForLayer(terrainLayer);
 		// A surface with no terrain for its layer is never registered, and a static one then keeps
 		// zeroed points.
-		if ((bool)terrainForLayer)
+		if (terrainForLayer)
 		{
 			// The bounds start inverted so the first point sets both of them. With no points, they
 			// stay inverted.
@@ -93,7 +93,7 @@ public class KSurface : MonoBehaviour
 	private void OnDisable()
 	{
 		KTerrain terrainForLayer = KTerrain.GetTerrainForLayer(terrainLayer);
-		if ((bool)terrainForLayer)
+		if (terrainForLayer)
 		{
 			terrainForLayer.RemoveStaticLineCollider(this);
 		}
