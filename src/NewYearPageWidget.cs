@@ -24,7 +24,9 @@ public class NewYearPageWidget : MonoBehaviour
 			if (taken[i])
 			{
 				buttonsB[i].spriteName = "UnlockerstarButton";
-				changeButtons[i].GetComponentInChildren<UIButton>().onClick = null; buttonTitles[i].text = "已领取"; buttonTitles[i].effectColor = Color.gray;
+				changeButtons[i].GetComponentInChildren<UIButton>().onClick = null;
+				buttonTitles[i].text = "已领取";
+				buttonTitles[i].effectColor = Color.gray;
 			}
 		}
 	}
