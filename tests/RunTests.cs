@@ -188,6 +188,9 @@ public class RunTests
 			Assert.Equal(1, game.gameCoin);
 			Assert.Equal(100, game.gameScore);
 			Assert.False(timeOver);
+			// Extra items handed out in a level that asks for none change nothing.
+			KGameMode.Instance.AddExtraItem(2);
+			Assert.Empty(KGameMode.Instance.itemInfos);
 
 			Host.Run(200, Dt);
 			Assert.True(timeOver);
@@ -367,6 +370,9 @@ public class RunTests
 		int errors = Host.errors.Count;
 		KItemProduct prop;
 		GameObject launch = Launch(out prop);
+		// A device set to German, which writes a comma for the decimal point.
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		try
 		{
 			KItemProduct key = KItemManager.Instance.GetProductByID("111");
@@ -381,10 +387,47 @@ public class RunTests
 			Assert.Equal(1, Time.timeScale);
 			Assert.True(KGameManager.Instance.gamePlaying && KGameManager.Instance.gameDist > x);
 			Assert.True(KGameMode.Instance.remainTime > 14 && !offer.widget.activeSelf);
+			// The timer shows the seconds left and their hundredths.
+			Assert.Equal("14", TimeWidget.instance.intLabel.text);
+			Assert.Equal(2, TimeWidget.instance.floatLabel.text.Length);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
 		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+			Close(launch);
+		}
+	}
+
+	[Fact]
+	public void WithTheClockChosenTheTimerShowsTheLevelTimeOnADeviceWritingADecimalComma()
+	{
+		int errors = Host.errors.Count;
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		KItemProduct clock = (KItemProduct)KItemManager.Instance.GetItemGroup("cProps").items[1];
+		clock.unUsed = false;
+		_levels[0].requiredItems = new KItem[] { clock };
+		// A device set to German, as above.
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 901");
+			Host.Run(3, Dt);
+			Hud();
+			TimeWidget.instance.timerSuperFx.AddComponent<KFx>();
+			KGameManager.Instance.StartGame(Vector3.zero);
+			Host.Run(10, Dt);
+			// While the clock's effect plays, the timer shows the level's own time.
+			Assert.True(KItemClock.Instance);
+			Assert.Equal("01", TimeWidget.instance.intLabel.text);
+			Assert.Equal("00", TimeWidget.instance.floatLabel.text);
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
 			Close(launch);
 		}
 	}
@@ -604,6 +647,45 @@ public class RunTests
 			SkillManager.Instance.OnCollected("other", 0, 1);
 			Host.Run(10, Dt);
 			Assert.Empty(GameObject.FindGameObjectsWithTag("splitClone"));
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPlayerMajor.Instance = null;
+			UnityEngine.Object.DestroyImmediate(player.gameObject);
+			UnityEngine.Object.DestroyImmediate(obj);
+		}
+	}
+
+	[Fact]
+	public void TheGoldenBellGoesAwayWhenItEndsAndABellCollectedAgainKeepsThePlayerSafe()
+	{
+		int errors = Host.errors.Count;
+		KPlayerMajor player = Runner();
+		SkillGoldenBellShield bell = Host.Prefab("Bell").AddComponent<SkillGoldenBellShield>();
+		bell.skillName = "bell";
+		bell.duration = 5;
+		bell.bellPrefab = Host.Prefab("BellFx");
+		bell.bellPrefab.tag = "bellFx";
+		bell.ballPrefab = Host.Prefab("Ball").AddComponent<ParticleSystem>();
+		GameObject obj = new GameObject("Skills");
+		obj.SetActive(false);
+		obj.AddComponent<SkillManager>().skillPrefabs = new Skill[] { bell };
+		obj.SetActive(true);
+		try
+		{
+			// The bell is gone once its time is up.
+			SkillManager.Instance.OnCollected("bell", 0, 1);
+			Host.Step(Dt);
+			Assert.Single(GameObject.FindGameObjectsWithTag("bellFx"));
+			Host.Run(260, Dt);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("bellFx"));
+
+			// A bell collected again right after keeps the player safe for its own whole time.
+			SkillManager.Instance.OnCollected("bell", 0, 1);
+			Host.Run(150, Dt);
+			Assert.True(player.alwaysInvulnerable);
+			Assert.Single(GameObject.FindGameObjectsWithTag("bellFx"));
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
