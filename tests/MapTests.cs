@@ -465,6 +465,13 @@ public class MapTests : IDisposable
 		Assert.Equal("未达成", scoreLabel.text);
 		scoreBox.GetBoxTreasure();
 		Assert.Equal(before + 100, KGameState.Coin);
+		// An endless total of 20 reaches the next goal, past the end of the box's table: its last entry is paid.
+		KConfig.Instance.endlessTotalScore = 20;
+		scoreBox.UpdateLevelData();
+		scoreBox.GetBoxTreasure();
+		Assert.Equal(before + 200, KGameState.Coin);
+		Assert.Equal("+100", notice.getTreasureCountLabel[0].text);
+		Assert.Equal(30, KConfig.Instance.tempLevelNum);
 		NGUIController.instance = ui;
 		Assert.Empty(Host.errors);
 	}

@@ -82,6 +82,11 @@ public class ScreenTests
 		Assert.False(eggs.widget.activeSelf);
 		Assert.Equal(1, eggsBg.depth);
 		Assert.Equal(10, ui.currDepth);
+		// Closing it again (a second tap) changes nothing: the shield stays under the window still open.
+		eggs.Close();
+		Assert.Equal(10, ui.currDepth);
+		Assert.True(shield.widget.activeSelf);
+		Assert.Equal(new object[] { shield, info }, ui.widgetList.ToArray());
 		Assert.True(UICamera.Click(infoButton));
 		Assert.Equal(1, clicks);
 
@@ -93,7 +98,7 @@ public class ScreenTests
 		Assert.Equal(0, ui.currDepth);
 		Assert.Empty(ui.widgetList);
 		Assert.False(shield.widget.activeSelf);
-		Assert.Equal(new[] { "ChangeUI:InfoWidget:open", "ChangeUI:OTTEggsOpenWidget:open", "ChangeUI:OTTEggsOpenWidget:close", "ChangeUI:InfoWidget:close" },
+		Assert.Equal(new[] { "ChangeUI:InfoWidget:open", "ChangeUI:OTTEggsOpenWidget:open", "ChangeUI:OTTEggsOpenWidget:close", "ChangeUI:OTTEggsOpenWidget:close", "ChangeUI:InfoWidget:close" },
 			AndroidDevice.events.Where(e => e.StartsWith("ChangeUI:")));
 		Assert.Empty(Host.errors);
 	}

@@ -168,6 +168,59 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
+	public void InGameShopShowsThreePacksOfFourAndOtherPurchasesGoThrough()
+	{
+		KItemPack[] packs = new KItemPack[4];
+		for (int i = 0; i < 4; i++)
+		{
+			packs[i] = Product<KItemPack>(i == 0 ? "coins" : "coins " + (i + 1), Currency.Gem, 10 * (i + 1), 100 * (i + 1));
+		}
+		KItemManager manager = Scene(new KItem[] { packs[0], packs[1], packs[2], packs[3] });
+		KUiManager oldHud = KUiManager.Instance;
+		// The HUD's Start needs a level; only its shield is used here.
+		Make("HUD").AddComponent<KUiManager>().enabled = false;
+		// The in-game shop: three slots, each with an icon, a name, a currency icon and a price.
+		GameObject root = Make("EconomyWidgetInGame");
+		root.SetActive(false);
+		EconomyWidgetInGame shop = root.AddComponent<EconomyWidgetInGame>();
+		shop.widget = Make("widget", root);
+		shop.itemArr = new GameObject[3];
+		shop.itemSpriteArr = new UISprite[3];
+		shop.nameLabelArr = new UILabel[3];
+		shop.priceIconArr = new UISprite[3];
+		shop.priceLabelArr = new UILabel[3];
+		for (int i = 0; i < 3; i++)
+		{
+			shop.itemArr[i] = Make("slot", shop.widget);
+			shop.itemSpriteArr[i] = Make("icon", shop.itemArr[i]).AddComponent<UISprite>();
+			shop.nameLabelArr[i] = Make("name", shop.itemArr[i]).AddComponent<UILabel>();
+			shop.priceIconArr[i] = Make("currency", shop.itemArr[i]).AddComponent<UISprite>();
+			shop.priceLabelArr[i] = Make("price", shop.itemArr[i]).AddComponent<UILabel>();
+		}
+		shop.coinItemGroup = "coins";
+		root.SetActive(true);
+		KGameState.Stone = 50;
+		KGameState.Coin = 0;
+
+		shop.BuyCoin();
+		Assert.True(shop.widget.activeSelf);
+		Assert.Equal("30", shop.priceLabelArr[2].text);
+		// The fourth pack, bought from another screen while the shop is open, goes through and leaves the shop open.
+		manager.BuyProduct(packs[3]);
+		Assert.Equal(10, KGameState.Stone);
+		Assert.Equal(400, KGameState.Coin);
+		Assert.True(shop.widget.activeSelf);
+		// A pack from its own slots is bought and closes the shop.
+		shop.Buy0();
+		Assert.Equal(0, KGameState.Stone);
+		Assert.Equal(500, KGameState.Coin);
+		Assert.False(shop.widget.activeSelf);
+		Assert.Equal(new[] { "coins 4 ", "coins " }, answers);
+		KUiManager.Instance = oldHud;
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void LevelPurchaseRaisesLevelAndChargesNextLevelsPrice()
 	{
 		KSkillGeneral skill = Product<KSkillGeneral>("general", Currency.Coin, 0);
