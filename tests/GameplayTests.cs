@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The run's player forms and caves, driven through the host's frame loop.
+// The run's player forms, caves and the rocks placed along the ground, driven through the host's frame loop.
 public class GameplayTests
 {
 	private const float Dt = 0.02f;
@@ -23,6 +23,8 @@ public class GameplayTests
 		int errors = Host.errors.Count;
 		PlayerPrefab<KPlayerMajor>("tumbleTesterMajor", "tumbleTester");
 		PlayerPrefab<KPlayerTumble>("tumbleTesterTumble", "tumbleTester").GetComponent<KPlayerTumble>().tumbleDuration = 0.5f;
+		// A partner who runs with it, with a pickup that brings it into the run.
+		PlayerPrefab<KPlayerMajor>("tumblePartnerMajor", "tumblePartner").AddComponent<KSpawnParams>().requiredKey = "tumblePartner";
 		KGameMode.Instance = Host.Prefab("GameMode").AddComponent<KGameMode>();
 
 		// The scene's player manager, set up before it wakes.
@@ -30,11 +32,16 @@ public class GameplayTests
 		managerObj.SetActive(false);
 		KPlayerManager manager = managerObj.AddComponent<KPlayerManager>();
 		manager.playerCollections = new KPlayerManager.PlayerCollections[0];
-		manager.groupPlayers = new[] { "tumbleTester" };
+		manager.groupPlayers = new[] { "tumbleTester,tumblePartner" };
 		manager.groupHorses = new string[0];
 		managerObj.SetActive(true);
 		manager.majorPlayerKey = "tumbleTester";
 		manager.active = true;
+
+		// The single pair makes both characters, the partner waiting off the run.
+		KPlayerMajor partner = KPlayerManager.GetMajorPlayerByName("tumblePartner");
+		Assert.False(partner.gameObject.activeSelf);
+		Assert.Empty(Host.errors.Skip(errors));
 
 		KPlayerMajor player = KPlayerManager.mainPlayer;
 		player.active = true;
@@ -81,6 +88,7 @@ public class GameplayTests
 			manager.active = false;
 			Object.Destroy(player.gameObject);
 			Object.Destroy(player.tumblePlayer.gameObject);
+			Object.Destroy(partner.gameObject);
 			Object.Destroy(managerObj);
 			KPlayerMajor.Instance = null;
 			KGameMode.Instance = null;
@@ -117,6 +125,54 @@ public class GameplayTests
 		Host.Step(Dt);
 		Assert.False(terrain.IsPointInCave(new Vector3(101.0f, 5.0f, 0.0f)));
 		Assert.Empty(Host.errors.Skip(errors));
+		Object.Destroy(ground);
+		Host.Step(Dt);
+	}
+
+	[Fact]
+	public void ACopyThatLeavesTheRunMakesRoomForTheNextOne()
+	{
+		int errors = Host.errors.Count;
+		GameObject ground = new GameObject("Terrain");
+		ground.AddComponent<KSurfaceInfo>();
+		KTerrain terrain = ground.AddComponent<KTerrain>();
+		terrain.initialTerrainCurveParams = ground.AddComponent<KCurveParams>();
+		terrain.terrainCurveParamsArray = new[] { terrain.initialTerrainCurveParams };
+		// A camera the test moves along the run by hand.
+		GameObject cam = new GameObject("Camera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<KGameCamera>().enabled = false;
+
+		// Rocks along the ground, at most one out at a time.
+		GameObject spawnerObj = new GameObject("Spawner");
+		spawnerObj.SetActive(false);
+		KSpawnParams rocks = spawnerObj.AddComponent<KSpawnParams>();
+		rocks.prefabs = new[] { Host.Prefab("SpawnedRock") };
+		rocks.blackListCurves = new string[0];
+		rocks.spawnFlag = KSpawnFlags.IgnoreSlope;
+		rocks.maxAcitveCount = 1;
+		KSpawner spawner = spawnerObj.AddComponent<KSpawner>();
+		spawner.spawnParamsArray = new[] { rocks };
+		spawnerObj.SetActive(true);
+		System.Func<GameObject[]> outRocks = () => spawner.transform.Cast<Transform>().Select(t => t.gameObject).Where(go => go.activeSelf).ToArray();
+		Host.Run(2, Dt);
+		GameObject first = Assert.Single(outRocks());
+
+		// The player smashes it and runs on: the next rock is placed further ahead.
+		KSpawnPool.Despawn(first);
+		cam.transform.position = new Vector3(50.0f, 0.0f, 0.0f);
+		Host.Run(2, Dt);
+		GameObject second = Assert.Single(outRocks());
+		Assert.True(second.transform.position.x > 100.0f, "rock at " + second.transform.position.x);
+
+		// The camera leaves that one behind; it is culled and another takes its place.
+		cam.transform.position = new Vector3(450.0f, 0.0f, 0.0f);
+		Host.Run(2, Dt);
+		GameObject third = Assert.Single(outRocks());
+		Assert.True(third.transform.position.x > 300.0f, "rock at " + third.transform.position.x);
+		Assert.Empty(Host.errors.Skip(errors));
+		Object.Destroy(spawnerObj);
+		Object.Destroy(cam);
 		Object.Destroy(ground);
 		Host.Step(Dt);
 	}
