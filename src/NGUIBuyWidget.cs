@@ -20,15 +20,10 @@ public class NGUIBuyWidget : NGUIWidget {
 		// that is not a KItemProduct becomes null.
 		if(itemGroup != string.Empty) {
 			IArr = KItemManager.Instance.GetItemGroup(itemGroup).items;
-			IPArr = new KItemProduct[IArr.Length];
-			for(int i = 0; i < IArr.Length; i++) {
-				IPArr[i] = IArr[i] as KItemProduct;
-			}
-		}else {
-			IPArr = new KItemProduct[IArr.Length];
-			for(int i = 0; i < IArr.Length; i++) {
-				IPArr[i] = IArr[i] as KItemProduct;
-			}
+		}
+		IPArr = new KItemProduct[IArr.Length];
+		for(int i = 0; i < IArr.Length; i++) {
+			IPArr[i] = IArr[i] as KItemProduct;
 		}
 		KItem[] allGems = KItemManager.Instance.GetItemGroup(NGUIBuyWidget.GemGroup).items;
 		_gemArr = new KItemProduct[allGems.Length];
