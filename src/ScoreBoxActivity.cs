@@ -127,6 +127,9 @@ public class ScoreBoxActivity : MonoBehaviour
         print("magnet  " + magnet.currentCount);
         magnet.Buy(treasureInfo[num].magnet);
 
+        if (treasureInfo[num].accelerator > 0)
+            KItemManager.Instance.GetProductByPropID("cProps", "ItemAccelerator").Buy(treasureInfo[num].accelerator);
+
         KItemManager.Instance.Reload();
     }
 

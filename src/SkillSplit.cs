@@ -52,7 +52,7 @@ public class SkillSplit : Skill {
 			// Back-dated by one interval so that the first split launches on the first Update.
 			createTS = Time.time - createInverval;
 			createIndex = 0;
-			createFlag = true;
+			createFlag = createNum > 0;
 			currMask = KSpawnPool.Spawn(maskPrefab, KPlayerMajor.Instance.position + maskOffset, Quaternion.identity);
 			GameObject sfx = currMask.transform.Find("SFX").gameObject;
 			GameObject ef = currMask.transform.Find("effect").gameObject;
@@ -71,6 +71,11 @@ public class SkillSplit : Skill {
 	public override void DisableSkill()
 	{
 		base.DisableSkill();
+		if (currMask)
+		{
+			KSpawnPool.Despawn(currMask);
+			currMask = null;
+		}
 		if (prefabArray.Length > 0)
 		{
 			for (int i=0; i<prefabArray.Length; i++)
@@ -172,6 +177,12 @@ public class SkillSplit : Skill {
 							}
 						}
 					}
+				}
+				// Once every split is launched and gone, the skill ends, so collecting it again
+				// starts it anew.
+				if (!createFlag && System.Array.TrueForAll(prefabArray, p => !p))
+				{
+					DisableSkill();
 				}
 			}
 			else

@@ -100,7 +100,8 @@ public class TreasureBoxActivity : MonoBehaviour {
 	}
 	/// <summary>
 	/// Coins and gems are added directly. The three props are granted through Buy on items 0, 1 and
-	/// 2 of "cProps", so that group's order must stay basket, clock, magnet.
+	/// 2 of "cProps", so that group's order must stay basket, clock, magnet; accelerators go to
+	/// the group's accelerator product.
 	/// </summary>
 	void getTreasureByNum(int num){
 		KGameState.Coin += treasureInfo[num].coin;
@@ -114,6 +115,8 @@ public class TreasureBoxActivity : MonoBehaviour {
 		magnet = KItemManager.Instance.GetItemGroup("cProps").items[2] as KItemProduct;
 		print ("magnet  " + magnet.currentCount);
 		magnet.Buy(treasureInfo[num].magnet);
+		if(treasureInfo[num].accelerator > 0)
+			KItemManager.Instance.GetProductByPropID("cProps", "ItemAccelerator").Buy(treasureInfo[num].accelerator);
 		// Reload after the grants so item counts shown elsewhere pick up the new amounts.
 		KItemManager.Instance.Reload();
 	}

@@ -31,10 +31,10 @@ public class UnlockerLevelWidget : NGUIBuyWidget {
 			// stays as it was.
 			GetSprite();
 			widget.SetActive(true);
-			// With time paused the widget simply appears. The tween ignores timescale so it can
-			// still run while the game is slowed.
+			// With time paused the widget simply appears at its full size. The tween ignores
+			// timescale so it can still run while the game is slowed.
+			widget.transform.localScale = _standardScale;
 			if(Time.timeScale >0){
-				widget.transform.localScale = _standardScale;
 				iTween.ScaleFrom(widget,iTween.Hash(
 					"x",0.1f,"y",0.1f,
 					"time",0.5f,

@@ -376,6 +376,22 @@ public class MapTests : IDisposable
 		Assert.Equal("50", unlocker.price.text);
 		Assert.False(gates[1].purchased);
 
+		// Closed with its shrink, then tapped again while time stands still: it shows at full size.
+		unlocker.Close();
+		Host.Run(30, 0.02f);
+		Assert.False(unlocker.widget.activeSelf);
+		Time.timeScale = 0;
+		try
+		{
+			map.levels[2].transform.Find("Button").GetComponent<LevelUI>().OnClickT();
+		}
+		finally
+		{
+			Time.timeScale = 1;
+		}
+		Assert.True(unlocker.widget.activeSelf);
+		Assert.Equal(Vector3.one, unlocker.widget.transform.localScale);
+
 		// Coming back with "next" to level 2: enough stars, so its gate is passed and its particles play.
 		UnityEngine.Object.DestroyImmediate(map.gameObject);
 		map = Back();
@@ -388,7 +404,7 @@ public class MapTests : IDisposable
 	public void ABoxIsClaimedOnceItsGoalIsReached()
 	{
 		Levels(10);
-		KItemProduct[] props = { Product<KItemBasket>("basket"), Product<KItemClock>("clock"), Product<KItemMagnet>("magnet") };
+		KItemProduct[] props = { Product<KItemBasket>("basket"), Product<KItemClock>("clock"), Product<KItemMagnet>("magnet"), Product<KItemAccelerator>("accelerator") };
 		Items(Group("cProps", props));
 		Make("KLevelManager").AddComponent<KLevelManager>();
 		AnnouncementWidget notice = Window<AnnouncementWidget>("AnnouncementWidget", a =>
@@ -410,27 +426,29 @@ public class MapTests : IDisposable
 			if (score)
 			{
 				ScoreBoxActivity b = BoxPage<ScoreBoxActivity>(out label, out marks);
-				b.treasureInfo = new[] { new ScoreBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
+				b.treasureInfo = new[] { new ScoreBoxActivity.treasure { coin = 100, gem = 5, basket = 2, accelerator = 1 } };
 				claim = b.GetBoxTreasure;
 				box = b.gameObject;
 			}
 			else
 			{
 				TreasureBoxActivity b = BoxPage<TreasureBoxActivity>(out label, out marks);
-				b.treasureInfo = new[] { new TreasureBoxActivity.treasure { coin = 100, gem = 5, basket = 2 } };
+				b.treasureInfo = new[] { new TreasureBoxActivity.treasure { coin = 100, gem = 5, basket = 2, accelerator = 1 } };
 				claim = b.GetBoxTreasure;
 				box = b.gameObject;
 			}
 			NGUIController.instance = map;
 			Host.Step(0.02f);
 			Assert.Equal("可领取", label.text);
-			int coins = KGameState.Coin, gems = KGameState.Stone, baskets = props[0].currentCount;
+			int coins = KGameState.Coin, gems = KGameState.Stone, baskets = props[0].currentCount, accelerators = props[3].currentCount;
 			claim();
 			Assert.Equal(coins + 100, KGameState.Coin);
 			Assert.Equal(gems + 5, KGameState.Stone);
 			Assert.Equal(baskets + 2, props[0].currentCount);
+			// The notice names the accelerator first, and the accelerator is given too.
+			Assert.Equal(accelerators + 1, props[3].currentCount);
 			Assert.Equal("+100", notice.getTreasureCountLabel[0].text);
-			Assert.Equal("basket", notice.getTreasureItemSprite.spriteName);
+			Assert.Equal("accelerator", notice.getTreasureItemSprite.spriteName);
 			// Closing the notice shows the next goal; a second tap gives nothing.
 			UICamera.Click(notice.theButton);
 			Host.Run(40, 0.02f);

@@ -614,12 +614,13 @@ public class RunTests
 	}
 
 	[Fact]
-	public void AnotherSkillCollectedEndsTheSplitSkillAndDespawnsItsClones()
+	public void TheSplitSkillEndsWhenAnotherSkillIsCollectedOrItsClonesAreGone()
 	{
 		int errors = Host.errors.Count;
 		KPlayerMajor player = Runner();
 		player.velocity = new Vector3(10, 0, 0);
 		GameObject mask = Host.Prefab("Mask");
+		mask.tag = "splitMask";
 		foreach (string n in new[] { "SFX", "effect" })
 			new GameObject(n).AddComponent<ParticleSystem>().transform.parent = mask.transform;
 		SkillSplit split = Host.Prefab("Split").AddComponent<SkillSplit>();
@@ -647,6 +648,23 @@ public class RunTests
 			SkillManager.Instance.OnCollected("other", 0, 1);
 			Host.Run(10, Dt);
 			Assert.Empty(GameObject.FindGameObjectsWithTag("splitClone"));
+
+			// Once its clones are gone the skill ends, and collected again it launches anew.
+			SkillManager.Instance.OnCollected("split", 0, 1);
+			Host.Run(520, Dt);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("splitClone"));
+			SkillManager.Instance.OnCollected("split", 0, 1);
+			Host.Run(7, Dt);
+			Assert.Equal(2, GameObject.FindGameObjectsWithTag("splitClone").Length);
+
+			// With no clones to launch, it ends at once, its mask gone.
+			SkillManager.Instance.OnCollected("other", 0, 1);
+			SkillSplit none = obj.GetComponentInChildren<SkillSplit>();
+			none.createNum = 0;
+			SkillManager.Instance.OnCollected("split", 0, 1);
+			Host.Run(3, Dt);
+			Assert.False(none.skillEnable);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("splitMask"));
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
