@@ -73,6 +73,7 @@ public class RidingUIControll : MonoBehaviour
         // Only the centred mount animates; the side ones stay still.
         petList[itemIndex].GetComponent<RidingItem>().activeFlag = true;
 
+        itemGroup = KItemManager.Instance.GetItemGroup("pet");
         Refresh();
 
         // Locked mounts are blacked out by matching index, so item order must match petList order.

@@ -114,9 +114,9 @@ public class SuccessWidget : NGUIWidget
             if (scoreLength > 0)
             {
                 // Scans from the highest threshold down and stops at the first one the score
-                // reaches; index 0 is never tested, so a score below entry 1 leaves the previous
-                // notice text and percent unchanged.
-                for (int i = scoreLength - 1; i > 0; i--)
+                // reaches; a score below every threshold leaves the previous notice text and
+                // percent unchanged.
+                for (int i = scoreLength - 1; i >= 0; i--)
                 {
                     if (currentScore >= l.gameMode.endlessGlobalScore[i].score)
                     {

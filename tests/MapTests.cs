@@ -1,4 +1,4 @@
-// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level, boxes, the endless ranking and levels, the activity centre's first gem purchase, the video pages, the vote, the level-7 guide, the newbie finger guide, the main menu and the offer notices.
+// The map's rewards and activities: the daily sign-in, a star milestone, a redeem code with no network, a star-gated level, boxes, the endless ranking and levels, the activity centre's first gem purchase, the video pages, the vote, the level-7 guide, the newbie finger guide, the main menu, the mount picker and the offer notices.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -1062,6 +1062,31 @@ public class MapTests : IDisposable
 			KPlayerManager.Instance = oldPlayers;
 			NGUIController.instance = oldCtl;
 		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheMountPickerBlacksOutTheLockedMounts()
+	{
+		KItemPet[] pets = { Product<KItemPet>("pet_1"), Product<KItemPet>("pet_2"), Product<KItemPet>("pet_3") };
+		Items(Group("pet", pets));
+		pets[1].unLocked = true;
+		Material black = new Material();
+		RidingUIControll picker = Inactive<RidingUIControll>("Riding");
+		picker.petList = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			RidingItem mount = Make("mount " + i).AddComponent<RidingItem>();
+			mount.petModel = Host.Prefab("mountModel");
+			mount.petModel.AddComponent<MeshRenderer>().material = new Material();
+			mount.cloudModel = Host.Prefab("cloud");
+			mount.blackMaterial = black;
+			picker.petList[i] = mount.gameObject;
+		}
+		picker.gameObject.SetActive(true);
+		Host.Step(0.02f);
+		for (int i = 0; i < 3; i++)
+			Assert.Equal(i != 1, picker.petList[i].GetComponentInChildren<MeshRenderer>().material == black);
 		Assert.Empty(Host.errors);
 	}
 

@@ -496,6 +496,11 @@ public class RunTests
 			Assert.Equal(100, KGameState.GetInt("endlessScore"));
 			Assert.Equal("100", EndlessSuccessWidget.instance.successScoreLabel.text);
 			Assert.Equal("你超过了全球50%的玩家哦!", EndlessSuccessWidget.instance.endlessNotice.text);
+			// The plain result screen, as an ending scene opens it, gives the same notice.
+			SuccessWidget success = Window<SuccessWidget>(EndlessSuccessWidget.instance.transform.parent);
+			success.starSprite = new UISprite[3].Select(_ => new GameObject("star").AddComponent<UISprite>()).ToArray();
+			success.Open();
+			Assert.Equal("你超过了全球50%的玩家哦!", success.endlessNotice.text);
 			Assert.Empty(Host.errors.Skip(errors));
 		}
 		finally
