@@ -746,7 +746,7 @@ public class KGameMode : MonoBehaviour
                     pet3SkillActive = false;
                     if (onPetCollect != null)
                     {
-                        KSpawnPool.Despawn(onPetCollect);
+                        Destroy(onPetCollect);
                     }
                     KPet.Instance.StopFX("pet3SkillFx");
                     break;
@@ -761,7 +761,7 @@ public class KGameMode : MonoBehaviour
                     pet6SkillActive = false;
                     if (onPetCollect != null)
                     {
-                        KSpawnPool.Despawn(onPetCollect);
+                        Destroy(onPetCollect);
                     }
                     KPet.Instance.StopFX("pet6SkillFx");
                     break;
@@ -785,7 +785,7 @@ public class KGameMode : MonoBehaviour
             _pet3SkillTime = Time.time + _pet3SkillInterval;
             if (onPetCollect != null)
             {
-                KSpawnPool.Despawn(onPetCollect);
+                Destroy(onPetCollect);
             }
             if (IsCollectMode())
             {
@@ -797,8 +797,8 @@ public class KGameMode : MonoBehaviour
                 {
                     onPetCollect = KSpawnPool.Spawn(prefab, KPet.Instance.transform.position, KPet.Instance.transform.rotation);
                     // The copy that follows the pet has its KCollection removed, so it is only for
-                    // show and cannot be picked up. The second spawn at the player is the one that
-                    // gets collected.
+                    // show and cannot be picked up; it is destroyed, not pooled. The second spawn at
+                    // the player is the one that gets collected.
                     Destroy(onPetCollect.GetComponent<KCollection>());
                     KSpawnPool.Spawn(prefab, KPlayerMajor.Instance.transform.position, KPlayerMajor.Instance.transform.rotation);
                 }

@@ -787,6 +787,67 @@ public class RunTests
 	}
 
 	[Fact]
+	public void APet3SkillLeavesThePooledQuestItemsCollectable()
+	{
+		int errors = Host.errors.Count;
+		// A level whose clock outlasts the skill.
+		Level("level 906", null, KGameMode.ModeType.Timer).GetComponentInChildren<KGameMode>().modeTime = 20;
+		GameObject[] quests = new GameObject[14];
+		for (int i = 0; i < 14; i++)
+		{
+			quests[i] = Host.Prefab("questItem" + (i + 1));
+			quests[i].AddComponent<KCollection>().category = "quest";
+			Resources.Register("Prefabs/Global/" + quests[i].name, quests[i]);
+		}
+		GameObject body = Host.Prefab("pet3Body");
+		body.AddComponent<Animator>();
+		for (int i = 0; i < 2; i++)
+			new GameObject("skin").AddComponent<MeshRenderer>().transform.parent = body.transform;
+		KPetModel model = Host.Prefab("pet3Model").AddComponent<KPetModel>();
+		model.petName = "pet_3";
+		model.materials = new[] { new Material() };
+		model.clothesModels = new[] { body };
+		KPet petPrefab = Host.Prefab("pet_3").AddComponent<KPet>();
+		petPrefab.petName = "pet_3";
+		petPrefab.kPetModelPrefab = model;
+		Resources.Register("Prefabs/Pets/pet_3", petPrefab);
+		KItemProduct prop;
+		GameObject launch = Launch(out prop);
+		launch.AddComponent<KPetManager>();
+		launch.AddComponent<KAssetManager>();
+		KItemPet petItem = Product<KItemPet>("pet_3", 0);
+		KGameState.SetString(petItem.propID, "0,0,1,1");
+		petItem.Load();
+		petItem.itemLevels = new[] { new KItemProduct.LevelInfo { petlevelInfo = new[] { new KItemProduct.PetLevelInfo { petlevelskillInfo = new[] { new KItemProduct.skillInfo { skillValue = 4 } } } } } };
+		KItemManager.Instance.GetItemGroup("pet").items = new KItem[] { petItem };
+		KPetManager.currentPet = "pet_3";
+		Host.scenes["level 906"] = LevelScene;
+		try
+		{
+			KLevelManager.Instance.StartLevel("level 906");
+			Host.Run(3, Dt);
+			KGameManager.Instance.StartGame(Vector3.zero);
+			// Four seconds in, its skill shows a quest item beside it each second; three seconds later it ends.
+			Host.Run(250, Dt);
+			Assert.True(KGameMode.Instance.pet3SkillActive);
+			Host.Run(200, Dt);
+			Assert.False(KGameMode.Instance.pet3SkillActive);
+			foreach (GameObject quest in quests)
+				Assert.NotNull(KSpawnPool.Spawn(quest, Vector3.zero, Quaternion.identity).GetComponent<KCollection>());
+			Assert.Empty(Host.errors.Skip(errors));
+		}
+		finally
+		{
+			KPet.Instance = null;
+			KPetModel.Instance = null;
+			KPetManager.currentPet = string.Empty;
+			Host.scenes.Remove("level 906");
+			Close(launch);
+			UnityEngine.Object.DestroyImmediate(petPrefab.gameObject);
+		}
+	}
+
+	[Fact]
 	public void AFullLevelCharactersReachLetsTheMagnetPullAQuestCoinThatFliesToTheHud()
 	{
 		int errors = Host.errors.Count;
