@@ -1068,7 +1068,7 @@ public class MapTests : IDisposable
 	[Fact]
 	public void TheMountPickerBlacksOutTheLockedMounts()
 	{
-		KItemPet[] pets = { Product<KItemPet>("pet_1"), Product<KItemPet>("pet_2"), Product<KItemPet>("pet_3") };
+		KItemPet[] pets = { Product<KItemPet>("mount 1"), Product<KItemPet>("mount 2"), Product<KItemPet>("mount 3") };
 		Items(Group("pet", pets));
 		pets[1].unLocked = true;
 		Material black = new Material();

@@ -719,31 +719,38 @@ public class RunTests
 		}
 	}
 
+	// A pet as its prefab holds it, owned at level 1 with its skill every cooldown seconds, and chosen for the run.
+	private static KPet Pet(GameObject launch, string name, int cooldown)
+	{
+		GameObject body = Host.Prefab(name + "Body");
+		body.AddComponent<Animator>();
+		for (int i = 0; i < 2; i++)
+			new GameObject("skin").AddComponent<MeshRenderer>().transform.parent = body.transform;
+		KPetModel model = Host.Prefab(name + "Model").AddComponent<KPetModel>();
+		model.petName = name;
+		model.materials = new[] { new Material() };
+		model.clothesModels = new[] { body };
+		KPet petPrefab = Host.Prefab(name).AddComponent<KPet>();
+		petPrefab.petName = name;
+		petPrefab.kPetModelPrefab = model;
+		Resources.Register("Prefabs/Pets/" + name, petPrefab);
+		launch.AddComponent<KPetManager>();
+		KItemPet petItem = Product<KItemPet>(name, 0);
+		KGameState.SetString(petItem.propID, "0,0,1,1");
+		petItem.Load();
+		petItem.itemLevels = new[] { new KItemProduct.LevelInfo { petlevelInfo = new[] { new KItemProduct.PetLevelInfo { petlevelskillInfo = new[] { new KItemProduct.skillInfo { skillValue = cooldown } } } } } };
+		KItemManager.Instance.GetItemGroup("pet").items = new KItem[] { petItem };
+		KPetManager.currentPet = name;
+		return petPrefab;
+	}
+
 	[Fact]
 	public void APetJoinsTheRunAtItsStartFollowsAndItsSkillSmashesAHazardOnce()
 	{
 		int errors = Host.errors.Count;
-		GameObject body = Host.Prefab("petBody");
-		body.AddComponent<Animator>();
-		for (int i = 0; i < 2; i++)
-			new GameObject("skin").AddComponent<MeshRenderer>().transform.parent = body.transform;
-		KPetModel model = Host.Prefab("petModel").AddComponent<KPetModel>();
-		model.petName = "pet_1";
-		model.materials = new[] { new Material() };
-		model.clothesModels = new[] { body };
-		KPet petPrefab = Host.Prefab("pet_1").AddComponent<KPet>();
-		petPrefab.petName = "pet_1";
-		petPrefab.kPetModelPrefab = model;
-		Resources.Register("Prefabs/Pets/pet_1", petPrefab);
 		KItemProduct prop;
 		GameObject launch = Launch(out prop);
-		launch.AddComponent<KPetManager>();
-		KItemPet petItem = Product<KItemPet>("pet_1", 0);
-		KGameState.SetString(petItem.propID, "0,0,1,1");
-		petItem.Load();
-		petItem.itemLevels = new[] { new KItemProduct.LevelInfo { petlevelInfo = new[] { new KItemProduct.PetLevelInfo { petlevelskillInfo = new[] { new KItemProduct.skillInfo { skillValue = 1 } } } } } };
-		KItemManager.Instance.GetItemGroup("pet").items = new KItem[] { petItem };
-		KPetManager.currentPet = "pet_1";
+		KPet petPrefab = Pet(launch, "pet_1", 1);
 		try
 		{
 			KLevelManager.Instance.StartLevel("level 901");
@@ -799,28 +806,10 @@ public class RunTests
 			quests[i].AddComponent<KCollection>().category = "quest";
 			Resources.Register("Prefabs/Global/" + quests[i].name, quests[i]);
 		}
-		GameObject body = Host.Prefab("pet3Body");
-		body.AddComponent<Animator>();
-		for (int i = 0; i < 2; i++)
-			new GameObject("skin").AddComponent<MeshRenderer>().transform.parent = body.transform;
-		KPetModel model = Host.Prefab("pet3Model").AddComponent<KPetModel>();
-		model.petName = "pet_3";
-		model.materials = new[] { new Material() };
-		model.clothesModels = new[] { body };
-		KPet petPrefab = Host.Prefab("pet_3").AddComponent<KPet>();
-		petPrefab.petName = "pet_3";
-		petPrefab.kPetModelPrefab = model;
-		Resources.Register("Prefabs/Pets/pet_3", petPrefab);
 		KItemProduct prop;
 		GameObject launch = Launch(out prop);
-		launch.AddComponent<KPetManager>();
 		launch.AddComponent<KAssetManager>();
-		KItemPet petItem = Product<KItemPet>("pet_3", 0);
-		KGameState.SetString(petItem.propID, "0,0,1,1");
-		petItem.Load();
-		petItem.itemLevels = new[] { new KItemProduct.LevelInfo { petlevelInfo = new[] { new KItemProduct.PetLevelInfo { petlevelskillInfo = new[] { new KItemProduct.skillInfo { skillValue = 4 } } } } } };
-		KItemManager.Instance.GetItemGroup("pet").items = new KItem[] { petItem };
-		KPetManager.currentPet = "pet_3";
+		KPet petPrefab = Pet(launch, "pet_3", 4);
 		Host.scenes["level 906"] = LevelScene;
 		try
 		{
